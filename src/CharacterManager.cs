@@ -1,0 +1,295 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class OnCharacterListChangedEvent : GameEvent {
+   
+}
+
+/// <summary>
+/// After LoadTeam, Units[i] belongs to Slots[i], and the removals below rely on that pairing.
+/// UnitTypeCount holds how many units of each EUnit are placed; character ids are cast straight to
+/// EUnit.
+/// </summary>
+public class CharacterManager : MonoSingleton<CharacterManager>
+{
+	[SerializeField]
+	private CharacterClassesView _classesView;
+
+	public List<CharacterInfo> Units = new List<CharacterInfo>();
+
+	public List<SlotUI> Slots = new List<SlotUI>();
+
+	public Dictionary<EUnit, int> UnitTypeCount = new Dictionary<EUnit, int>();
+
+	[SerializeField]
+	private Draggable _draggablePrefab;
+
+	private List<Draggable> _dragged = new List<Draggable>();
+
+	public bool IsDragging
+	{
+		get
+		{
+			return this._dragged.Count > 0;
+		}
+	}
+
+	/// <summary>
+	/// Every key is seeded so the indexer reads below never miss.
+	/// </summary>
+	private void Start()
+	{
+		foreach (EUnit key in Enum.GetValues(typeof(EUnit)))
+		{
+			this.UnitTypeCount[key] = 0;
+		}
+	}
+
+	public Draggable CreateDraggable(CharacterInfo infos)
+	{
+		// Every character id needs a matching skin entry.
+		UnitSkin unitSkin = CharacterDatabase.obj.characterSkins.Find((UnitSkin skin) => skin.Id == infos.id);
+		Draggable draggable = UnityEngine.Object.Instantiate<Draggable>(this._draggablePrefab);
+		UnitSkin unitSkin2 = UnityEngine.Object.Instantiate<UnitSkin>(unitSkin);
+		unitSkin2.transform.SetParent(draggable.transform, false);
+		// The copy follows the pointer, so its colliders are disabled to keep the end-of-drag
+		// raycast from hitting it instead of a Slot.
+		unitSkin2.OutlineEffect.gameObject.SetActive(false);
+		MultiAnimators multiAnimators = unitSkin2.gameObject.AddComponent<MultiAnimators>();
+		multiAnimators.Animators = unitSkin2.GetComponentsInChildren<Animator>();
+		multiAnimators.SetBool("BLookBack", false);
+		Collider2D[] componentsInChildren = unitSkin2.GetComponentsInChildren<Collider2D>();
+		for (int i = 0; i < componentsInChildren.Length; i++)
+		{
+			componentsInChildren[i].enabled = false;
+		}
+		return draggable;
+	}
+
+	/// <summary>
+	/// Units beyond Slots.Count are dropped and leftover slots are emptied. An id missing from the
+	/// database throws.
+	/// </summary>
+	public void LoadTeam(TeamSettings units)
+	{
+		this.Units.Clear();
+		foreach (EUnit key in Enum.GetValues(typeof(EUnit)))
+		{
+			this.UnitTypeCount[key] = 0;
+		}
+		this._classesView.reset();
+		for (int i = 0; i < this.Slots.Count; i++)
+		{
+			if (i < units.Units.Count)
+			{
+				Dictionary<int, CharacterInfo> characters = CharacterDatabase.obj.characters;
+				TeamSettings.SUnit sUnit = units.Units[i];
+				CharacterInfo characterInfo = characters[sUnit.Id];
+				this.Units.Add(characterInfo);
+				Draggable draggable = this.CreateDraggable(characterInfo);
+				this.Slots[i].SetUnit(draggable, characterInfo);
+				Dictionary<EUnit, int> unitTypeCount;
+				EUnit key2 = (EUnit)characterInfo.id;
+				(unitTypeCount = this.UnitTypeCount)[key2] = unitTypeCount[key2] + 1;
+				this._classesView.set(characterInfo.stats.classFlags, false);
+			}
+			else
+			{
+				this.Slots[i].SetUnit(null, null);
+			}
+		}
+		Events.Instance.Raise(new OnCharacterListChangedEvent());
+	}
+
+	private void OnEnable()
+	{
+		Events.Instance.AddListener<OnBeginDragUnitEvent>(new Events.EventDelegate<OnBeginDragUnitEvent>(this.HandleOnBeginDragUnit));
+		Events.Instance.AddListener<OnEndDragUnitEvent>(new Events.EventDelegate<OnEndDragUnitEvent>(this.HandleOnEndDragUnit));
+		Events.Instance.AddListener<OnGameConfigurationChangeEvent>(new Events.EventDelegate<OnGameConfigurationChangeEvent>(this.HandleOnGameConfigurationChange));
+		Events.Instance.AddListener<OnUnitDoubleClickEvent>(new Events.EventDelegate<OnUnitDoubleClickEvent>(this.HandleOnUnitDoubleClick));
+	}
+
+	private void OnDisable()
+	{
+		Events.Instance.RemoveListener<OnBeginDragUnitEvent>(new Events.EventDelegate<OnBeginDragUnitEvent>(this.HandleOnBeginDragUnit));
+		Events.Instance.RemoveListener<OnEndDragUnitEvent>(new Events.EventDelegate<OnEndDragUnitEvent>(this.HandleOnEndDragUnit));
+		Events.Instance.RemoveListener<OnGameConfigurationChangeEvent>(new Events.EventDelegate<OnGameConfigurationChangeEvent>(this.HandleOnGameConfigurationChange));
+		Events.Instance.RemoveListener<OnUnitDoubleClickEvent>(new Events.EventDelegate<OnUnitDoubleClickEvent>(this.HandleOnUnitDoubleClick));
+	}
+
+	[SerializeField]
+	private AudioClip _dropUnitSound;
+
+	/// <summary>
+	/// Returns true only when the unit was placed. A null slot or an item slot places nothing, but
+	/// the histogram is still rebuilt and the event still raised.
+	/// </summary>
+	private bool AddUnitToSlot(Draggable drag, CharacterInfo infos, Slot slot, Slot oldSlot = null)
+	{
+		bool result = false;
+		if (slot != null && !slot.IsItem)
+		{
+			int num = 0;
+			drag.StopDragging();
+			// if that slot is empty AND there is already a character stored in Infos
+			if (slot.DraggedDraggable == null && slot.Infos != null)
+			{
+				// The occupant's count is given back first, so replacing it with the same type is
+				// not blocked by the limit. The count is added again below for whatever the slot
+				// holds afterwards.
+				Dictionary<EUnit, int> unitTypeCount;
+				EUnit key = (EUnit)slot.Infos.id;
+				(unitTypeCount = this.UnitTypeCount)[key] = unitTypeCount[key] - 1;
+			}
+
+			// This is the occupant's index, so the new unit takes its place in Units instead of
+			// being appended.
+			num = this.Units.IndexOf(slot.Infos);
+			// At most SameMercenaries units of one type may be placed.
+			if (this.UnitTypeCount[(EUnit)infos.id] < Singleton<GameConfiguration>.Instance.SameMercenaries)
+			{
+				if (oldSlot != null)
+				{
+					oldSlot.SetUnit(null, null);
+				}
+				slot.SetUnit(drag, infos);
+				this._dragged.Remove(drag);
+				result = true;
+			}
+			if (slot.Infos != null)
+			{
+				if (num == -1)
+				{
+					this.Units.Add(slot.Infos);
+				}
+				else
+				{
+					this.Units[num] = slot.Infos;
+				}
+				Dictionary<EUnit, int> unitTypeCount;
+				EUnit key = (EUnit)slot.Infos.id;
+				(unitTypeCount = this.UnitTypeCount)[key] = unitTypeCount[key] + 1;
+			}
+		}
+
+		// reset characters classes histogram
+		this._classesView.reset();
+		foreach (var t in Units) {
+			this._classesView.set(t.stats.classFlags);
+		}
+		
+		Events.Instance.Raise(new OnCharacterListChangedEvent());
+		return result;
+	}
+
+	/// <summary>
+	/// Fills the first slot without Infos. When every slot is full, the click does nothing.
+	/// </summary>
+	private void HandleOnUnitDoubleClick(OnUnitDoubleClickEvent e)
+	{
+		Slot slot = null;
+		foreach (SlotUI slotUI in Slots)
+		{
+			Slot component = slotUI.Slot.GetComponent<Slot>();
+			if (component.Infos == null)
+			{
+				slot = component;
+				break;
+			}
+		}
+		if (slot != null)
+		{
+			Draggable draggable = this.CreateDraggable(e.Infos);
+			this.AddUnitToSlot(draggable, e.Infos, slot, null);
+		}
+	}
+
+	private void HandleOnGameConfigurationChange(OnGameConfigurationChangeEvent e)
+	{
+		// Drops units from the end until the team fits MaxMercenaries.
+		while (Singleton<GameConfiguration>.Instance.MaxMercenaries < this.Units.Count)
+		{
+			this.Units.RemoveAt(this.Units.Count - 1);
+		}
+		foreach (EUnit key in Enum.GetValues(typeof(EUnit)))
+		{
+			// Iterates over a copy because Units is modified inside the loop.
+			List<CharacterInfo> list = new List<CharacterInfo>(this.Units);
+			using (List<CharacterInfo>.Enumerator enumerator2 = list.GetEnumerator())
+			{
+				CharacterInfo characterInfo;
+				while (true)
+				{
+					if (enumerator2.MoveNext())
+					{
+						characterInfo = enumerator2.Current;
+						if (this.UnitTypeCount[key] <= Singleton<GameConfiguration>.Instance.SameMercenaries)
+						{
+							break;
+						}
+						if (characterInfo.id != (int)key)
+						{
+							continue;
+						}
+						// Removes the last unit of this type and empties the slot at the same
+						// index. Example: with SameMercenaries 2 and three of this type at indices
+						// 1, 3 and 4, only index 4 is removed.
+						this.Slots[this.Units.FindLastIndex((CharacterInfo i) => (int)i.id == (int)characterInfo.id)].SetUnit(null, null);
+						this.Units.RemoveAt(this.Units.FindLastIndex((CharacterInfo i) => (int)i.id == (int)characterInfo.id));
+						this._classesView.set(characterInfo.stats.classFlags, true);
+						Dictionary<EUnit, int> unitTypeCount;
+						EUnit key2;
+						(unitTypeCount = this.UnitTypeCount)[key2 = key] = unitTypeCount[key2] - 1;
+					}
+					else
+					{
+						break;
+					}
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// A unit lifted out of a slot leaves Units and gives back its count at once. From a portrait,
+	/// Slot is null and neither changes.
+	/// </summary>
+	private void HandleOnBeginDragUnit(OnBeginDragUnitEvent e)
+	{
+		this._dragged.Add(e.Draggable);
+		if (e.Slot != null)
+		{
+			this.Units.Remove(e.Infos);
+			e.Draggable.transform.SetParent(null);
+			Dictionary<EUnit, int> unitTypeCount;
+			EUnit key;
+			(unitTypeCount = this.UnitTypeCount)[key = (EUnit)e.Infos.id] = unitTypeCount[key] - 1;
+		}
+		e.Draggable.StartDragging();
+	}
+
+	private void HandleOnEndDragUnit(OnEndDragUnitEvent e)
+	{
+		bool flag = false;
+		// The first 2D collider along the mouse ray decides the drop target.
+		RaycastHit2D rayIntersection = Physics2D.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition).origin, Camera.main.ScreenPointToRay(Input.mousePosition).direction, float.PositiveInfinity);
+		if (rayIntersection.collider != null)
+		{
+			Slot component = rayIntersection.collider.GetComponent<Slot>();
+			flag = this.AddUnitToSlot(e.Draggable, e.Infos, component, e.Slot);
+			if (flag)
+			{
+				MonoSingleton<AudioManager>.Instance.PlaySFX(_dropUnitSound);
+			}
+		}
+		this._dragged.Remove(e.Draggable);
+		// An unplaced draggable is destroyed, so a unit dragged out of a slot and dropped
+		// elsewhere is gone from the team.
+		if (!flag)
+		{
+			UnityEngine.Object.Destroy(e.Draggable.gameObject);
+		}
+		Events.Instance.Raise(new OnCharacterListChangedEvent());
+	}
+}
