@@ -247,7 +247,7 @@ public class ActionManager
         Debug.Log("Slot = " + slot + "\nSpell ID : " + UnitSelected.Abilities[(int)slot].SelectedID);
         CurrentSpell = Singleton<SpellDatabase>.Instance.Spells[UnitSelected.Abilities[(int)slot].SelectedID];
 
-        List<TilePosition> actingRadius = (center == null ? UnitSelected.GetActingRadius(slot, ActionStep) : UnitSelected.GetActingRadius(slot, center, ActionStep));
+        List<TilePosition> actingRadius = (center == null ? UnitSelected.GetActingRadius(slot, step: ActionStep) : UnitSelected.GetActingRadius(slot, center, ActionStep));
 
         if (RadiusManager.Instance.LastRadius != null)
         {

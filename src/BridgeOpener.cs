@@ -53,7 +53,7 @@ public class BridgeOpener : Mechanism
             foreach (var objPair in RelatedObjects) {
                 objPair.Value.Trigger();
                 UIManager.Instance.Lock(1f + spacing);
-                CameraController.Instance.Move(objPair.Key, speed: 1f, smooth: true);
+                CameraController.Instance.Move(objPair.Key, 1f, 0f, true);
                 yield return new WaitForSeconds(1f + spacing);
             }
             UIManager.Instance.Lock(spacing);

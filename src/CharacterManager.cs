@@ -151,7 +151,7 @@ public class CharacterManager : MonoSingleton<CharacterManager>
 			{
 				if (oldSlot != null)
 				{
-					oldSlot.SetUnit(null, null);
+					oldSlot.SetUnit(null, (CharacterInfo)null);
 				}
 				slot.SetUnit(drag, infos);
 				this._dragged.Remove(drag);

@@ -124,7 +124,7 @@ public class ChestPanel : MonoBehaviour
     public void ChooseItem(int index, bool replicate = false)
 	{
         Debug.Log("Replicate :" + replicate + " index :" + index);
-        if (Singleton<Game>.Instance.PlayersConfig.Players[(int)Singleton<TurnbaseGameLogic>.Instance.TeamTurn].Type == EPlayerType.Local || replicate)
+        if (Singleton<Game>.Instance.PlayersConfig.Players[(int)Singleton<TurnbaseGameLogic>.Instance.TeamTurn].Type == EPlayerConfigType.Local || replicate)
         {
             Debug.Log("Item chosen");
             if(Singleton<Game>.Instance.IsOnlineGame() && !replicate)

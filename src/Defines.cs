@@ -32,7 +32,8 @@ public enum ETarget
     Any,
     AllCharacters,
     EmptyTile,
-    EnemyOrEmptyTile
+    EnemyOrEmptyTile,
+    Self
 }
 
 public enum EAttackType

@@ -28,7 +28,8 @@ public enum EEffectType
     MoveAgain,
     Slow,
     Weakness,
-    RangeMod
+    RangeMod,
+    Poison
 }
 
 public enum EEffectApplyType

@@ -47,8 +47,8 @@ public class fairyBe : UnitBe
         {
             Effect effect = spell.Effects[i].Clone(this);
 
-            // HealOrDamage effects take the negated current damage, so damage 4 gives value -4.
-            if (effect.Type == EEffectType.HealOrDamage)
+            // HPMod effects take the negated current damage, so damage 4 gives value -4.
+            if (effect.Type == EEffectType.HPMod)
                 effect.Value = -CurrentDamage;
 
             target.State.AddEffect(effect);

@@ -110,7 +110,7 @@ public class RadiusTile : MonoBehaviour
 				}
 			}
 		}else            if (am.Action == ActionManager.EAction.UnitMove || am.Action == ActionManager.EAction.UnitMoveConfirm || (Singleton<TurnbaseGameLogic>.Instance.GameState == TurnbaseGameLogic.EGameState.Deploying
-                && am.UnitSelected != null && am.UnitSelected.TeamID == (Type == Radius.EType.BlueSpawn ? TurnbaseGameLogic.ETeamID.Blue : TurnbaseGameLogic.ETeamID.Red))) {
+                && am.UnitSelected != null && am.UnitSelected.TeamID == (Type == Radius.EType.BlueSpawn ? ETeam.Blue : ETeam.Red))) {
              // Move feedback is shown while moving, or during deployment only on the spawn radius
              // that matches the selected unit's team.
              Singleton<Game>.Instance.GetTile(Tile.Position).MoveMouseHoverFeedBack.SetActive(true);

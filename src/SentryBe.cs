@@ -111,8 +111,8 @@ public class SentryBe : UnitBe
     {
         base.TakeDamage(iDamages, attacker, modifiers, spellID);
 
-        // Only physical spells cost a charge, one stack per hit.
-        if (!_attackedSinceLastTurn && (Singleton<SpellDatabase>.Instance.Spells[spellID].AttackType == ESpellAttackType.E_PHYSICAL))
+        // Only physical attackers cost a charge, one stack per hit.
+        if (!_attackedSinceLastTurn && (attacker != null && attacker.AttackType == EAttackFXType.Physical))
             RemoveCharge();
     }
 }

@@ -321,7 +321,7 @@ public class TurnbaseGameLogic : Singleton<TurnbaseGameLogic> {
 			GameState = EGameState.Playing;
 			MonoSingleton<RadiusManager>.Instance.Clear ( );
 		}
-		MonoSingleton<CameraController>.Instance.CenterCameraOnTeam( TeamTurn, forceMove : false );
+		MonoSingleton<CameraController>.Instance.CenterCameraOnTeam( TeamTurn, force : false );
 	}
 		
 	/// <summary>

@@ -84,7 +84,7 @@ public class UIItemList : MonoBehaviour
                     !Team.GetTeam(_teamID).ItemUsed &&
                     (Singleton<TurnbaseGameLogic>.Instance.GameState != TurnbaseGameLogic.EGameState.Deploying));
                 icon.TinyMode(!toMyTeam);
-                if (toMyTeam && item.ChargingType != Gameplay.EChargeType.None && item.ActiveCharges <= 0)
+                if (toMyTeam && item.ChargingType != Gameplay.Item.EChargingType.None && item.ActiveCharges <= 0)
                     SetActive(ObjectButtons[elementsLenght], false);
             }
             elementsLenght++;

@@ -165,9 +165,9 @@ public class UnitState : MonoBehaviour
                 else if (effect.UserUnique)
                     RemoveEffects(effect.ID, effect.AppliedBy);
 
-                // An OnSpawn effect is applied here once, and UpdateEffects below removes and
+                // A Passive effect is applied here once, and UpdateEffects below removes and
                 // reapplies it, so its net state stays applied exactly once.
-                if (effect.ApplyType == EEffectApplyType.OnSpawn)
+                if (effect.ApplyType == EEffectApplyType.Passive)
                     ApplyEffect(effect);
 
                 Effects.Add(effect);
@@ -249,7 +249,7 @@ public class UnitState : MonoBehaviour
     }
 
     /// <summary>
-    /// Every effect is unapplied, then OnSpawn effects with turns left are reapplied, so their
+    /// Every effect is unapplied, then Passive effects with turns left are reapplied, so their
     /// modifiers never stack. MidTurns goes down only for a MidTurn update, and a negative value
     /// never reaches zero, so it never expires. Example: MidTurns 1 becomes 0 on a MidTurn update
     /// and the effect is removed.
@@ -260,9 +260,9 @@ public class UnitState : MonoBehaviour
             UnApplyEffect(Effects[i]);
             if (Effects[i].MidTurns > 0 && type == EUpdateType.MidTurn)
                 Effects[i].MidTurns--;
-            // This branch also raises a removed event for effects that are not OnSpawn, even ones
+            // This branch also raises a removed event for effects that are not Passive, even ones
             // that stay in the list.
-            if (Effects[i].MidTurns != 0 && Effects[i].ApplyType == EEffectApplyType.OnSpawn)
+            if (Effects[i].MidTurns != 0 && Effects[i].ApplyType == EEffectApplyType.Passive)
                 ApplyEffect(Effects[i]);
             else {
                 Events.Instance.Raise(new OnEffectRemovedEvent() { Unit = _Unit, Effect = Effects[i] });

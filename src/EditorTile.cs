@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// A tile of the map editor.
+/// </summary>
+public class EditorTile : TileBe
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Anything a tooltip can describe.
+/// </summary>
+public interface ITooltipData
+{
+}

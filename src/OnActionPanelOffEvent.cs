@@ -1,0 +1,6 @@
+/// <summary>
+/// Asks the action panel to hide.
+/// </summary>
+public class OnActionPanelOffEvent : GameEvent
+{
+}

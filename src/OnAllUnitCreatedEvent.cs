@@ -1,0 +1,6 @@
+/// <summary>
+/// Raised once every team's units are spawned on the arena.
+/// </summary>
+public class OnAllUnitCreatedEvent : GameEvent
+{
+}

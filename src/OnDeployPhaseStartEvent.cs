@@ -1,0 +1,6 @@
+/// <summary>
+/// Raised when the deployment phase starts.
+/// </summary>
+public class OnDeployPhaseStartEvent : GameEvent
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Asks the navigation bar to drop down.
+/// </summary>
+public class OnDropNavbarDownEvent : GameEvent
+{
+}

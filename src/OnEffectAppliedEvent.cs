@@ -1,0 +1,7 @@
+/// <summary>
+/// Raised when an effect is applied to a unit.
+/// </summary>
+public class OnEffectAppliedEvent : UnitEvent
+{
+    public Effect Effect;
+}

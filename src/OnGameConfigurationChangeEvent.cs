@@ -1,0 +1,6 @@
+/// <summary>
+/// Raised when the match rules in GameConfiguration change.
+/// </summary>
+public class OnGameConfigurationChangeEvent : GameEvent
+{
+}

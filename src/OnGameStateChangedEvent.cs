@@ -1,0 +1,5 @@
+public class OnGameStateChangedEvent : GameEvent
+{
+    public TurnbaseGameLogic.EGameState State;
+    public TurnbaseGameLogic.EGameState LastState;
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Asks the line-of-sight signs to hide.
+/// </summary>
+public class OnHideLOSSignEvent : GameEvent
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Raised when the match is set up and play can begin.
+/// </summary>
+public class OnInitializeGameEvent : GameEvent
+{
+}

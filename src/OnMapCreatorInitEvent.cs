@@ -1,0 +1,6 @@
+/// <summary>
+/// Raised when the map creator starts building a map.
+/// </summary>
+public class OnMapCreatorInitEvent : GameEvent
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Raised when the player leaves the matchmaking queue.
+/// </summary>
+public class OnQueueLeftEvent : GameEvent
+{
+}

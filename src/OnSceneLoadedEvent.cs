@@ -1,0 +1,6 @@
+/// <summary>
+/// Raised after a scene has been loaded.
+/// </summary>
+public class OnSceneLoadedEvent : GameEvent
+{
+}

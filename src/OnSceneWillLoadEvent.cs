@@ -1,0 +1,6 @@
+/// <summary>
+/// Raised just before a scene is loaded.
+/// </summary>
+public class OnSceneWillLoadEvent : GameEvent
+{
+}

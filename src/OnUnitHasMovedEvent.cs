@@ -1,0 +1,6 @@
+/// <summary>
+/// Raised when a unit has finished a move.
+/// </summary>
+public class OnUnitHasMovedEvent : UnitEvent
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Raised when a unit is selected.
+/// </summary>
+public class OnUnitSelectedEvent : UnitEvent
+{
+}

@@ -1,0 +1,15 @@
+// Stand-in for two outside namespaces that game scripts import but take no types from:
+// PROTOTYPE (a prototyping toolkit) and MHLab.PATCH.Utilities (a patcher's utilities).
+// A namespace only exists for `using` once it holds a type, hence one empty placeholder in each.
+
+namespace PROTOTYPE
+{
+    /// <summary>Placeholder so that `using PROTOTYPE;` compiles; nothing uses it.</summary>
+    internal static class NamespacePlaceholder { }
+}
+
+namespace MHLab.PATCH.Utilities
+{
+    /// <summary>Placeholder so that `using MHLab.PATCH.Utilities;` compiles; nothing uses it.</summary>
+    internal static class NamespacePlaceholder { }
+}

@@ -1,0 +1,447 @@
+// Stand-in for the Unity engine: built-in components and assets of UnityEngine (Camera, Canvas,
+// CanvasGroup, Renderer, SpriteRenderer, Animator, AudioSource, Light, Collider2D, BoxCollider2D,
+// Physics2D, textures, sprites, materials, TextAsset, AudioClip, WWW, LayerMask, SortingLayer,
+// RectTransformUtility), plus UnityEngine.Audio, UnityEngine.Analytics and
+// UnityStandardAssets.ImageEffects. Nothing draws or plays: components keep the values given to them.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    // ---------------------------------------------------------------- camera and canvas
+
+    /// <summary>Screen and world coordinates are the same: ScreenToWorldPoint and WorldToScreenPoint
+    /// are the identity.</summary>
+    public class Camera : Behaviour
+    {
+        public float orthographicSize = 5f;
+        public bool orthographic = true;
+        public float fieldOfView = 60f;
+        public Color backgroundColor = Color.black;
+        public float depth;
+
+        /// <summary>The first enabled camera (on an active object) tagged "MainCamera", else the first enabled camera.</summary>
+        public static Camera main
+        {
+            get
+            {
+                Camera first = null;
+                foreach (Camera c in Engine.ActiveComponents<Camera>())
+                {
+                    if (!c.enabled) continue;
+                    if (c.CompareTag("MainCamera")) return c;
+                    if (first == null) first = c;
+                }
+                return first;
+            }
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
+        public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
+        public Vector3 ScreenToViewportPoint(Vector3 position) { return new Vector3(position.x / Screen.width, position.y / Screen.height, position.z); }
+        public Vector3 ViewportToScreenPoint(Vector3 position) { return new Vector3(position.x * Screen.width, position.y * Screen.height, position.z); }
+        public Ray ScreenPointToRay(Vector3 position) { return new Ray(position, Vector3.forward); }
+    }
+
+    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+
+    public class Canvas : Behaviour
+    {
+        public Camera worldCamera;
+        public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
+        public float planeDistance = 100f;
+        public int sortingOrder;
+        public string sortingLayerName = "Default";
+        public bool overrideSorting;
+    }
+
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha = 1f;
+        public bool interactable = true;
+        public bool blocksRaycasts = true;
+        public bool ignoreParentGroups;
+    }
+
+    // ---------------------------------------------------------------- rendering
+
+    /// <summary>material and sharedMaterial are the same slot here (no per-renderer copy).</summary>
+    public class Renderer : Component
+    {
+        bool m_Enabled = true;
+        Material m_Material;
+        int m_SortingLayerID;
+
+        public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
+        public Material material { get { return m_Material; } set { m_Material = value; } }
+        public Material sharedMaterial { get { return m_Material; } set { m_Material = value; } }
+        public int sortingOrder { get; set; }
+        public int sortingLayerID { get { return m_SortingLayerID; } set { m_SortingLayerID = value; } }
+        public string sortingLayerName { get { return SortingLayer.IDToName(m_SortingLayerID); } set { m_SortingLayerID = SortingLayer.NameToID(value); } }
+        public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+        public bool flipX { get; set; }
+        public bool flipY { get; set; }
+    }
+
+    public class Light : Behaviour
+    {
+        public Color color = Color.white;
+        public float intensity = 1f;
+        public float range = 10f;
+    }
+
+    /// <summary>Sorting layer ids from names: "Default" is 0, other names get 1, 2, ... in first-seen order.</summary>
+    public struct SortingLayer
+    {
+        static readonly List<string> s_Names = new List<string> { "Default" };
+
+        public static int NameToID(string name)
+        {
+            if (name == null) return 0;
+            int i = s_Names.IndexOf(name);
+            if (i < 0) { s_Names.Add(name); i = s_Names.Count - 1; }
+            return i;
+        }
+
+        public static string IDToName(int id) { return id >= 0 && id < s_Names.Count ? s_Names[id] : "<unknown layer>"; }
+    }
+
+    /// <summary>Layers from names: Unity's built-in ones keep their numbers, others get 8, 9, ... in first-seen order.</summary>
+    public struct LayerMask
+    {
+        static readonly Dictionary<string, int> s_Layers = new Dictionary<string, int>
+        {
+            { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 },
+        };
+        static int s_Next = 8;
+
+        public int value;
+
+        public static int NameToLayer(string layerName)
+        {
+            if (layerName == null) return -1;
+            int l;
+            if (!s_Layers.TryGetValue(layerName, out l)) s_Layers[layerName] = l = s_Next++;
+            return l;
+        }
+
+        public static implicit operator int(LayerMask mask) { return mask.value; }
+        public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
+    }
+
+    // ---------------------------------------------------------------- animation
+
+    public struct AnimatorStateInfo
+    {
+        public float normalizedTime { get; internal set; }
+        public float length { get; internal set; }
+        internal string m_Name;
+        public bool IsName(string name) { return m_Name == name; }
+    }
+
+    /// <summary>Records parameters, triggers and the played state. Every state is taken to last one
+    /// second: normalizedTime = (Time.time - time of Play) * speed + the normalized start time.</summary>
+    public class Animator : Behaviour
+    {
+        static readonly Dictionary<int, string> s_HashNames = new Dictionary<int, string>();
+
+        public float speed = 1f;
+        public readonly Dictionary<string, bool> Bools = new Dictionary<string, bool>();
+        public readonly Dictionary<string, float> Floats = new Dictionary<string, float>();
+        public readonly Dictionary<string, int> Integers = new Dictionary<string, int>();
+        /// <summary>Names given to SetTrigger, in order; ResetTrigger removes a name.</summary>
+        public readonly List<string> Triggers = new List<string>();
+        /// <summary>Name (or hash as text) of the last state given to Play; null before any.</summary>
+        public string CurrentState;
+        double m_PlayTime;
+        float m_PlayStart;
+
+        public static int StringToHash(string name)
+        {
+            unchecked
+            {
+                int h = (int)2166136261;
+                foreach (char c in name) h = (h ^ c) * 16777619;
+                s_HashNames[h] = name;
+                return h;
+            }
+        }
+
+        static string NameOf(int id) { string n; return s_HashNames.TryGetValue(id, out n) ? n : id.ToString(); }
+
+        public void SetBool(string name, bool value) { Bools[name] = value; }
+        public void SetBool(int id, bool value) { SetBool(NameOf(id), value); }
+        public bool GetBool(string name) { bool v; return Bools.TryGetValue(name, out v) && v; }
+        public bool GetBool(int id) { return GetBool(NameOf(id)); }
+        public void SetFloat(string name, float value) { Floats[name] = value; }
+        public void SetFloat(int id, float value) { SetFloat(NameOf(id), value); }
+        public float GetFloat(string name) { float v; return Floats.TryGetValue(name, out v) ? v : 0f; }
+        public float GetFloat(int id) { return GetFloat(NameOf(id)); }
+        public void SetInteger(string name, int value) { Integers[name] = value; }
+        public void SetInteger(int id, int value) { SetInteger(NameOf(id), value); }
+        public int GetInteger(string name) { int v; return Integers.TryGetValue(name, out v) ? v : 0; }
+        public int GetInteger(int id) { return GetInteger(NameOf(id)); }
+        public void SetTrigger(string name) { Triggers.Add(name); }
+        public void SetTrigger(int id) { SetTrigger(NameOf(id)); }
+        public void ResetTrigger(string name) { Triggers.RemoveAll(t => t == name); }
+        public void ResetTrigger(int id) { ResetTrigger(NameOf(id)); }
+
+        public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
+        public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            CurrentState = stateName;
+            m_PlayTime = Time.s_Time;
+            m_PlayStart = float.IsInfinity(normalizedTime) ? 0f : normalizedTime;
+        }
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) { Play(NameOf(stateNameHash), layer, normalizedTime); }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            return new AnimatorStateInfo
+            {
+                normalizedTime = m_PlayStart + (float)(Time.s_Time - m_PlayTime) * speed,
+                length = 1f,
+                m_Name = CurrentState,
+            };
+        }
+    }
+
+    /// <summary>Base of state scripts. Nothing runs a state machine here: the methods are only called
+    /// by whoever wants to (e.g. a test).</summary>
+    public abstract class StateMachineBehaviour : Object
+    {
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+    }
+
+    // ---------------------------------------------------------------- audio
+
+    public class AudioClip : Object
+    {
+        /// <summary>Length in seconds (settable here; 0 by default).</summary>
+        public float length { get; set; }
+    }
+
+    /// <summary>Nothing plays. isPlaying is true from Play/PlayOneShot until the clip's length has
+    /// passed in game time (forever for a looping Play) or until Stop. The last clip played is kept in
+    /// LastPlayedClip.</summary>
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public UnityEngine.Audio.AudioMixerGroup outputAudioMixerGroup;
+        public float volume = 1f;
+        public float pitch = 1f;
+        public bool loop;
+        public bool mute;
+        public bool playOnAwake = true;
+        public AudioClip LastPlayedClip;
+        double m_PlayingUntil = double.NegativeInfinity;
+
+        public bool isPlaying { get { return Time.s_Time < m_PlayingUntil; } }
+
+        public void Play()
+        {
+            LastPlayedClip = clip;
+            m_PlayingUntil = clip == null ? double.NegativeInfinity : loop ? double.PositiveInfinity : Time.s_Time + clip.length;
+        }
+
+        public void Stop() { m_PlayingUntil = double.NegativeInfinity; }
+        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
+
+        public void PlayOneShot(AudioClip clip, float volumeScale)
+        {
+            LastPlayedClip = clip;
+            if (clip != null) m_PlayingUntil = Math.Max(isPlaying ? m_PlayingUntil : double.NegativeInfinity, Time.s_Time + clip.length);
+        }
+    }
+
+    // ---------------------------------------------------------------- 2D physics
+
+    public class Collider2D : Behaviour
+    {
+        public Vector2 offset;
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size = Vector2.one;
+    }
+
+    public struct RaycastHit2D
+    {
+        public Collider2D collider { get; internal set; }
+        public Vector2 point { get; internal set; }
+        public float distance { get; internal set; }
+        public Transform transform { get { return collider != null ? collider.transform : null; } }
+        public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
+    }
+
+    /// <summary>Raycast is a point test at the origin (direction and distance are not used): it returns
+    /// the enabled BoxCollider2D on an active object whose box (center = position + offset * lossyScale,
+    /// size * lossyScale) contains the point, the lowest world z winning.</summary>
+    public static class Physics2D
+    {
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return Raycast(origin, direction, float.PositiveInfinity); }
+
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance)
+        {
+            BoxCollider2D best = null;
+            float bestZ = float.PositiveInfinity;
+            foreach (BoxCollider2D b in Engine.ActiveComponents<BoxCollider2D>())
+            {
+                if (!b.enabled) continue;
+                Vector3 p = b.transform.position, s = b.transform.lossyScale;
+                float cx = p.x + b.offset.x * s.x, cy = p.y + b.offset.y * s.y;
+                float hw = Math.Abs(b.size.x * s.x) / 2f, hh = Math.Abs(b.size.y * s.y) / 2f;
+                if (origin.x < cx - hw || origin.x > cx + hw || origin.y < cy - hh || origin.y > cy + hh) continue;
+                if (best == null || p.z < bestZ) { best = b; bestZ = p.z; }
+            }
+            return best == null ? new RaycastHit2D() : new RaycastHit2D { collider = best, point = origin };
+        }
+    }
+
+    // ---------------------------------------------------------------- textures, sprites, materials, text
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+
+    public class MovieTexture : Texture
+    {
+        public bool loop { get; set; }
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = true; }
+        public void Pause() { isPlaying = false; }
+        public void Stop() { isPlaying = false; }
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        /// <summary>In pixels, as in Unity.</summary>
+        public Vector2 pivot { get; private set; }
+        public float pixelsPerUnit { get; private set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+        {
+            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
+        }
+    }
+
+    public class Material : Object
+    {
+        public Color color = Color.white;
+        public Texture mainTexture;
+
+        public Material() { }
+        public Material(Material source)
+        {
+            name = source.name;
+            color = source.color;
+            mainTexture = source.mainTexture;
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        readonly string m_Text;
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { m_Text = text ?? ""; }
+        public string text { get { return m_Text; } }
+        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(m_Text); } }
+        public override string ToString() { return m_Text; }
+    }
+
+    // ---------------------------------------------------------------- WWW
+
+    /// <summary>Legacy loader. A file:// URL or a local path is read at once (isDone is true at once);
+    /// other URLs fail with an error (no network). An image file gives a sized texture; any other file
+    /// an 8x8 one.</summary>
+    public class WWW : CustomYieldInstruction
+    {
+        public string url { get; private set; }
+        public bool isDone { get { return true; } }
+        public string error { get; private set; }
+        public string text { get; private set; } = "";
+        public byte[] bytes { get; private set; } = new byte[0];
+        public Texture2D texture { get; private set; }
+        public override bool keepWaiting { get { return !isDone; } }
+
+        public WWW(string url)
+        {
+            this.url = url;
+            string path = url;
+            try
+            {
+                if (url.StartsWith("file:", StringComparison.OrdinalIgnoreCase)) path = new Uri(url).LocalPath;
+                else if (url.Contains("://")) { error = "Cannot connect to destination host"; return; }
+                if (!File.Exists(path)) { error = "Couldn't open file " + path; return; }
+                bytes = File.ReadAllBytes(path);
+                text = System.Text.Encoding.UTF8.GetString(bytes);
+                string ext = Path.GetExtension(path).ToLowerInvariant();
+                texture = ext == ".png" || ext == ".jpg" || ext == ".jpeg" ? Resources.ReadTexture(path) : new Texture2D(8, 8);
+            }
+            catch (Exception e) { error = e.Message; }
+        }
+    }
+
+    // ---------------------------------------------------------------- UI helpers
+
+    public static class RectTransformUtility
+    {
+        /// <summary>Always true: the local point is the screen point minus the rect's world position.</summary>
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            Vector3 p = rect.position;
+            localPoint = new Vector2(screenPoint.x - p.x, screenPoint.y - p.y);
+            return true;
+        }
+    }
+}
+
+namespace UnityEngine.Audio
+{
+    public class AudioMixerGroup : Object { }
+}
+
+namespace UnityEngine.Analytics
+{
+    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+
+    /// <summary>CustomEvent records each call (name and a copy of the data) in SentEvents.</summary>
+    public static class Analytics
+    {
+        public static readonly List<KeyValuePair<string, IDictionary<string, object>>> SentEvents = new List<KeyValuePair<string, IDictionary<string, object>>>();
+
+        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        {
+            IDictionary<string, object> copy = eventData == null ? null : new Dictionary<string, object>(eventData);
+            SentEvents.Add(new KeyValuePair<string, IDictionary<string, object>>(customEventName, copy));
+            return AnalyticsResult.Ok;
+        }
+    }
+}
+
+namespace UnityStandardAssets.ImageEffects
+{
+    public class BlurOptimized : UnityEngine.MonoBehaviour { }
+}

@@ -1,0 +1,101 @@
+// Stand-in for the Unity engine: the UnityEngine.UI package (Graphic, Image, RawImage, Text, Button,
+// InputField, layout components, ScrollRect, GraphicRaycaster). Nothing draws: components keep their values.
+using System.Collections.Generic;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public abstract class Graphic : MonoBehaviour
+    {
+        public Color color { get; set; } = Color.white;
+        public Material material { get; set; }
+        public bool raycastTarget { get; set; } = true;
+        public RectTransform rectTransform { get { return transform as RectTransform; } }
+        public virtual Texture mainTexture { get { return null; } }
+    }
+
+    public class Image : Graphic
+    {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+
+        public Sprite sprite { get; set; }
+        public float fillAmount { get; set; } = 1f;
+        public Type type { get; set; }
+        public bool preserveAspect { get; set; }
+        public override Texture mainTexture { get { return sprite != null ? sprite.texture : null; } }
+    }
+
+    public class RawImage : Graphic
+    {
+        public Texture texture { get; set; }
+        public override Texture mainTexture { get { return texture; } }
+    }
+
+    public class Text : Graphic
+    {
+        public string text { get; set; } = "";
+        public int fontSize { get; set; } = 14;
+    }
+
+    public class Selectable : MonoBehaviour
+    {
+        public bool interactable { get; set; } = true;
+    }
+
+    /// <summary>A click is onClick.Invoke(); OnPointerClick does it only when the button is active,
+    /// enabled and interactable, as the event system would.</summary>
+    public class Button : Selectable, IPointerClickHandler
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (isActiveAndEnabled && interactable) onClick.Invoke();
+        }
+    }
+
+    public class InputField : Selectable
+    {
+        public string text { get; set; } = "";
+    }
+
+    public class GridLayoutGroup : MonoBehaviour
+    {
+        public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
+        public Vector2 spacing { get; set; }
+    }
+
+    public class LayoutElement : MonoBehaviour
+    {
+        public float preferredWidth { get; set; } = -1f;
+        public float preferredHeight { get; set; } = -1f;
+    }
+
+    /// <summary>OnScroll moves the content by the wheel delta times scrollSensitivity (y inverted, as in Unity).</summary>
+    public class ScrollRect : MonoBehaviour, IScrollHandler
+    {
+        public RectTransform content { get; set; }
+        public float scrollSensitivity { get; set; } = 1f;
+        public bool horizontal { get; set; } = true;
+        public bool vertical { get; set; } = true;
+
+        public virtual void OnScroll(PointerEventData data)
+        {
+            if (content == null || data == null) return;
+            Vector2 d = data.scrollDelta;
+            d.y *= -1f;
+            if (!horizontal) d.x = 0f;
+            if (!vertical) d.y = 0f;
+            content.anchoredPosition = content.anchoredPosition + d * scrollSensitivity;
+        }
+    }
+
+    /// <summary>Finds nothing: no UI geometry is simulated.</summary>
+    public class GraphicRaycaster : MonoBehaviour
+    {
+        public virtual void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList) { }
+    }
+}
