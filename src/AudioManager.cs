@@ -1,17 +1,37 @@
 using UnityEngine;
 
 /// <summary>
-/// Plays the music and the sound effects.
+/// Plays the music and the sound effects through its two AudioSources. Kept across scene loads.
 /// </summary>
 public class AudioManager : MonoSingleton<AudioManager>
 {
-    public void PlaySFX(AudioClip clip, float volume = 1f)
+    public AudioSource MusicSource;
+    public AudioSource SFXSource;
+
+    protected override void Init()
     {
-        throw new System.NotImplementedException();
+        DontDestroyOnLoad(gameObject);
+        if (MusicSource == null)
+            MusicSource = gameObject.AddComponent<AudioSource>();
+        if (SFXSource == null)
+            SFXSource = gameObject.AddComponent<AudioSource>();
     }
 
+    public void PlaySFX(AudioClip clip, float volume = 1f)
+    {
+        if (clip != null)
+            SFXSource.PlayOneShot(clip, volume);
+    }
+
+    /// <summary>
+    /// A null clip stops the music.
+    /// </summary>
     public void PlayMusic(AudioClip music, bool loop, bool fade)
     {
-        throw new System.NotImplementedException();
+        MusicSource.Stop();
+        MusicSource.clip = music;
+        MusicSource.loop = loop;
+        if (music != null)
+            MusicSource.Play();
     }
 }

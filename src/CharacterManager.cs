@@ -184,7 +184,8 @@ public class CharacterManager : MonoSingleton<CharacterManager>
 	}
 
 	/// <summary>
-	/// Fills the first slot without Infos. When every slot is full, the click does nothing.
+	/// Fills the first shown slot without Infos. When every shown slot is full, the click does
+	/// nothing.
 	/// </summary>
 	private void HandleOnUnitDoubleClick(OnUnitDoubleClickEvent e)
 	{
@@ -192,7 +193,7 @@ public class CharacterManager : MonoSingleton<CharacterManager>
 		foreach (SlotUI slotUI in Slots)
 		{
 			Slot component = slotUI.Slot.GetComponent<Slot>();
-			if (component.Infos == null)
+			if (component.Infos == null && slotUI.gameObject.activeSelf)
 			{
 				slot = component;
 				break;
@@ -207,10 +208,15 @@ public class CharacterManager : MonoSingleton<CharacterManager>
 
 	private void HandleOnGameConfigurationChange(OnGameConfigurationChangeEvent e)
 	{
-		// Drops units from the end until the team fits MaxMercenaries.
+		// Drops units from the end until the team fits MaxMercenaries, emptying their slots and
+		// giving back their counts.
 		while (Singleton<GameConfiguration>.Instance.MaxMercenaries < this.Units.Count)
 		{
+			CharacterInfo last = this.Units[this.Units.Count - 1];
+			this.Slots[this.Units.Count - 1].SetUnit(null, null);
 			this.Units.RemoveAt(this.Units.Count - 1);
+			this._classesView.set(last.stats.classFlags, true);
+			this.UnitTypeCount[(EUnit)last.id]--;
 		}
 		foreach (EUnit key in Enum.GetValues(typeof(EUnit)))
 		{

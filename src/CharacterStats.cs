@@ -32,4 +32,5 @@ public class CharacterStats
     public int power;
     public int life;
     public int speed;
+    public int resistance;
 }

@@ -3,5 +3,6 @@
 /// </summary>
 public enum ELanguage
 {
-    EN
+    EN,
+    FR
 }

@@ -25,9 +25,38 @@ public abstract class GridObject : MonoBehaviour, ISummonned
         get; protected set;
     }
 
+    /// <summary>
+    /// Registers with its master once placed.
+    /// </summary>
     public void Init(ISummonner s, TilePosition pos, List<Effect> effects = null)
     {
-        throw new System.NotImplementedException();
+        // A clone of an inactive prefab.
+        gameObject.SetActive(true);
+        Master = s;
+        Position = pos;
+        if (effects != null)
+            Effects = effects;
+        _anim = GetComponentInChildren<Animator>();
+        if (_anim == null)
+            _anim = gameObject.AddComponent<Animator>();
+        SetType();
+        Master.OnBirth(this);
+    }
+
+    void OnEnable()
+    {
+        Events.Instance.AddListener<OnUnitHasMovedEvent>(HandleOnUnitHasMoved);
+    }
+
+    void OnDisable()
+    {
+        Events.Instance.RemoveListener<OnUnitHasMovedEvent>(HandleOnUnitHasMoved);
+    }
+
+    void HandleOnUnitHasMoved(OnUnitHasMovedEvent e)
+    {
+        if (Position != null && e.Unit.Position.Equals(Position))
+            WalkedOn(e.Unit);
     }
 
     protected abstract void SetType();

@@ -5,13 +5,53 @@ using UnityEngine;
 /// </summary>
 public class LineSightManager : Singleton<LineSightManager>
 {
+    /// <summary>
+    /// Units that the unit standing at position can't validly target lose their targetable mark.
+    /// </summary>
     public void FadeOutOfSight(TilePosition position, ETarget targetType)
     {
-        throw new System.NotImplementedException();
+        foreach (UnitBe unit in Singleton<Game>.Instance.Units)
+        {
+            if (unit.Alive() && !IsValidTarget(position, unit.Position, targetType))
+            {
+                unit.universalAnimator.SetBool("TargetableAlly", false);
+                unit.universalAnimator.SetBool("TargetableEnemy", false);
+            }
+        }
     }
 
+    /// <summary>
+    /// The target is in sight of the origin and what stands there is of the target kind, seen from
+    /// the unit at the origin.
+    /// </summary>
     public bool IsValidTarget(TilePosition origin, TilePosition target, ETarget targetType)
     {
-        throw new System.NotImplementedException();
+        if (!Singleton<Game>.Instance.GetTile(origin).IsInSight(target))
+            return false;
+
+        UnitBe source = Singleton<Game>.Instance.GetUnit(origin);
+        UnitBe unit = Singleton<Game>.Instance.GetUnit(target);
+        bool ally = unit != null && source != null && unit.TeamID == source.TeamID;
+        bool enemy = unit != null && !ally;
+
+        switch (targetType)
+        {
+            case ETarget.Ally:
+            case ETarget.Team:
+                return ally;
+            case ETarget.Enemy:
+            case ETarget.EnemyTeam:
+                return enemy;
+            case ETarget.Any:
+            case ETarget.AllCharacters:
+                return unit != null;
+            case ETarget.EmptyTile:
+                return unit == null;
+            case ETarget.EnemyOrEmptyTile:
+                return unit == null || enemy;
+            case ETarget.Self:
+                return origin.Equals(target);
+        }
+        return false;
     }
 }

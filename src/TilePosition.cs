@@ -62,13 +62,23 @@ public class TilePosition
         return Math.Abs(a.x - b.x) + Math.Abs(a.y - b.y);
     }
 
+    /// <summary>
+    /// The main axis towards the target: +x is Up, +y is Right (as the board is drawn).
+    /// </summary>
     public UnitBe.EDirection GetDirection(TilePosition target)
     {
-        throw new NotImplementedException();
+        int dx = target.x - x;
+        int dy = target.y - y;
+        if (Math.Abs(dx) >= Math.Abs(dy))
+            return dx > 0 ? UnitBe.EDirection.Up : UnitBe.EDirection.Down;
+        return dy > 0 ? UnitBe.EDirection.Right : UnitBe.EDirection.Left;
     }
 
+    /// <summary>
+    /// Tiles lower on screen (small x, large y) draw in front.
+    /// </summary>
     public static int GetSortingLayer(TilePosition position)
     {
-        throw new NotImplementedException();
+        return position.y - position.x;
     }
 }

@@ -1,22 +1,33 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// One ability of the character panel.
+/// One ability of the character panel: the spell's name, description and icon.
 /// </summary>
 public class UIAbility : MonoBehaviour
 {
+    [SerializeField]
+    private Text _name;
+    [SerializeField]
+    private Text _description;
+    [SerializeField]
+    private Image _icon;
+
     public void LoadAbility(int spellID)
     {
-        throw new System.NotImplementedException();
+        Spell spell = Singleton<SpellDatabase>.Instance.Spells[spellID];
+        _name.text = spell.Name;
+        _description.text = spell.Description;
+        _icon.sprite = Singleton<SpriteDatabase>.Instance.Sprites[spell.IconID];
     }
 
     public void Show()
     {
-        throw new System.NotImplementedException();
+        gameObject.SetActive(true);
     }
 
     public void Hide()
     {
-        throw new System.NotImplementedException();
+        gameObject.SetActive(false);
     }
 }

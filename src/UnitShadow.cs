@@ -11,6 +11,16 @@ public class UnitShadow
 
     public void Move(TilePosition position)
     {
-        throw new System.NotImplementedException();
+        Position = position;
+        IsDisplayed = true;
+        Vector3 tile = position.transform.position;
+        ShadowObject.transform.position = new Vector3(tile.x, tile.y, ShadowObject.transform.position.z);
+        ShadowObject.SetActive(true);
+    }
+
+    public void Hide()
+    {
+        IsDisplayed = false;
+        ShadowObject.SetActive(false);
     }
 }

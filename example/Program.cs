@@ -1,0 +1,58 @@
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// Starts a hot-seat match with the two teams given on the command line (TeamSettings JSON, or
+/// files holding it), or blue.json and red.json, then reads one command a line:
+/// click X Y, rclick, endturn, action 1|2|chest, item N, pick N, wait S, show, quit.
+/// </summary>
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        string blue = Team(args.Length > 0 ? args[0] : "blue.json");
+        string red = Team(args.Length > 1 ? args[1] : "red.json");
+        ArenaScene.StartMatch(blue, red);
+
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+                continue;
+            try
+            {
+                switch (words[0])
+                {
+                    case "click": ArenaScene.Click(int.Parse(words[1]), int.Parse(words[2])); break;
+                    case "rclick": ArenaScene.RightClick(); break;
+                    case "endturn": ArenaScene.EndTurn(); break;
+                    case "action": ArenaScene.Action(words[1] == "chest" ? AbilitySlot.Chest : words[1] == "2" ? AbilitySlot.Unit2 : AbilitySlot.Unit1); break;
+                    case "item": ArenaScene.Item(int.Parse(words[1])); break;
+                    case "pick": ArenaScene.Pick(int.Parse(words[1])); break;
+                    case "wait": ArenaScene.Wait(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
+                    case "show": Console.Write(ArenaScene.Show()); break;
+                    case "quit": return;
+                    default: Console.WriteLine("Unknown command: " + line); break;
+                }
+            }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+            {
+                Console.WriteLine("Bad command: " + line);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The JSON itself, or the text of the file it names (beside the program when relative).
+    /// </summary>
+    static string Team(string arg)
+    {
+        if (arg.TrimStart().StartsWith("{"))
+            return arg;
+        string path = File.Exists(arg) ? arg : Path.Combine(AppContext.BaseDirectory, arg);
+        return File.ReadAllText(path);
+    }
+}
