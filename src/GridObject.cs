@@ -55,7 +55,7 @@ public abstract class GridObject : MonoBehaviour, ISummonned
 
     void HandleOnUnitHasMoved(OnUnitHasMovedEvent e)
     {
-        if (Position != null && e.Unit.Position.Equals(Position))
+        if (e.Unit.Position.Equals(Position))
             WalkedOn(e.Unit);
     }
 

@@ -49,8 +49,13 @@ public class MapCreator : MonoSingleton<MapCreator>
         Team.CreateMatchTeams(MechanismUnits);
     }
 
+    /// <summary>
+    /// Null off the map.
+    /// </summary>
     public TileBe GetTileBe(int x, int y)
     {
+        if (x < 0 || y < 0 || x >= TileMap.GetLength(0) || y >= TileMap.GetLength(1))
+            return null;
         return TileMap[x, y];
     }
 

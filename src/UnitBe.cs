@@ -198,13 +198,25 @@ public class UnitBe : MonoBehaviour
         Shadow.ShadowObject.transform.SetParent(transform);
         Shadow.ShadowObject.SetActive(false);
 
+        Listen();
+    }
+
+    /// <summary>
+    /// Registered once State exists (after UnitState's own listeners), and paired with OnDisable
+    /// rather than OnDestroy, which knightBe and SentryBe declare for themselves.
+    /// </summary>
+    void OnEnable()
+    {
+        if (State != null)
+            Listen();
+    }
+
+    void Listen()
+    {
         Events.Instance.AddListener<AllUnitTurnFinishedEvent>(AllUnitTurnFinished);
         Events.Instance.AddListener<OnTeamHasFinishedTurnEvent>(HandleOnTeamHasFinishedTurn);
     }
 
-    /// <summary>
-    /// Removed here rather than in OnDestroy, which knightBe and SentryBe declare for themselves.
-    /// </summary>
     void OnDisable()
     {
         Events.Instance.RemoveListener<AllUnitTurnFinishedEvent>(AllUnitTurnFinished);

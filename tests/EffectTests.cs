@@ -47,11 +47,39 @@ public class EffectTests
     }
 
     [Fact]
+    public void Aura_GivesItsEffectsToUnitsOnItsSidesAndBack()
+    {
+        // The knight faces Up (+x): (1,0) is in front of it, (0,1) on its side.
+        UnitBe knight = At(0, 0), archer = At(0, 1);
+        GameObject fx = new GameObject("AuraFX");
+        fx.AddComponent<Animator>();
+        fx.SetActive(false);
+        knight.gameObject.SetActive(false);
+        UnitAura aura = knight.gameObject.AddComponent<UnitAura>();
+        aura.FXPrefab = fx;
+        aura.Effects.Add(new Effect { ID = 4, Type = EEffectType.ResistanceMod, Value = 1, MidTurns = -1 });
+        knight.gameObject.SetActive(true);
+
+        aura.Display();
+        Assert.Equal(1, archer.CurrentResistance);
+        Place(archer, 1, 0);
+        Assert.Equal(0, archer.CurrentResistance);
+
+        // Still counting team turns after being switched off and on.
+        knight.State.AddEffect(new Effect { Type = EEffectType.RangeMod, Value = 1, MidTurns = 1 });
+        EndTurn();
+        Assert.Equal(0, knight.RangeModifier);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
     public void Knight_ProtectionHoldsWithinDistanceTwo()
     {
         UnitBe knight = At(0, 0), archer = At(0, 1);
+        Assert.False(Cast(knight, AbilitySlot.Unit1, 0, 1));
         Assert.True(Cast(knight, AbilitySlot.Unit2, 0, 1));
         ArenaScene.Wait(1f);
+        Assert.Equal(8, archer.CurrentHP);
         Assert.True(archer.State.HasEffect(10, knight));
         Assert.Equal(1, archer.CurrentResistance);
 

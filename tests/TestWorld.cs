@@ -21,5 +21,8 @@ public static class TestWorld
             }
         }
         typeof(Events).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        ChestPanel.Opened = false;
+        PlayFab.PlayFabStandIn.Reset();
+        ExitGames.Client.Photon.Room.Leave();
     }
 }

@@ -62,15 +62,17 @@ public class UnitTests
     }
 
     [Fact]
-    public void Cast_ActionPanelThenTarget_HitLandsAfterTheAnimation()
+    public void Cast_FromAnAimedTile_UnitMovesThenHitLandsAfterTheAnimation()
     {
         UnitBe knight = At(0, 0), champion = At(9, 0);
-        Place(knight, 8, 0);
+        Place(knight, 7, 0);
 
+        ArenaScene.Click(7, 0);
         ArenaScene.Click(8, 0);
         ArenaScene.Action(AbilitySlot.Unit1);
         ArenaScene.Click(9, 0);
-        Assert.True(knight.HasActed);
+        Assert.Same(knight, At(8, 0));
+        Assert.True(knight.HasActed && knight.HasMoved);
         Assert.Equal(10, champion.CurrentHP);
         ArenaScene.Wait(1f);
 
