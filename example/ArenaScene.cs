@@ -106,14 +106,16 @@ public static class ArenaScene
     }
 
     /// <summary>
-    /// The round, the team in turn, the game state, a board of the tiles (x across, y down) with
-    /// the units on them, then each unit with its team, class, tile and HP.
+    /// The round, the team in turn, the game state, the camera, a board of the tiles (x across, y
+    /// down) with the units on them, then each unit with its team, class, tile, HP and power.
     /// </summary>
     public static string Show()
     {
         TurnbaseGameLogic logic = Singleton<TurnbaseGameLogic>.Instance;
         StringBuilder sb = new StringBuilder();
         sb.AppendLine("Round " + logic.teamTurnNumber + " | Turn " + logic.TeamTurn + " | " + logic.GameState);
+        Camera camera = Camera.main;
+        sb.AppendLine("Camera (" + camera.transform.position.x.ToString("0.00") + "," + camera.transform.position.y.ToString("0.00") + ") size " + camera.orthographicSize.ToString("0.00"));
         Dictionary<TilePosition, char> marks = new Dictionary<TilePosition, char>();
         foreach (LavaTileMechanism o in Object.FindObjectsOfType<LavaTileMechanism>()) marks[o.Position] = '~';
         foreach (RuneOfPowerMechanism o in Object.FindObjectsOfType<RuneOfPowerMechanism>()) marks[o.Position] = 'P';
@@ -148,7 +150,7 @@ public static class ArenaScene
             if (unit.CurrentHP <= 0)
                 continue;
             sb.AppendLine("  " + unit.TeamID + " " + (unit is BridgeOpener ? "BridgeOpener" : unit.UnitType.ToString()) + " #" + unit.UID
-                + " (" + unit.Position.x + "," + unit.Position.y + ") HP " + unit.CurrentHP + "/" + unit.MaxHP
+                + " (" + unit.Position.x + "," + unit.Position.y + ") HP " + unit.CurrentHP + "/" + unit.MaxHP + " power " + unit.CurrentDamage
                 + (unit.HasMoved ? " moved" : "") + (unit.HasActed ? " acted" : ""));
         }
         return sb.ToString();
@@ -225,11 +227,9 @@ public static class ArenaScene
         CameraMovement movement = cameraObject.AddComponent<CameraMovement>();
         movement.Depth = 1f;
         cameraObject.AddComponent<ShakeEffect>();
+        // The controller sits on the main camera: its moves and limits read its own position.
+        cameraObject.AddComponent<CameraController>().Cameras.Add(movement);
         cameraObject.SetActive(true);
-
-        GameObject controller = Inactive("CameraController");
-        controller.AddComponent<CameraController>().Cameras.Add(movement);
-        controller.SetActive(true);
 
         new GameObject("EventSystem").AddComponent<EventSystem>();
 

@@ -284,6 +284,9 @@ public class CameraController : MonoSingleton<CameraController>
 			yield return null;
 		}
 
+		// A move done in its first step (no time, or already there) would clear the handle before
+		// CallMove stores it, leaving drag blocked; waiting a frame clears it after.
+		yield return null;
 		_moveToPosition = null;
 	}
 
