@@ -29,12 +29,13 @@ public class ActionPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// A button's click: slot is an AbilitySlot (Unit1, Unit2 or Chest).
+    /// A button's click: slot is an AbilitySlot (Unit1, Unit2 or Chest); the chest button only
+    /// works next to an open chest.
     /// </summary>
     public void Select(int slot)
     {
         UnitBe unit = Singleton<TurnbaseGameLogic>.Instance.ActionManager.UnitSelected;
-        if (unit != null)
+        if (unit != null && ((AbilitySlot)slot != AbilitySlot.Chest || unit.NearChest != null))
             Events.Instance.Raise(new OnActionSelectedEvent() { Slot = (AbilitySlot)slot, SelectedUnit = unit });
     }
 }

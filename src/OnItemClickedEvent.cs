@@ -1,9 +1,7 @@
 /// <summary>
 /// A click on the team item in the given slot of the item bar.
 /// </summary>
-public class OnItemClickedEvent : EventSynchronizer, ISynchronizableEvent {
-
-    public int ItemSlot;
+public class OnItemClickedEvent : ItemSlotEvent, ISynchronizableEvent {
 
     public OnItemClickedEvent() {
         _code = EEventCode.OnItemClick;
@@ -12,16 +10,5 @@ public class OnItemClickedEvent : EventSynchronizer, ISynchronizableEvent {
     public OnItemClickedEvent(ExitGames.Client.Photon.Hashtable hash) {
         _code = EEventCode.OnItemClick;
         this.HashatableToParameters(hash);
-    }
-
-    public override void HashatableToParameters(ExitGames.Client.Photon.Hashtable hash) {
-        base.HashatableToParameters(hash);
-        ItemSlot = (int) hash["ItemSlot"];
-    }
-
-    public override ExitGames.Client.Photon.Hashtable ParametersToHashtable() {
-        ExitGames.Client.Photon.Hashtable hash = new ExitGames.Client.Photon.Hashtable();
-        hash["ItemSlot"] = ItemSlot;
-        return hash;
     }
 }
