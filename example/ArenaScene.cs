@@ -182,9 +182,13 @@ public static class ArenaScene
         EngineHost.Step();
     }
 
+    /// <summary>
+    /// A player's click: only on a shown, interactable button whose canvas group lets it through.
+    /// </summary>
     static void ClickButton(Button button)
     {
-        if (button != null && button.isActiveAndEnabled && button.interactable)
+        CanvasGroup group = button != null ? button.GetComponentInParent<CanvasGroup>() : null;
+        if (button != null && button.isActiveAndEnabled && button.interactable && (group == null || group.interactable))
             button.onClick.Invoke();
     }
 
