@@ -207,7 +207,7 @@ public class CampTests
         Assert.Equal(shown.Skip(2).Select(p => p.Infos.name).OrderByDescending(n => n), shown.Skip(2).Select(p => p.Infos.name));
 
         // Equipment filter: equipment first, consumables greyed.
-        S.ItemList.TriggerSort((int)Gameplay.Item.EItemType.Equipment);
+        S.ItemList.SendMessage("TriggerSort", (int)Gameplay.Item.EItemType.Equipment);
         ItemIcon[] items = S.ItemList.GetComponentsInChildren<ItemIcon>().Where(i => i.Item != null).ToArray();
         int equipments = items.Count(i => i.Item.Type == Gameplay.Item.EItemType.Equipment);
         Assert.True(equipments > 0);
