@@ -107,7 +107,8 @@ public static class ArenaScene
 
     /// <summary>
     /// The round, the team in turn, the game state, the camera, a board of the tiles (x across, y
-    /// down) with the units on them, then each unit with its team, class, tile, HP and power.
+    /// down) with the units on them, each unit with its team, class, tile, HP and power, each team's
+    /// items and souls, and the chest panel's choices while it is open.
     /// </summary>
     public static string Show()
     {
@@ -153,7 +154,25 @@ public static class ArenaScene
                 + " (" + unit.Position.x + "," + unit.Position.y + ") HP " + unit.CurrentHP + "/" + unit.MaxHP + " power " + unit.CurrentDamage
                 + (unit.HasMoved ? " moved" : "") + (unit.HasActed ? " acted" : ""));
         }
+        foreach (Team team in Team.s_Teams)
+        {
+            if (team.TeamID != ETeam.Neutral)
+                sb.AppendLine("  " + team.TeamID + " items: " + Names(team.Items) + " | souls " + Singleton<EndGameManager>.Instance.Souls[(int)team.TeamID]);
+        }
+        if (ChestPanel.Opened)
+            sb.AppendLine("  Chest panel: " + Names(ChestPanel.Items[logic.TeamTurn]));
         return sb.ToString();
+    }
+
+    /// <summary>
+    /// Item ids with their charges, e.g. "0(2) 5(1)".
+    /// </summary>
+    static string Names(List<Gameplay.Item> items)
+    {
+        StringBuilder sb = new StringBuilder();
+        foreach (Gameplay.Item item in items)
+            sb.Append(item.ID + "(" + item.Charges + ") ");
+        return sb.ToString().TrimEnd();
     }
 
     static string Letter(UnitBe unit)
