@@ -36,11 +36,8 @@ public class JSONObject
         if (t == Type.OBJECT) keys = new List<string>();
     }
 
-    /// <summary>
-    /// Parses <paramref name="str"/>. Invalid text gives a NULL object. With maxDepth &gt;= 0,
-    /// values nested deeper than maxDepth are kept as STRING holding their JSON text when
-    /// storeExcessLevels, and as NULL otherwise. Unless strict, comments and trailing commas are allowed.
-    /// </summary>
+    /// <summary>Parses str (invalid text gives NULL). Values deeper than maxDepth (&gt;= 0) are kept as
+    /// STRING JSON text when storeExcessLevels, else NULL. Unless strict, comments and trailing commas are allowed.</summary>
     public JSONObject(string str, int maxDepth = -2, bool storeExcessLevels = false, bool strict = false)
     {
         if (string.IsNullOrWhiteSpace(str)) return;
@@ -98,8 +95,6 @@ public class JSONObject
         }
     }
 
-    public bool IsNull => type == Type.NULL;
-
     /// <summary>Number of values in an array or object; 0 otherwise.</summary>
     public int Count => list?.Count ?? 0;
 
@@ -114,22 +109,12 @@ public class JSONObject
         }
     }
 
-    /// <summary>The value at that position of an array or object, or null when out of range.</summary>
-    public JSONObject this[int index] => list != null && index >= 0 && index < list.Count ? list[index] : null;
-
-    public bool HasField(string name) => keys != null && keys.Contains(name);
-
     // Builders for leaf values.
     private static JSONObject Text(string s) => s == null ? new JSONObject() : new JSONObject(Type.STRING) { str = s };
     private static JSONObject Whole(long v) => new JSONObject(Type.NUMBER) { i = v, n = v, useInt = true };
-    private static JSONObject Real(float v) => new JSONObject(Type.NUMBER) { n = v, i = (long)v };
-    private static JSONObject Flag(bool v) => new JSONObject(Type.BOOL) { b = v };
 
     public void AddField(string name, string val) => AddField(name, Text(val));
     public void AddField(string name, int val) => AddField(name, Whole(val));
-    public void AddField(string name, long val) => AddField(name, Whole(val));
-    public void AddField(string name, float val) => AddField(name, Real(val));
-    public void AddField(string name, bool val) => AddField(name, Flag(val));
 
     /// <summary>Appends a field; a NULL object becomes an empty OBJECT first.</summary>
     public void AddField(string name, JSONObject obj)
@@ -141,10 +126,6 @@ public class JSONObject
     }
 
     public void Add(int val) => Add(Whole(val));
-    public void Add(long val) => Add(Whole(val));
-    public void Add(float val) => Add(Real(val));
-    public void Add(bool val) => Add(Flag(val));
-    public void Add(string val) => Add(Text(val));
 
     /// <summary>Appends a value; a NULL object becomes an empty ARRAY first.</summary>
     public void Add(JSONObject obj)

@@ -4,12 +4,10 @@
 
 namespace PROTOTYPE
 {
-    /// <summary>Placeholder so that `using PROTOTYPE;` compiles; nothing uses it.</summary>
     internal static class NamespacePlaceholder { }
 }
 
 namespace MHLab.PATCH.Utilities
 {
-    /// <summary>Placeholder so that `using MHLab.PATCH.Utilities;` compiles; nothing uses it.</summary>
     internal static class NamespacePlaceholder { }
 }

@@ -25,20 +25,18 @@ namespace ExitGames.Client.Photon
         /// <summary>The room joined last, or null when not in a room.</summary>
         public static Room Current { get; private set; }
 
-        public string Name { get; }
-
         /// <summary>Every event this side raised in the room, in order.</summary>
         public List<SentEvent> Sent { get; } = new List<SentEvent>();
 
         /// <summary>Incoming events from the other player (see Deliver).</summary>
         public event Action<byte, Hashtable> EventReceived;
 
-        private Room(string name) { Name = name; }
+        private Room() { }
 
         /// <summary>Leaves any current room and joins a fresh one with that name.</summary>
         public static Room Join(string name)
         {
-            Current = new Room(name ?? string.Empty);
+            Current = new Room();
             return Current;
         }
 

@@ -74,13 +74,11 @@ namespace PlayFab
 
         internal sealed class Account
         {
-            public string PlayFabId;
             public SortedDictionary<string, int> Statistics = new SortedDictionary<string, int>(StringComparer.Ordinal);
         }
 
         internal static readonly Dictionary<string, Account> AccountsByCustomId = new Dictionary<string, Account>();
         internal static Account LoggedIn;
-        internal static int NextId = 1;
 
         /// <summary>Forgets accounts, news, cloud script calls and the login.</summary>
         public static void Reset()
@@ -89,7 +87,6 @@ namespace PlayFab
             TitleNews.Clear();
             CloudScriptCalls.Clear();
             LoggedIn = null;
-            NextId = 1;
         }
     }
 
@@ -103,16 +100,14 @@ namespace PlayFab
         public static void LoginWithCustomID(LoginWithCustomIDRequest request, Action<LoginResult> onSuccess, Action<PlayFabError> onError)
         {
             if (request == null || string.IsNullOrEmpty(request.CustomId)) { Fail(onError, "CustomId is required."); return; }
-            bool created = false;
             if (!PlayFabStandIn.AccountsByCustomId.TryGetValue(request.CustomId, out PlayFabStandIn.Account account))
             {
                 if (!request.CreateAccount) { Fail(onError, "User not found."); return; }
-                account = new PlayFabStandIn.Account { PlayFabId = (PlayFabStandIn.NextId++).ToString("X16", CultureInfo.InvariantCulture) };
+                account = new PlayFabStandIn.Account();
                 PlayFabStandIn.AccountsByCustomId[request.CustomId] = account;
-                created = true;
             }
             PlayFabStandIn.LoggedIn = account;
-            onSuccess?.Invoke(new LoginResult { PlayFabId = account.PlayFabId, NewlyCreated = created });
+            onSuccess?.Invoke(new LoginResult());
         }
 
         /// <summary>Sets each statistic of the logged-in account to the value sent.</summary>
@@ -174,11 +169,7 @@ namespace PlayFab.ClientModels
         public bool CreateAccount;
     }
 
-    public class LoginResult
-    {
-        public string PlayFabId;
-        public bool NewlyCreated;
-    }
+    public class LoginResult { }
 
     public class StatisticUpdate
     {

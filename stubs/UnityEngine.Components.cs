@@ -16,10 +16,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
-        public float fieldOfView = 60f;
-        public Color backgroundColor = Color.black;
-        public float depth;
 
         /// <summary>The first enabled camera (on an active object) tagged "MainCamera", else the first enabled camera.</summary>
         public static Camera main
@@ -38,22 +34,17 @@ namespace UnityEngine
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
-        public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
         public Vector3 ScreenToViewportPoint(Vector3 position) { return new Vector3(position.x / Screen.width, position.y / Screen.height, position.z); }
-        public Vector3 ViewportToScreenPoint(Vector3 position) { return new Vector3(position.x * Screen.width, position.y * Screen.height, position.z); }
         public Ray ScreenPointToRay(Vector3 position) { return new Ray(position, Vector3.forward); }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1 }
 
     public class Canvas : Behaviour
     {
         public Camera worldCamera;
         public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
         public float planeDistance = 100f;
-        public int sortingOrder;
-        public string sortingLayerName = "Default";
-        public bool overrideSorting;
     }
 
     public class CanvasGroup : Behaviour
@@ -61,7 +52,6 @@ namespace UnityEngine
         public float alpha = 1f;
         public bool interactable = true;
         public bool blocksRaycasts = true;
-        public bool ignoreParentGroups;
     }
 
     // ---------------------------------------------------------------- rendering
@@ -79,23 +69,15 @@ namespace UnityEngine
         public int sortingOrder { get; set; }
         public int sortingLayerID { get { return m_SortingLayerID; } set { m_SortingLayerID = value; } }
         public string sortingLayerName { get { return SortingLayer.IDToName(m_SortingLayerID); } set { m_SortingLayerID = SortingLayer.NameToID(value); } }
-        public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
     }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
-    public class Light : Behaviour
-    {
-        public Color color = Color.white;
-        public float intensity = 1f;
-        public float range = 10f;
-    }
+    public class Light : Behaviour { }
 
     /// <summary>Sorting layer ids from names: "Default" is 0, other names get 1, 2, ... in first-seen order.</summary>
     public struct SortingLayer
@@ -122,8 +104,6 @@ namespace UnityEngine
         };
         static int s_Next = 8;
 
-        public int value;
-
         public static int NameToLayer(string layerName)
         {
             if (layerName == null) return -1;
@@ -131,9 +111,6 @@ namespace UnityEngine
             if (!s_Layers.TryGetValue(layerName, out l)) s_Layers[layerName] = l = s_Next++;
             return l;
         }
-
-        public static implicit operator int(LayerMask mask) { return mask.value; }
-        public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
     }
 
     // ---------------------------------------------------------------- animation
@@ -141,60 +118,34 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         public float normalizedTime { get; internal set; }
-        public float length { get; internal set; }
-        internal string m_Name;
-        public bool IsName(string name) { return m_Name == name; }
     }
 
     /// <summary>Records parameters, triggers and the played state. Every state is taken to last one
     /// second: normalizedTime = (Time.time - time of Play) * speed + the normalized start time.</summary>
     public class Animator : Behaviour
     {
-        static readonly Dictionary<int, string> s_HashNames = new Dictionary<int, string>();
-
         public float speed = 1f;
         public readonly Dictionary<string, bool> Bools = new Dictionary<string, bool>();
         public readonly Dictionary<string, float> Floats = new Dictionary<string, float>();
         public readonly Dictionary<string, int> Integers = new Dictionary<string, int>();
-        /// <summary>Names given to SetTrigger, in order; ResetTrigger removes a name.</summary>
+        /// <summary>Names given to SetTrigger, in order.</summary>
         public readonly List<string> Triggers = new List<string>();
         /// <summary>Name (or hash as text) of the last state given to Play; null before any.</summary>
         public string CurrentState;
         double m_PlayTime;
         float m_PlayStart;
 
-        public static int StringToHash(string name)
-        {
-            unchecked
-            {
-                int h = (int)2166136261;
-                foreach (char c in name) h = (h ^ c) * 16777619;
-                s_HashNames[h] = name;
-                return h;
-            }
-        }
-
-        static string NameOf(int id) { string n; return s_HashNames.TryGetValue(id, out n) ? n : id.ToString(); }
+        static string NameOf(int id) { return id.ToString(); }
 
         public void SetBool(string name, bool value) { Bools[name] = value; }
         public void SetBool(int id, bool value) { SetBool(NameOf(id), value); }
-        public bool GetBool(string name) { bool v; return Bools.TryGetValue(name, out v) && v; }
-        public bool GetBool(int id) { return GetBool(NameOf(id)); }
         public void SetFloat(string name, float value) { Floats[name] = value; }
         public void SetFloat(int id, float value) { SetFloat(NameOf(id), value); }
-        public float GetFloat(string name) { float v; return Floats.TryGetValue(name, out v) ? v : 0f; }
-        public float GetFloat(int id) { return GetFloat(NameOf(id)); }
         public void SetInteger(string name, int value) { Integers[name] = value; }
         public void SetInteger(int id, int value) { SetInteger(NameOf(id), value); }
-        public int GetInteger(string name) { int v; return Integers.TryGetValue(name, out v) ? v : 0; }
-        public int GetInteger(int id) { return GetInteger(NameOf(id)); }
         public void SetTrigger(string name) { Triggers.Add(name); }
         public void SetTrigger(int id) { SetTrigger(NameOf(id)); }
-        public void ResetTrigger(string name) { Triggers.RemoveAll(t => t == name); }
-        public void ResetTrigger(int id) { ResetTrigger(NameOf(id)); }
 
-        public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
         public void Play(string stateName, int layer, float normalizedTime)
         {
             CurrentState = stateName;
@@ -205,12 +156,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo
-            {
-                normalizedTime = m_PlayStart + (float)(Time.s_Time - m_PlayTime) * speed,
-                length = 1f,
-                m_Name = CurrentState,
-            };
+            return new AnimatorStateInfo { normalizedTime = m_PlayStart + (float)(Time.s_Time - m_PlayTime) * speed };
         }
     }
 
@@ -218,8 +164,6 @@ namespace UnityEngine
     /// by whoever wants to (e.g. a test).</summary>
     public abstract class StateMachineBehaviour : Object
     {
-        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
@@ -231,18 +175,14 @@ namespace UnityEngine
         public float length { get; set; }
     }
 
-    /// <summary>Nothing plays. isPlaying is true from Play/PlayOneShot until the clip's length has
-    /// passed in game time (forever for a looping Play) or until Stop. The last clip played is kept in
-    /// LastPlayedClip.</summary>
+    /// <summary>Nothing plays: isPlaying lasts the clip's length in game time (a looping Play: until Stop).
+    /// The last clip played is kept in LastPlayedClip.</summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public UnityEngine.Audio.AudioMixerGroup outputAudioMixerGroup;
         public float volume = 1f;
-        public float pitch = 1f;
         public bool loop;
-        public bool mute;
-        public bool playOnAwake = true;
         public AudioClip LastPlayedClip;
         double m_PlayingUntil = double.NegativeInfinity;
 
@@ -279,15 +219,10 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
-    /// <summary>Raycast is a point test at the origin (direction and distance are not used): it returns
-    /// the enabled BoxCollider2D on an active object whose box (center = position + offset * lossyScale,
-    /// size * lossyScale) contains the point, the lowest world z winning.</summary>
+    /// <summary>Raycast is a point test at the origin: the enabled BoxCollider2D (on an active object)
+    /// whose scaled box contains it, the lowest world z winning.</summary>
     public static class Physics2D
     {
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return Raycast(origin, direction, float.PositiveInfinity); }
@@ -305,7 +240,7 @@ namespace UnityEngine
                 if (origin.x < cx - hw || origin.x > cx + hw || origin.y < cy - hh || origin.y > cy + hh) continue;
                 if (best == null || p.z < bestZ) { best = b; bestZ = p.z; }
             }
-            return best == null ? new RaycastHit2D() : new RaycastHit2D { collider = best, point = origin };
+            return best == null ? new RaycastHit2D() : new RaycastHit2D { collider = best };
         }
     }
 
@@ -327,39 +262,14 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
-        public void Pause() { isPlaying = false; }
-        public void Stop() { isPlaying = false; }
     }
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        /// <summary>In pixels, as in Unity.</summary>
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-        {
-            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
-        }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite(); }
     }
 
-    public class Material : Object
-    {
-        public Color color = Color.white;
-        public Texture mainTexture;
-
-        public Material() { }
-        public Material(Material source)
-        {
-            name = source.name;
-            color = source.color;
-            mainTexture = source.mainTexture;
-        }
-    }
+    public class Material : Object { }
 
     public class TextAsset : Object
     {
@@ -367,36 +277,28 @@ namespace UnityEngine
         public TextAsset() : this("") { }
         public TextAsset(string text) { m_Text = text ?? ""; }
         public string text { get { return m_Text; } }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(m_Text); } }
         public override string ToString() { return m_Text; }
     }
 
     // ---------------------------------------------------------------- WWW
 
-    /// <summary>Legacy loader. A file:// URL or a local path is read at once (isDone is true at once);
-    /// other URLs fail with an error (no network). An image file gives a sized texture; any other file
-    /// an 8x8 one.</summary>
+    /// <summary>Legacy loader: a file:// URL or local path is read at once (other URLs fail: no network).
+    /// An image gives a texture of its size, any other file an 8x8 one.</summary>
     public class WWW : CustomYieldInstruction
     {
-        public string url { get; private set; }
         public bool isDone { get { return true; } }
         public string error { get; private set; }
-        public string text { get; private set; } = "";
-        public byte[] bytes { get; private set; } = new byte[0];
         public Texture2D texture { get; private set; }
         public override bool keepWaiting { get { return !isDone; } }
 
         public WWW(string url)
         {
-            this.url = url;
             string path = url;
             try
             {
                 if (url.StartsWith("file:", StringComparison.OrdinalIgnoreCase)) path = new Uri(url).LocalPath;
                 else if (url.Contains("://")) { error = "Cannot connect to destination host"; return; }
                 if (!File.Exists(path)) { error = "Couldn't open file " + path; return; }
-                bytes = File.ReadAllBytes(path);
-                text = System.Text.Encoding.UTF8.GetString(bytes);
                 string ext = Path.GetExtension(path).ToLowerInvariant();
                 texture = ext == ".png" || ext == ".jpg" || ext == ".jpeg" ? Resources.ReadTexture(path) : new Texture2D(8, 8);
             }
@@ -425,7 +327,7 @@ namespace UnityEngine.Audio
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+    public enum AnalyticsResult { Ok }
 
     /// <summary>CustomEvent records each call (name and a copy of the data) in SentEvents.</summary>
     public static class Analytics

@@ -21,32 +21,16 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
         public Vector2 scrollDelta { get; set; }
         public int clickCount { get; set; }
-        public float clickTime { get; set; }
-        public int pointerId { get; set; }
-        public bool dragging { get; set; }
-        public InputButton button { get; set; }
-        public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
     }
 
     public struct RaycastResult
     {
         public GameObject gameObject { get; set; }
-        public float distance;
-        public Vector2 screenPosition;
-        public Vector3 worldPosition;
-        public bool isValid { get { return gameObject != null; } }
     }
 
     public class EventSystem : MonoBehaviour
@@ -62,21 +46,14 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
-
         /// <summary>Finds nothing (no UI geometry is simulated): the list is only cleared.</summary>
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
-
-        public bool IsPointerOverGameObject() { return false; }
     }
 }
 
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     /// <summary>Listeners are called in the order added; Invoke works on a copy of the list.
     /// Instantiate gives a cloned component a new, empty event.</summary>
@@ -90,18 +67,7 @@ namespace UnityEngine.Events
         readonly List<UnityAction> m_Listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { m_Listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { m_Listeners.Remove(call); }
         public override void RemoveAllListeners() { m_Listeners.Clear(); }
         public void Invoke() { foreach (UnityAction a in m_Listeners.ToArray()) a(); }
-    }
-
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        readonly List<UnityAction<T0>> m_Listeners = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call) { m_Listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { m_Listeners.Remove(call); }
-        public override void RemoveAllListeners() { m_Listeners.Clear(); }
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in m_Listeners.ToArray()) a(arg0); }
     }
 }

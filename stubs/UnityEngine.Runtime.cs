@@ -12,14 +12,12 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    /// <summary>The host's hooks. Frame order inside Step: time advances; OnMouseEnter/Exit/Down/Up;
-    /// pending Starts; Update; coroutines (yield null, WaitForSeconds, WaitUntil...); Invokes;
-    /// LateUpdate; WaitForEndOfFrame coroutines; due Destroys; the input's down/up flags are cleared.</summary>
+    /// <summary>The host's hooks. Step: time; mouse messages; Starts; Update; coroutines; Invokes;
+    /// LateUpdate; WaitForEndOfFrame coroutines; due Destroys; input down/up flags cleared.</summary>
     public static class EngineHost
     {
-        /// <summary>Destroys every object (running OnDisable/OnDestroy), and resets time, input,
-        /// PlayerPrefs, Application flags, the Random seed (0) and the recorded exceptions.
-        /// Registered scenes and ResourcesPath are kept.</summary>
+        /// <summary>Destroys every object and resets time, input, PlayerPrefs, Application flags, Random (seed 0)
+        /// and Exceptions; registered scenes and ResourcesPath are kept.</summary>
         public static void Reset() { Engine.Reset(); }
         public static void RegisterScene(string name, Action builder) { Engine.s_Scenes[name] = builder; }
         public static void Step(float deltaTime = 1f / 60f) { Engine.Step(deltaTime); }
@@ -37,23 +35,11 @@ namespace UnityEngine
         public static void SetMousePosition(Vector3 position) { Input.s_MousePosition = position; }
         public static void PressMouse(int button) { Input.s_MouseHeld[button] = true; Input.s_MouseDown[button] = true; }
         public static void ReleaseMouse(int button) { Input.s_MouseHeld[button] = false; Input.s_MouseUp[button] = true; }
-        public static void PressKey(KeyCode key) { Input.s_KeysHeld.Add(key); Input.s_KeysDown.Add(key); }
-        public static void ReleaseKey(KeyCode key) { Input.s_KeysHeld.Remove(key); Input.s_KeysUp.Add(key); }
+        public static void PressKey(KeyCode key) { Input.s_KeysDown.Add(key); }
         public static void Scroll(Vector2 delta) { Input.s_Scroll = delta; }
         public static void SetTouches(params Touch[] touches) { Input.s_Touches = touches ?? new Touch[0]; }
 
         public static bool QuitRequested { get { return Application.s_QuitRequested; } }
-
-        /// <summary>The root objects, in sibling order (DontDestroyOnLoad ones included).</summary>
-        public static IEnumerable<GameObject> RootObjects
-        {
-            get
-            {
-                List<GameObject> list = new List<GameObject>();
-                foreach (Transform t in Engine.s_Roots) list.Add(t.m_GameObject);
-                return list;
-            }
-        }
 
         /// <summary>Exceptions thrown by scripts inside engine callbacks (messages, coroutines, Invoke,
         /// SendMessage). As in Unity they are logged and the frame goes on; they are also kept here.</summary>
@@ -65,7 +51,6 @@ namespace UnityEngine
         public MonoBehaviour Owner;
         public string Method;
         public double Due;
-        public float Repeat;
         public int ReadyFrame;
         public bool Cancelled;
     }
@@ -232,8 +217,7 @@ namespace UnityEngine
                 return null;
             }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && go.GetComponent(req) == null) AddComponent(go, req);
+                if (go.GetComponent(rc.m_Type) == null) AddComponent(go, rc.m_Type);
             Component c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = go;
             go.m_Components.Add(c);
@@ -427,7 +411,7 @@ namespace UnityEngine
 
         // ------------------------------------------------------------ instantiate
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldSpace, bool placed, Vector3 position, Quaternion rotation)
+        internal static Object Instantiate(Object original, bool placed, Vector3 position, Quaternion rotation)
         {
             if (!Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcRoot = original as GameObject ?? (original as Component)?.m_GameObject;
@@ -476,22 +460,8 @@ namespace UnityEngine
             GameObject root = clones[0];
             root.name = srcRoot.name + "(Clone)";
             Transform rt = root.m_Transform;
-            if (parent != null)
-            {
-                RemoveRef(s_Roots, rt);
-                rt.m_Parent = parent;
-                parent.m_Children.Add(rt);
-            }
-            if (placed)
-            {
-                rt.position = position;
-                rt.rotation = rotation;
-            }
-            else if (parent == null || worldSpace)
-            {
-                rt.position = srcRoot.m_Transform.position;
-                rt.rotation = srcRoot.m_Transform.rotation;
-            }
+            rt.position = placed ? position : srcRoot.m_Transform.position;
+            rt.rotation = placed ? rotation : srcRoot.m_Transform.rotation;
             foreach (GameObject g in clones) g.m_Suspended = false;
             foreach (KeyValuePair<Component, Component> p in pairs)
                 if (p.Value is MonoBehaviour mb) s_Behaviours.Add(mb);
@@ -558,12 +528,11 @@ namespace UnityEngine
 
         // ------------------------------------------------------------ messages by name
 
-        /// <summary>mode 0: the object; 1: the object and its children; 2: the object and its parents.</summary>
-        internal static void SendMessage(GameObject go, string name, object arg, bool hasArg, SendMessageOptions options, int mode)
+        /// <summary>To the object alone, or with broadcast to it and its children.</summary>
+        internal static void SendMessage(GameObject go, string name, object arg, bool hasArg, SendMessageOptions options, bool broadcast)
         {
             List<GameObject> targets = new List<GameObject>();
-            if (mode == 1) CollectActive(go, targets);
-            else if (mode == 2) { for (Transform t = go.m_Transform; t != null; t = t.m_Parent) if (t.m_GameObject.activeInHierarchy) targets.Add(t.m_GameObject); }
+            if (broadcast) CollectActive(go, targets);
             else if (go.activeInHierarchy) targets.Add(go);
             bool received = false;
             foreach (GameObject g in targets)
@@ -605,7 +574,7 @@ namespace UnityEngine
 
         // ------------------------------------------------------------ coroutines
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) { Debug.LogError("StartCoroutine: routine is null"); return null; }
             if (!Alive(owner) || owner.m_GameObject == null || !owner.m_GameObject.activeInHierarchy)
@@ -613,25 +582,25 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + (owner.m_GameObject != null ? owner.m_GameObject.name : "") + "' is inactive!");
                 return null;
             }
-            Coroutine c = new Coroutine { m_Owner = owner, m_Routine = routine, m_MethodName = methodName };
+            Coroutine c = new Coroutine { m_Owner = owner };
             c.m_Stack.Push(routine);
             s_Coroutines.Add(c);
             Advance(c);
             return c;
         }
 
-        internal static Coroutine StartCoroutineByName(MonoBehaviour owner, string methodName, object value, bool hasArg)
+        internal static Coroutine StartCoroutineByName(MonoBehaviour owner, string methodName, object value)
         {
             foreach (MethodInfo m in MethodsNamed(owner.GetType(), methodName))
             {
                 if (!typeof(IEnumerator).IsAssignableFrom(m.ReturnType)) continue;
                 ParameterInfo[] ps = m.GetParameters();
                 if (ps.Length > 1) continue;
-                object[] args = ps.Length == 0 ? null : new[] { hasArg ? value : (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) };
+                object[] args = ps.Length == 0 ? null : new[] { value };
                 IEnumerator routine;
                 try { routine = (IEnumerator)m.Invoke(owner, args); }
                 catch (Exception e) { LogException(e); return null; }
-                return StartCoroutine(owner, routine, methodName);
+                return StartCoroutine(owner, routine);
             }
             Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
             return null;
@@ -705,18 +674,6 @@ namespace UnityEngine
             if (routine != null && routine.m_Owner == owner && !routine.m_Done) Stop(routine);
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in s_Coroutines.ToArray())
-                if (c.m_Owner == owner && c.m_Routine == routine) Stop(c);
-        }
-
-        internal static void StopCoroutine(MonoBehaviour owner, string methodName)
-        {
-            foreach (Coroutine c in s_Coroutines.ToArray())
-                if (c.m_Owner == owner && c.m_MethodName == methodName) Stop(c);
-        }
-
         internal static void StopAllCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine c in s_Coroutines.ToArray())
@@ -725,22 +682,15 @@ namespace UnityEngine
 
         // ------------------------------------------------------------ invoke
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
-            s_Invokes.Add(new InvokeEntry { Owner = owner, Method = method, Due = Time.s_Time + Math.Max(0f, time), Repeat = repeat, ReadyFrame = Time.s_FrameCount + 1 });
+            s_Invokes.Add(new InvokeEntry { Owner = owner, Method = method, Due = Time.s_Time + Math.Max(0f, time), ReadyFrame = Time.s_FrameCount + 1 });
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
             foreach (InvokeEntry e in s_Invokes.ToArray())
                 if (ReferenceEquals(e.Owner, owner) && (method == null || e.Method == method)) { e.Cancelled = true; s_Invokes.Remove(e); }
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            foreach (InvokeEntry e in s_Invokes)
-                if (ReferenceEquals(e.Owner, owner) && (method == null || e.Method == method) && !e.Cancelled) return true;
-            return false;
         }
 
         // ------------------------------------------------------------ frame
@@ -752,10 +702,8 @@ namespace UnityEngine
             try
             {
                 Time.s_FrameCount++;
-                Time.s_UnscaledDeltaTime = dt;
                 Time.s_DeltaTime = dt * Time.timeScale;
                 Time.s_Time += Time.s_DeltaTime;
-                Time.s_UnscaledTime += dt;
 
                 MouseEvents();
                 RunStarts();
@@ -777,8 +725,8 @@ namespace UnityEngine
                 {
                     if (e.Cancelled || Time.s_FrameCount < e.ReadyFrame || Time.s_Time < e.Due - 1e-5) continue;
                     if (!Alive(e.Owner)) { s_Invokes.Remove(e); continue; }
-                    if (e.Repeat > 0f) e.Due += e.Repeat;
-                    else { e.Cancelled = true; s_Invokes.Remove(e); }
+                    e.Cancelled = true;
+                    s_Invokes.Remove(e);
                     if (!CallByName(e.Owner, e.Method, null, false))
                         Debug.LogError("Trying to Invoke method: " + e.Owner.GetType().Name + "." + e.Method + " couldn't be called.");
                 }
@@ -826,7 +774,7 @@ namespace UnityEngine
                     Messages msg = MessagesOf(mb.GetType());
                     if (msg.Start == null) continue;
                     object r = Call(mb, msg.Start);
-                    if (r is IEnumerator routine) StartCoroutine(mb, routine, "Start");
+                    if (r is IEnumerator routine) StartCoroutine(mb, routine);
                 }
             }
         }
@@ -906,9 +854,7 @@ namespace UnityEngine
             s_Hover = null;
             s_MousePressed = null;
             Time.s_Time = 0;
-            Time.s_UnscaledTime = 0;
             Time.s_DeltaTime = 0f;
-            Time.s_UnscaledDeltaTime = 0f;
             Time.s_FrameCount = 0;
             Time.timeScale = 1f;
             Input.Reset();
@@ -917,7 +863,6 @@ namespace UnityEngine
             Application.s_QuitRequested = false;
             Screen.width = 1920;
             Screen.height = 1080;
-            Cursor.visible = true;
             Random.InitState(0);
             Resources.s_Cache.Clear();
             UnityEngine.Analytics.Analytics.SentEvents.Clear();
@@ -928,43 +873,24 @@ namespace UnityEngine
 
     public static class Time
     {
-        internal static double s_Time, s_UnscaledTime;
-        internal static float s_DeltaTime, s_UnscaledDeltaTime;
+        internal static double s_Time;
+        internal static float s_DeltaTime;
         internal static int s_FrameCount;
 
         public static float time { get { return (float)s_Time; } }
-        public static float unscaledTime { get { return (float)s_UnscaledTime; } }
-        public static float timeSinceLevelLoad { get { return (float)s_Time; } }
-        public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }
         public static float deltaTime { get { return s_DeltaTime; } }
-        public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-        public static int frameCount { get { return s_FrameCount; } }
         public static float timeScale { get; set; } = 1f;
     }
 
     // ---------------------------------------------------------------- Input
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Delete = 127,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        KeypadEnter = 271, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
-        Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6,
-    }
+    public enum KeyCode { Escape = 27 }
 
     /// <summary>Input state set by the host through EngineHost; down/up flags and the wheel delta
     /// last until the end of the next frame.</summary>
@@ -973,7 +899,7 @@ namespace UnityEngine
         internal static Vector3 s_MousePosition;
         internal static Vector2 s_Scroll;
         internal static bool[] s_MouseHeld = new bool[7], s_MouseDown = new bool[7], s_MouseUp = new bool[7];
-        internal static readonly HashSet<KeyCode> s_KeysHeld = new HashSet<KeyCode>(), s_KeysDown = new HashSet<KeyCode>(), s_KeysUp = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
         internal static Touch[] s_Touches = new Touch[0];
 
         internal static void EndFrame()
@@ -981,7 +907,6 @@ namespace UnityEngine
             Array.Clear(s_MouseDown, 0, s_MouseDown.Length);
             Array.Clear(s_MouseUp, 0, s_MouseUp.Length);
             s_KeysDown.Clear();
-            s_KeysUp.Clear();
             s_Scroll = Vector2.zero;
         }
 
@@ -989,32 +914,20 @@ namespace UnityEngine
         {
             EndFrame();
             Array.Clear(s_MouseHeld, 0, s_MouseHeld.Length);
-            s_KeysHeld.Clear();
             s_MousePosition = Vector3.zero;
             s_Touches = new Touch[0];
         }
 
         public static Vector3 mousePosition { get { return s_MousePosition; } }
         public static Vector2 mouseScrollDelta { get { return s_Scroll; } }
-        public static bool mousePresent { get { return true; } }
         public static int touchCount { get { return s_Touches.Length; } }
-        public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
         public static Touch GetTouch(int index) { return s_Touches[index]; }
 
         public static bool GetMouseButton(int button) { return s_MouseHeld[button]; }
         public static bool GetMouseButtonDown(int button) { return s_MouseDown[button]; }
         public static bool GetMouseButtonUp(int button) { return s_MouseUp[button]; }
 
-        static bool IsMouse(KeyCode key) { return key >= KeyCode.Mouse0 && key <= KeyCode.Mouse6; }
-        public static bool GetKey(KeyCode key) { return IsMouse(key) ? s_MouseHeld[key - KeyCode.Mouse0] : s_KeysHeld.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return IsMouse(key) ? s_MouseDown[key - KeyCode.Mouse0] : s_KeysDown.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return IsMouse(key) ? s_MouseUp[key - KeyCode.Mouse0] : s_KeysUp.Contains(key); }
-
-        public static bool anyKey { get { return s_KeysHeld.Count > 0 || Array.IndexOf(s_MouseHeld, true) >= 0; } }
-        public static bool anyKeyDown { get { return s_KeysDown.Count > 0 || Array.IndexOf(s_MouseDown, true) >= 0; } }
-
-        public static float GetAxis(string axisName) { return 0f; }
-        public static float GetAxisRaw(string axisName) { return 0f; }
+        public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
     }
 
     // ---------------------------------------------------------------- Application, Screen, Debug, Random
@@ -1046,16 +959,9 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
     }
 
     /// <summary>System.Random, seeded with 0 by EngineHost.Reset and reseeded by InitState.</summary>
@@ -1078,13 +984,8 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { s_Values[key] = value; }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { object v; return s_Values.TryGetValue(key, out v) && v is int i ? i : defaultValue; }
-        public static void SetFloat(string key, float value) { s_Values[key] = value; }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { object v; return s_Values.TryGetValue(key, out v) && v is float f ? f : defaultValue; }
         public static void SetString(string key, string value) { s_Values[key] = value; }
-        public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { object v; return s_Values.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
-        public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
         public static void DeleteKey(string key) { s_Values.Remove(key); }
         public static void DeleteAll() { s_Values.Clear(); }
         public static void Save() { }
@@ -1092,9 +993,8 @@ namespace UnityEngine
 
     // ---------------------------------------------------------------- Resources
 
-    /// <summary>Reads EngineHost.ResourcesPath. A path is given without extension: .txt .xml .json
-    /// .csv .bytes load as TextAsset; .png .jpg .jpeg as Sprite (or Texture2D when that type is asked).
-    /// The same file gives the same object on every load.</summary>
+    /// <summary>Reads EngineHost.ResourcesPath (paths without extension): text files load as TextAsset,
+    /// images as Sprite; the same file gives the same object on every load.</summary>
     public static class Resources
     {
         internal static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
@@ -1102,7 +1002,6 @@ namespace UnityEngine
         static readonly string[] s_ImageExt = { ".png", ".jpg", ".jpeg" };
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
-        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
         public static Object Load(string path, Type systemTypeInstance)
         {
@@ -1113,8 +1012,6 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 
         public static T[] LoadAll<T>(string path) where T : Object
         {
@@ -1160,18 +1057,8 @@ namespace UnityEngine
                 if (!type.IsAssignableFrom(typeof(TextAsset))) return null;
                 return Cached(file + "|text", () => new TextAsset(File.ReadAllText(file)) { name = name });
             }
-            if (Array.IndexOf(s_ImageExt, ext) >= 0)
-            {
-                Texture2D tex = (Texture2D)Cached(file + "|texture", () => ReadTexture(file));
-                if (type.IsAssignableFrom(typeof(Sprite)))
-                    return Cached(file + "|sprite", () =>
-                    {
-                        Sprite s = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
-                        s.name = name;
-                        return s;
-                    });
-                if (type.IsAssignableFrom(typeof(Texture2D))) return tex;
-            }
+            if (Array.IndexOf(s_ImageExt, ext) >= 0 && type.IsAssignableFrom(typeof(Sprite)))
+                return Cached(file + "|sprite", () => new Sprite { name = name });
             return null;
         }
 
@@ -1208,11 +1095,10 @@ namespace UnityEngine
 
     // ---------------------------------------------------------------- Cursor
 
-    public enum CursorMode { Auto = 0, ForceSoftware = 1 }
+    public enum CursorMode { Auto = 0 }
 
     public static class Cursor
     {
-        public static bool visible { get; set; } = true;
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
 }
@@ -1222,12 +1108,10 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded { get { return true; } }
     }
 
-    /// <summary>LoadScene runs at once: destroys (immediately) every root object not kept by
-    /// DontDestroyOnLoad, then runs the builder registered with EngineHost.RegisterScene.
-    /// An unknown name logs an error and does nothing.</summary>
+    /// <summary>LoadScene runs at once: destroys the roots not kept by DontDestroyOnLoad, then runs the
+    /// registered builder. An unknown name logs an error.</summary>
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) { Engine.LoadScene(sceneName); }

@@ -12,30 +12,23 @@ namespace UnityEngine.UI
         public Material material { get; set; }
         public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public virtual Texture mainTexture { get { return null; } }
     }
 
     public class Image : Graphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-
         public Sprite sprite { get; set; }
         public float fillAmount { get; set; } = 1f;
-        public Type type { get; set; }
-        public bool preserveAspect { get; set; }
-        public override Texture mainTexture { get { return sprite != null ? sprite.texture : null; } }
     }
 
     public class RawImage : Graphic
     {
         public Texture texture { get; set; }
-        public override Texture mainTexture { get { return texture; } }
+        public Texture mainTexture { get { return texture; } }
     }
 
     public class Text : Graphic
     {
         public string text { get; set; } = "";
-        public int fontSize { get; set; } = 14;
     }
 
     public class Selectable : MonoBehaviour
@@ -62,16 +55,11 @@ namespace UnityEngine.UI
         public string text { get; set; } = "";
     }
 
-    public class GridLayoutGroup : MonoBehaviour
-    {
-        public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
-        public Vector2 spacing { get; set; }
-    }
+    public class GridLayoutGroup : MonoBehaviour { }
 
     public class LayoutElement : MonoBehaviour
     {
         public float preferredWidth { get; set; } = -1f;
-        public float preferredHeight { get; set; } = -1f;
     }
 
     /// <summary>OnScroll moves the content by the wheel delta times scrollSensitivity (y inverted, as in Unity).</summary>
