@@ -135,9 +135,11 @@ public class UnitBe : MonoBehaviour
     protected List<UnitBe> touchedUnits = new List<UnitBe>();
 
     /// <summary>
-    /// Extra moves given by effects, spent once the unit has made its own move.
+    /// Extra moves given by effects. Once the unit has moved, a charge clears HasMoved (the turn
+    /// logic takes no move from a unit that has moved) and makes the next move a free one.
     /// </summary>
     int _moveCharges;
+    bool _freeMove;
 
     /// <summary>
     /// An open chest on a tile next to the unit, or null.
@@ -235,7 +237,7 @@ public class UnitBe : MonoBehaviour
 
     public bool CanMove()
     {
-        return Alive() && (!HasMoved || _moveCharges > 0);
+        return Alive() && !HasMoved;
     }
 
     public bool Alive()
@@ -310,12 +312,6 @@ public class UnitBe : MonoBehaviour
                 return FirstAction(target, step);
             case AbilitySlot.Unit2:
                 return SecondAction(target, step);
-            case AbilitySlot.Chest:
-                Chest chest = NearChest;
-                if (chest == null)
-                    return false;
-                Events.Instance.Raise(new OnChestOpenEvent(TeamID, chest));
-                return true;
         }
         return false;
     }
@@ -327,9 +323,14 @@ public class UnitBe : MonoBehaviour
     {
         if (!Alive())
             return;
+        DropAim();
+        InRange();
+    }
+
+    void DropAim()
+    {
         Shadow.Hide();
         AimedPosition = null;
-        InRange();
     }
 
     /// <summary>
@@ -342,20 +343,18 @@ public class UnitBe : MonoBehaviour
             OrderMove(Singleton<Game>.Instance.GetTile(Shadow.Position), false);
 
         HasActed = true;
-        float faceDelay = 0f;
-        if (!_orientationLock && !target.Equals(Position) && Position.GetDirection(target) != Direction)
-            faceDelay = TurnTime;
+        EDirection former = Direction;
         FaceTarget(target, delay);
+        float faceDelay = Direction != former ? TurnTime : 0f;
 
         Events.Instance.Raise(new OnActionEvent() { Unit = this, Time = delay + faceDelay });
         return delay + faceDelay;
     }
 
     /// <summary>
-    /// Turns the unit towards the target once faceDelay has passed; it keeps that facing while its
-    /// action lands at delay.
+    /// Turns the unit towards the target once faceDelay has passed.
     /// </summary>
-    public IEnumerator FaceTarget(TilePosition target, float faceDelay, float delay = 0f)
+    public IEnumerator FaceTarget(TilePosition target, float faceDelay, float delay)
     {
         yield return new WaitForSeconds(faceDelay);
         FaceTarget(target, delay);
@@ -475,17 +474,16 @@ public class UnitBe : MonoBehaviour
     }
 
     /// <summary>
-    /// An ordered move (not immediate) spends the unit's move, or one of its move charges once it
-    /// has moved.
+    /// An ordered move (not immediate) spends the unit's move; a move charge left gives it back.
     /// </summary>
     public void OrderMove(TileBe tile, bool immediate)
     {
         if (!immediate)
         {
-            bool freeMove = HasMoved;
-            if (freeMove)
-                _moveCharges--;
+            bool freeMove = _freeMove;
             HasMoved = true;
+            _freeMove = false;
+            UseMoveCharge();
             Events.Instance.Raise(new OnActiveUnitMovingEvent() { Unit = this, FreeMove = freeMove });
         }
         move(tile, immediate);
@@ -500,8 +498,7 @@ public class UnitBe : MonoBehaviour
         Position = tile.Position;
         tile.State = TileBe.EState.merc;
         transform.position = new Vector3(tile.transform.position.x, tile.transform.position.y, transform.position.z);
-        Shadow.Hide();
-        AimedPosition = null;
+        DropAim();
 
         Events.Instance.Raise(new OnUnitHasMovedEvent() { Unit = this });
         if (UnitType != EUnit.Obstacle && FlagsHelper.IsSet(tile.SpecialState, TileBe.ESpecialState.Loot))
@@ -534,7 +531,18 @@ public class UnitBe : MonoBehaviour
     public void AddMoveCharge(int charges)
     {
         _moveCharges += charges;
+        UseMoveCharge();
         Events.Instance.Raise(new OnMoveChargeGainEvent() { Unit = this });
+    }
+
+    void UseMoveCharge()
+    {
+        if (HasMoved && _moveCharges > 0)
+        {
+            _moveCharges--;
+            HasMoved = false;
+            _freeMove = true;
+        }
     }
 
     /// <summary>
@@ -568,8 +576,7 @@ public class UnitBe : MonoBehaviour
     public void onUnselected()
     {
         universalAnimator.SetBool("Selected", false);
-        Shadow.Hide();
-        AimedPosition = null;
+        DropAim();
     }
 
     /// <summary>
@@ -679,6 +686,9 @@ public class UnitBe : MonoBehaviour
     {
         State.UpdateEffects(UnitState.EUpdateType.MidTurn);
         if (e.TeamID == TeamID)
+        {
             _moveCharges = 0;
+            _freeMove = false;
+        }
     }
 }
