@@ -1,5 +1,5 @@
 /// <summary>
-/// Raised at the end of a team turn, with the unit that was selected.
+/// Raised when a round ends, after the last team's turn.
 /// </summary>
 public class AllUnitTurnFinishedEvent : UnitEvent
 {

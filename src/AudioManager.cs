@@ -6,21 +6,20 @@ using UnityEngine;
 public class AudioManager : MonoSingleton<AudioManager>
 {
     public AudioSource MusicSource;
-    public AudioSource SFXSource;
+    private AudioSource _sfxSource;
 
     protected override void Init()
     {
         DontDestroyOnLoad(gameObject);
         if (MusicSource == null)
             MusicSource = gameObject.AddComponent<AudioSource>();
-        if (SFXSource == null)
-            SFXSource = gameObject.AddComponent<AudioSource>();
+        _sfxSource = gameObject.AddComponent<AudioSource>();
     }
 
     public void PlaySFX(AudioClip clip, float volume = 1f)
     {
         if (clip != null)
-            SFXSource.PlayOneShot(clip, volume);
+            _sfxSource.PlayOneShot(clip, volume);
     }
 
     /// <summary>

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -30,47 +28,33 @@ public class CharacterDatabase : MonoBehaviour
     private void LoadFromXML()
     {
         characters.Clear();
-        TextAsset txtAsset = Resources.Load("CharacterDatabase", typeof(TextAsset)) as TextAsset;
-        if (txtAsset == null)
-        {
-            Debug.LogError("No CharacterDatabase in Resources/ folder !");
+        XmlElement root = XmlResource.Load("CharacterDatabase");
+        if (root == null)
             return;
-        }
-        XmlDocument xmlDoc = new XmlDocument();
-        xmlDoc.LoadXml(txtAsset.text);
-        foreach (XmlNode node in xmlDoc.DocumentElement.ChildNodes)
+        foreach (XmlNode node in root.ChildNodes)
         {
             if (node.NodeType == XmlNodeType.Comment)
                 continue;
 
             CharacterInfo info = new CharacterInfo();
-            info.id = Int(node, "id");
+            info.id = XmlResource.Int(node, "id");
             // Texts are localization keys built from the id, as for items.
             info.name = "£CHARACTER_" + info.id + "_NAME£";
             info.description = "$CHARACTER_" + info.id + "_DESC$";
-            info.attackType = (UnitBe.EAttackFXType)Int(node, "attackType");
-            info.stats.classFlags = (CharacterStats.Class)Int(node, "classes");
-            info.stats.power = Int(node, "power");
-            info.stats.life = Int(node, "life");
-            info.stats.speed = Int(node, "speed");
-            info.stats.resistance = Int(node, "resistance");
+            info.attackType = (UnitBe.EAttackFXType)XmlResource.Int(node, "attackType");
+            info.stats.classFlags = (CharacterStats.Class)XmlResource.Int(node, "classes");
+            info.stats.power = XmlResource.Int(node, "power");
+            info.stats.life = XmlResource.Int(node, "life");
+            info.stats.speed = XmlResource.Int(node, "speed");
+            info.stats.resistance = XmlResource.Int(node, "resistance");
             foreach (XmlNode abilityNode in XMLHelper.extractNodes(node, "ability"))
             {
-                int spellID = Int(abilityNode, "id");
+                int spellID = XmlResource.Int(abilityNode, "id");
                 Ability ability = new Ability() { SelectedID = spellID };
                 ability.AvailableIDs.Add(spellID);
                 info.abilities.Add(ability);
             }
             characters[info.id] = info;
         }
-    }
-
-    /// <summary>
-    /// The integer attribute, 0 when it is missing.
-    /// </summary>
-    public static int Int(XmlNode node, string name)
-    {
-        XmlNode attribute = node.Attributes.GetNamedItem(name);
-        return attribute == null ? 0 : Int32.Parse(attribute.Value, CultureInfo.InvariantCulture);
     }
 }

@@ -34,7 +34,7 @@ public class MapCreator : MonoSingleton<MapCreator>
     /// <summary>
     /// The map's neutral units (bridge openers), handed to the neutral team.
     /// </summary>
-    public List<UnitBe> MechanismUnits = new List<UnitBe>();
+    private List<UnitBe> _mechanismUnits = new List<UnitBe>();
 
     protected override void Init()
     {
@@ -46,7 +46,7 @@ public class MapCreator : MonoSingleton<MapCreator>
     private void Start()
     {
         Build();
-        Team.CreateMatchTeams(MechanismUnits);
+        Team.CreateMatchTeams(_mechanismUnits);
     }
 
     /// <summary>
@@ -66,10 +66,7 @@ public class MapCreator : MonoSingleton<MapCreator>
         Team.s_NextUID = 0;
         Events.Instance.Raise(new OnMapCreatorInitEvent());
 
-        TextAsset txtAsset = Resources.Load("Maps/" + Map, typeof(TextAsset)) as TextAsset;
-        XmlDocument xmlDoc = new XmlDocument();
-        xmlDoc.LoadXml(txtAsset.text);
-        XmlNodeList rows = XMLHelper.extractNodes(xmlDoc.DocumentElement, "row");
+        XmlNodeList rows = XMLHelper.extractNodes(XmlResource.Load("Maps/" + Map), "row");
         int width = rows[0].InnerText.Length;
         int height = rows.Count;
         TileMap = new TileBe[width, height];
@@ -100,7 +97,7 @@ public class MapCreator : MonoSingleton<MapCreator>
                         opener.TeamID = ETeam.Neutral;
                         opener.UID = Team.s_NextUID++;
                         opener.Position = pos;
-                        MechanismUnits.Add(opener);
+                        _mechanismUnits.Add(opener);
                         break;
                     case '=': bridges.Add(PlaceObject(BridgePrefab, pos)); break;
                     case '~': objects.Add(PlaceObject(LavaPrefab, pos)); break;
@@ -118,7 +115,7 @@ public class MapCreator : MonoSingleton<MapCreator>
         foreach (BridgeMechanism bridge in bridges)
             bridge.Init();
         // Every bridge of the map belongs to each of its openers.
-        foreach (UnitBe unit in MechanismUnits)
+        foreach (UnitBe unit in _mechanismUnits)
         {
             foreach (BridgeMechanism bridge in bridges)
                 ((Mechanism)unit).RelatedObjects[bridge.Position] = bridge;

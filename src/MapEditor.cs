@@ -6,12 +6,10 @@ using UnityEngine;
 public class MapEditor : MonoSingleton<MapEditor>
 {
     /// <summary>
-    /// Editor only: a click cycles the tile through the states of EState.
+    /// A click cycles the tile through the states of EState.
     /// </summary>
     public void Click(EditorTile tile)
     {
-        if (!Application.isEditor)
-            return;
         int count = System.Enum.GetValues(typeof(TileBe.EState)).Length;
         tile.State = (TileBe.EState)(((int)tile.State + 1) % count);
     }

@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class PlayFabManager : MonoSingleton<PlayFabManager>
 {
-    public string CustomId = "Player";
+    private const string CustomId = "Player";
     public PlayerAccount PlayerAccount;
     public bool Connected;
 

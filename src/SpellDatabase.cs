@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -12,49 +11,44 @@ public class SpellDatabase : Singleton<SpellDatabase>
 
     protected override void Init()
     {
-        TextAsset txtAsset = Resources.Load("SpellDatabase", typeof(TextAsset)) as TextAsset;
-        if (txtAsset == null)
-        {
-            Debug.LogError("No SpellDatabase in Resources/ folder !");
+        XmlElement root = XmlResource.Load("SpellDatabase");
+        if (root == null)
             return;
-        }
-        XmlDocument xmlDoc = new XmlDocument();
-        xmlDoc.LoadXml(txtAsset.text);
-        foreach (XmlNode node in xmlDoc.DocumentElement.ChildNodes)
+        foreach (XmlNode node in root.ChildNodes)
         {
             if (node.NodeType == XmlNodeType.Comment)
                 continue;
 
             Spell spell = new Spell();
-            spell.ID = CharacterDatabase.Int(node, "id");
-            spell.IconID = CharacterDatabase.Int(node, "icon");
-            spell.Type = (ESpellType)CharacterDatabase.Int(node, "type");
-            spell.RadiusType = (Radius.EType)CharacterDatabase.Int(node, "radiusType");
+            spell.ID = XmlResource.Int(node, "id");
+            spell.IconID = XmlResource.Int(node, "icon");
+            spell.Type = (ESpellType)XmlResource.Int(node, "type");
+            spell.RadiusType = (Radius.EType)XmlResource.Int(node, "radiusType");
             spell.Name = "£SPELL_" + spell.ID + "_NAME£";
             spell.Description = "$SPELL_" + spell.ID + "_DESC$";
-            spell.AnimationDelay = Float(node, "animationDelay");
+            spell.AnimationDelay = XmlResource.Float(node, "animationDelay");
 
             foreach (XmlNode stepNode in XMLHelper.extractNodes(node, "step"))
             {
                 spell.Steps.Add(new SpellStep()
                 {
-                    AttackType = (EAttackType)CharacterDatabase.Int(stepNode, "attackType"),
-                    AOEType = (EAOEType)CharacterDatabase.Int(stepNode, "aoeType"),
-                    Size = new Vector2(Float(stepNode, "sizeX"), Float(stepNode, "sizeY")),
-                    Range = new Vector2(Float(stepNode, "rangeMin"), Float(stepNode, "rangeMax")),
-                    TargetType = (ETarget)CharacterDatabase.Int(stepNode, "target")
+                    AttackType = (EAttackType)XmlResource.Int(stepNode, "attackType"),
+                    AOEType = (EAOEType)XmlResource.Int(stepNode, "aoeType"),
+                    Size = new Vector2(XmlResource.Float(stepNode, "sizeX"), XmlResource.Float(stepNode, "sizeY")),
+                    Range = new Vector2(XmlResource.Float(stepNode, "rangeMin"), XmlResource.Float(stepNode, "rangeMax")),
+                    TargetType = (ETarget)XmlResource.Int(stepNode, "target")
                 });
             }
 
             foreach (XmlNode effectNode in XMLHelper.extractNodes(node, "effect"))
             {
                 Effect e = new Effect();
-                e.ID = CharacterDatabase.Int(effectNode, "id");
-                e.Type = (EEffectType)CharacterDatabase.Int(effectNode, "type");
-                e.Value = CharacterDatabase.Int(effectNode, "value");
-                e.MidTurns = CharacterDatabase.Int(effectNode, "midTurns");
-                e.Target = (ETarget)CharacterDatabase.Int(effectNode, "target");
-                e.IconID = CharacterDatabase.Int(effectNode, "icon");
+                e.ID = XmlResource.Int(effectNode, "id");
+                e.Type = (EEffectType)XmlResource.Int(effectNode, "type");
+                e.Value = XmlResource.Int(effectNode, "value");
+                e.MidTurns = XmlResource.Int(effectNode, "midTurns");
+                e.Target = (ETarget)XmlResource.Int(effectNode, "target");
+                e.IconID = XmlResource.Int(effectNode, "icon");
                 e.Unique = effectNode.Attributes.GetNamedItem("unique") != null && effectNode.Attributes.GetNamedItem("unique").Value == "true";
                 e.Name = spell.Name;
                 e.Description = spell.Description;
@@ -67,11 +61,5 @@ public class SpellDatabase : Singleton<SpellDatabase>
                 Spells.Add(null);
             Spells[spell.ID] = spell;
         }
-    }
-
-    private static float Float(XmlNode node, string name)
-    {
-        XmlNode attribute = node.Attributes.GetNamedItem(name);
-        return attribute == null ? 0f : float.Parse(attribute.Value, CultureInfo.InvariantCulture);
     }
 }

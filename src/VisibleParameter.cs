@@ -6,8 +6,8 @@ using UnityEngine.UI;
 /// </summary>
 public class VisibleParameter<T>
 {
-    protected Text _text;
-    protected T _value;
+    private Text _text;
+    private T _value;
 
     public VisibleParameter(Text text, T value)
     {
