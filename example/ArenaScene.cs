@@ -281,7 +281,11 @@ public static class ArenaScene
         GameObject chestPanel = Child(canvas, "ChestPanel");
         chestPanel.AddComponent<CanvasGroup>();
         ChestPanel panel = chestPanel.AddComponent<ChestPanel>();
-        panel.TooltipUsed = Child(canvas, "Tooltip").AddComponent<Tooltip>();
+        Tooltip tooltip = Child(canvas, "Tooltip").AddComponent<Tooltip>();
+        tooltip.Name = LocalizedText(tooltip.gameObject, "Name");
+        tooltip.Description = LocalizedText(tooltip.gameObject, "Description");
+        tooltip.EffectDescription = LocalizedText(tooltip.gameObject, "EffectDescription");
+        panel.TooltipUsed = tooltip;
         for (int i = 0; i < ChestSlots; i++)
             ItemButton(Child(chestPanel, "Choice " + i));
 
@@ -433,6 +437,11 @@ public static class ArenaScene
         GameObject go = new GameObject(name);
         go.transform.SetParent(parent.transform, false);
         return go;
+    }
+
+    static Text LocalizedText(GameObject parent, string name)
+    {
+        return Child(parent, name).AddComponent<Localization.UITextLocalizer>().GetComponent<Text>();
     }
 
     static Sprite Blank(string name)
