@@ -286,7 +286,9 @@ namespace UnityEngine
     /// An image gives a texture of its size, any other file an 8x8 one.</summary>
     public class WWW : CustomYieldInstruction
     {
-        public bool isDone { get { return true; } }
+        // Done from the next frame on, as a real request is, so a retry loop waits a frame each time.
+        private readonly int _readyFrame = Time.s_FrameCount + 1;
+        public bool isDone { get { return Time.s_FrameCount >= _readyFrame; } }
         public string error { get; private set; }
         public Texture2D texture { get; private set; }
         public override bool keepWaiting { get { return !isDone; } }

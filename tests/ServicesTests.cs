@@ -91,6 +91,9 @@ public class ServicesTests
         EngineHost.Step();
 
         Assert.Equal("A new map", news[0].Content.text);
+        // The background arrives a frame later, as a request does.
+        Assert.Null(news[0].BackgroundImage.sprite);
+        EngineHost.Step();
         Assert.NotNull(news[0].BackgroundImage.sprite);
         Assert.False(news[0].Loading.activeSelf);
         Assert.Equal("Event", news[1].Title.text);
