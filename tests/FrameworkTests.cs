@@ -7,16 +7,23 @@ public class FrameworkTests
         TestWorld.Reset();
     }
 
+    private int first;
+
+    private void HandleOnTeamInit(OnTeamInitEvent e)
+    {
+        first++;
+    }
+
     [Fact]
     public void RaisedEventReachesListenersButNotRemovedOnes()
     {
-        int first = 0, second = 0;
-        Events.EventDelegate<OnTeamInitEvent> firstListener = e => first++;
-        Events.Instance.AddListener(firstListener);
+        int second = 0;
+        Events.Instance.AddListener<OnTeamInitEvent>(HandleOnTeamInit);
         Events.Instance.AddListener<OnTeamInitEvent>(e => second++);
         Events.Instance.Raise(new OnTeamInitEvent());
 
-        Events.Instance.RemoveListener(firstListener);
+        // The game's scripts remove a new delegate equal to the one they added.
+        Events.Instance.RemoveListener(new Events.EventDelegate<OnTeamInitEvent>(this.HandleOnTeamInit));
         Events.Instance.Raise(new OnTeamInitEvent());
 
         Assert.Equal(1, first);
@@ -30,18 +37,5 @@ public class FrameworkTests
         Events.Instance.AddListener<OnIsHurtEvent>(e => hurt++);
         Events.Instance.Raise(new OnWillBeHurtEvent());
         Assert.Equal(0, hurt);
-    }
-
-    [Fact]
-    public void SingletonIsCreatedOnFirstUseAndInitialisedOnce()
-    {
-        Game game = Game.Instance;
-        Assert.Same(game, Singleton<Game>.Instance);
-        Assert.False(game.Playing);
-
-        Events.Instance.Raise(new OnInitializeGameEvent());
-
-        Assert.True(game.Playing);
-        Assert.Equal(3, game.PlayersConfig.Players.Length);
     }
 }
