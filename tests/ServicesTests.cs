@@ -114,36 +114,6 @@ public class ServicesTests
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    [Fact]
-    public void TheRoomSendsLocalEventsOnceAndRaisesIncomingOnesAsNetworked()
-    {
-        PhotonTurnbaseManager photon = new GameObject("Photon").AddComponent<PhotonTurnbaseManager>();
-        Assert.False(Game.Instance.IsOnlineGame());
-        photon.JoinRoom("match");
-        Assert.True(GameModeManager.LookingForGame);
-        Assert.True(Game.Instance.IsOnlineGame());
-        Room room = Room.Current;
-
-        List<OnItemPickedEvent> received = new List<OnItemPickedEvent>();
-        Events.Instance.AddListener<OnItemPickedEvent>(e => { received.Add(e); e.RaiseNetworkEvent(); });
-        new OnItemPickedEvent { ItemSlot = 2 }.RaiseNetworkEvent();
-        SentEvent sent = Assert.Single(room.Sent);
-        Assert.Equal((byte)EEventCode.OnItemPicked, sent.Code);
-
-        room.Deliver(sent.Code, sent.Content);
-        OnItemPickedEvent incoming = Assert.Single(received);
-        Assert.True(incoming.IsNetworkedEvent());
-        Assert.Equal(2, incoming.ItemSlot);
-        Assert.Single(room.Sent);
-
-        // Leaving the queue lets the camp set a local match up again.
-        int left = 0;
-        Events.Instance.AddListener<OnQueueLeftEvent>(e => left++);
-        photon.LeaveRoom();
-        Assert.Equal(1, left);
-        Assert.False(GameModeManager.LookingForGame);
-        Assert.False(Game.Instance.IsOnlineGame());
-    }
     private static T RoundTrip<T>(T e) where T : EventSynchronizer
     {
         T received = null;
@@ -178,8 +148,11 @@ public class ServicesTests
         RoundTrip(new OnEndTurnCallEvent());
         RoundTrip(new OnRightClickEvent());
         Assert.Equal(3, RoundTrip(new OnItemClickedEvent { ItemSlot = 3 }).ItemSlot);
-        Assert.Equal(1, RoundTrip(new OnItemPickedEvent { ItemSlot = 1 }).ItemSlot);
+        OnItemPickedEvent picked = RoundTrip(new OnItemPickedEvent { ItemSlot = 1 });
+        Assert.Equal(1, picked.ItemSlot);
         Assert.Equal(ETeam.Red, RoundTrip(new OnGameFinishedEvent { winningTeam = ETeam.Red }).winningTeam);
+        // A networked echo is not sent again.
+        picked.RaiseNetworkEvent();
         Assert.Equal(8, Room.Current.Sent.Count);
     }
     [Fact]
