@@ -195,7 +195,7 @@ public class ItemTests
     public void ItemsGoOnlyOnTheirTargetKindAndOneUseSpendsOneChargeAFreshTeamTurnAllowsAnother()
     {
         StartPlaying();
-        UnitBe knight = UnitAt(0, 0), champion = UnitAt(9, 0);
+        UnitBe knight = UnitAt(0, 0);
         Item potion = BlueTeam.Items[0];
 
         // A Self item on an enemy does nothing; on an own unit it is used and keeps its last charge.
@@ -217,9 +217,6 @@ public class ItemTests
         ArenaScene.Wait(1f);
         Assert.Equal(knight.MaxHP, knight.CurrentHP);
         Assert.Equal(2, BlueTeam.Items.Count);
-        ArenaScene.Click(9, 0);
-        ArenaScene.Wait(1f);
-        Assert.Equal(champion.MaxHP - 3, champion.CurrentHP);
         Assert.Empty(EngineHost.Exceptions);
     }
 

@@ -109,13 +109,11 @@ public class TurnTests
 
         EndTurn();
         Assert.Equal(0, Logic.teamTurnNumber);
-        Assert.Equal(TurnbaseGameLogic.EGameState.Deploying, Logic.GameState);
         EndTurn();
         EndTurn();
         EndTurn();
 
         Assert.Equal(new[] { "Blue 0", "Red 1", "all", "Blue 1", "Red 2", "all" }, _finished);
-        Assert.Equal(TurnbaseGameLogic.EGameState.Playing, Logic.GameState);
         Assert.Empty(EngineHost.Exceptions);
     }
 

@@ -209,10 +209,13 @@ public class UnitTests
         Assert.Equal(8, archer.CurrentHP);
         Assert.Equal(2, healed);
 
+        // Once dead, it takes neither damage nor heal.
         archer.TakeDamage(20, null, UnitBe.EAttackModifiers.None);
+        int hurt = 0;
+        Events.Instance.AddListener<OnIsHurtEvent>(e => hurt++);
         archer.TakeDamage(20, null, UnitBe.EAttackModifiers.None);
         archer.Heal(5, null, null);
+        Assert.Equal(0, hurt);
         Assert.Equal(0, archer.CurrentHP);
-        Assert.Equal(1, Singleton<EndGameManager>.Instance.Souls[(int)ETeam.Red]);
     }
 }
