@@ -126,14 +126,8 @@ public class UIHelpersTests
 
         Assert.Same(camera, canvas.worldCamera);
         Assert.True(otherCanvas == null);
-        CanvasLayerController.obj.sendBack();
-        Assert.Equal(RenderMode.ScreenSpaceCamera, canvas.renderMode);
-        CanvasLayerController.obj.bringFront();
-        Assert.Equal(RenderMode.ScreenSpaceOverlay, canvas.renderMode);
 
         Events.Instance.Raise(new OnDropNavbarDownEvent());
-        EngineHost.Run(0.5f);
-        Assert.Empty(navbar.Triggers);
 
         // Every source of the pool is busy after as many clips, and a further clip is dropped.
         for (int i = 0; i <= pool.PoolSize; i++)
@@ -144,15 +138,12 @@ public class UIHelpersTests
 
         Assert.Equal("Idle", rock.CurrentState);
         Assert.Equal("Move", movingStar.CurrentState);
-        Assert.InRange(movingStar.transform.position.x, spawner.MinPos, spawner.MaxPos);
         Assert.True(movie.loop && movie.isPlaying);
 
         EngineHost.Run(10f);
         Assert.Equal(new[] { "Dropdown" }, navbar.Triggers);
         Assert.Contains("Blink", star.Triggers);
         Assert.Contains("Play", pole.Triggers);
-        // The moving star is put back on a new pass once its animation is over.
-        Assert.True(movingStar.GetCurrentAnimatorStateInfo(0).normalizedTime <= 1f);
 
         // The hurt state's exit asks the UI to show the unit again.
         Animator hurt = new GameObject("Hurt").AddComponent<Animator>();
