@@ -36,18 +36,12 @@ namespace UnityEngine.UI
         public bool interactable { get; set; } = true;
     }
 
-    /// <summary>A click is onClick.Invoke(); OnPointerClick does it only when the button is active,
-    /// enabled and interactable, as the event system would.</summary>
+    /// <summary>A click is onClick.Invoke().</summary>
     public class Button : Selectable, IPointerClickHandler
     {
         public class ButtonClickedEvent : UnityEvent { }
 
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (isActiveAndEnabled && interactable) onClick.Invoke();
-        }
     }
 
     public class InputField : Selectable
