@@ -30,11 +30,15 @@ public class ActionPanel : MonoBehaviour
 
     /// <summary>
     /// A button's click: slot is an AbilitySlot (Unit1, Unit2 or Chest); the chest button only
-    /// works next to an open chest.
+    /// works next to an open chest. A press of the ability being aimed keeps its step and radius,
+    /// since ActionManager would count it as the spell's next step.
     /// </summary>
     public void Select(int slot)
     {
-        UnitBe unit = Singleton<TurnbaseGameLogic>.Instance.ActionManager.UnitSelected;
+        ActionManager am = Singleton<TurnbaseGameLogic>.Instance.ActionManager;
+        UnitBe unit = am.UnitSelected;
+        if (am.Action == ActionManager.EAction.UnitAction && am.LastSlot == (AbilitySlot)slot)
+            return;
         if (unit != null && ((AbilitySlot)slot != AbilitySlot.Chest || unit.NearChest != null))
             Events.Instance.Raise(new OnActionSelectedEvent() { Slot = (AbilitySlot)slot, SelectedUnit = unit });
     }

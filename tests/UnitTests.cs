@@ -70,6 +70,8 @@ public class UnitTests
         ArenaScene.Click(7, 0);
         ArenaScene.Click(8, 0);
         ArenaScene.Action(AbilitySlot.Unit1);
+        // A second press keeps the step in progress.
+        ArenaScene.Action(AbilitySlot.Unit1);
         ArenaScene.Click(9, 0);
         Assert.Same(knight, At(8, 0));
         Assert.True(knight.HasActed && knight.HasMoved);
