@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Event bus: listeners are registered per event class and called when an event of exactly that
-/// class is raised.
+/// class is raised. A listener already registered for the class is not added again.
 /// </summary>
 public class Events
 {
@@ -28,6 +28,8 @@ public class Events
     {
         Delegate current;
         _listeners.TryGetValue(typeof(T), out current);
+        if (current != null && Array.IndexOf(current.GetInvocationList(), listener) >= 0)
+            return;
         _listeners[typeof(T)] = Delegate.Combine(current, listener);
         _callers[typeof(T)] = (d, e) => ((EventDelegate<T>)d)((T)e);
     }

@@ -101,6 +101,9 @@ public class ItemTests
         ItemIcon bombIcon = GameObject.Find("BluePlayerUI").GetComponentsInChildren<ItemIcon>(true)[1];
         Assert.True(bombIcon.gameObject.activeSelf);
 
+        // A cancelled click leaves one use for the next target.
+        ArenaScene.Item(1);
+        ArenaScene.RightClick();
         ArenaScene.Item(1);
         ArenaScene.Click(9, 0);
         ArenaScene.Wait(1f);
