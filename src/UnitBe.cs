@@ -546,7 +546,9 @@ public class UnitBe : MonoBehaviour
     }
 
     /// <summary>
-    /// The item goes to the unit's team; taking it is the unit's action and closes the chest.
+    /// The item goes to the unit's team; taking it is the unit's action and closes the chest. The
+    /// pick comes from the chest panel, not a click, so the game state follows the action here: a
+    /// unit whose turn it ended leaves the game Playing.
     /// </summary>
     public void GetItemFromChest(Gameplay.Item item)
     {
@@ -556,6 +558,8 @@ public class UnitBe : MonoBehaviour
             chest.Close();
         HasActed = true;
         Events.Instance.Raise(new OnActiveUnitHasActedEvent() { Unit = this, type = EActType.OpenChest });
+        if (Singleton<TurnbaseGameLogic>.Instance.ActionManager.Action == ActionManager.EAction.None)
+            Singleton<TurnbaseGameLogic>.Instance.GameState = TurnbaseGameLogic.EGameState.Playing;
     }
 
     /// <summary>

@@ -55,7 +55,7 @@ public class ItemTests
         EndTurns(2);
         Assert.True(chest.Active);
 
-        ArenaScene.Click(3, 0);
+        Move(3, 0, 4, 1);
         ArenaScene.Action(AbilitySlot.Chest);
         Assert.True(ChestPanel.Opened);
         Assert.True(MonoSingleton<cursor>.Instance.FreezeGameClicks);
@@ -65,7 +65,10 @@ public class ItemTests
         Assert.Equal(new[] { 7, 9, 10, 11 }, ChestPanel.Items[ETeam.Blue].ConvertAll(i => i.ID));
         Assert.Equal(5, ChestPanel.Items[ETeam.Red].Count);
         Assert.False(ChestPanel.Opened || chest.Active);
-        Assert.True(UnitAt(3, 0).HasActed);
+        Assert.True(UnitAt(4, 1).HasActed);
+        // With its move and action spent, the next click selects as usual.
+        Move(0, 1, 1, 1);
+        Assert.NotNull(UnitAt(1, 1));
         Assert.Empty(EngineHost.Exceptions);
     }
 
