@@ -457,7 +457,7 @@ public class UnitBe : MonoBehaviour
     }
 
     /// <summary>
-    /// Leaves the board; a mercenary's death gives the other team a soul.
+    /// Leaves the board; a mercenary's death gives the other team a soul while the match is on.
     /// </summary>
     public virtual void Die()
     {
@@ -467,7 +467,7 @@ public class UnitBe : MonoBehaviour
         LeaveTile();
         Events.Instance.Raise(new OnUnitDestroyedEvent() { Unit = this });
 
-        if (UnitType <= EUnit.Lancer && TeamID != ETeam.Neutral)
+        if (UnitType <= EUnit.Lancer && TeamID != ETeam.Neutral && Singleton<Game>.Instance.Playing)
             Singleton<EndGameManager>.Instance.AddSouls(Team.GetEnemyTeam(TeamID).TeamID, 1);
 
         Destroy(gameObject);

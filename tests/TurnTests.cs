@@ -96,6 +96,9 @@ public class TurnTests
         Assert.Null(Logic.ActionManager.UnitSelected);
         Singleton<EndGameManager>.Instance.AddSouls(ETeam.Blue, 1);
         Assert.Single(winners);
+        // A death after the end gives no soul.
+        champion.TakeDamage(99, null, UnitBe.EAttackModifiers.None);
+        Assert.Equal(0, Singleton<EndGameManager>.Instance.Souls[(int)ETeam.Red]);
         Assert.Empty(EngineHost.Exceptions);
     }
 
