@@ -106,6 +106,13 @@ public class EffectTests
         Assert.Equal(1, champion.CurrentResistance);
         champion.Heal(2, null, null);
         Assert.Equal(0, champion.CurrentResistance);
+
+        // The crippling shot's slow lasts through the target's next turn.
+        UnitBe sentry = At(9, 1);
+        Cast(archer, AbilitySlot.Unit2, 9, 1);
+        ArenaScene.Wait(1f);
+        EndTurn();
+        Assert.True(Has(sentry, UnitBe.EPropertyModifiers.Slow));
         Assert.Empty(EngineHost.Exceptions);
     }
 

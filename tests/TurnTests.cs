@@ -32,7 +32,7 @@ public class TurnTests
         EngineHost.Step();
     }
 
-    // The champion's war cry on itself: +1 power for two team turns.
+    // The champion's war cry on itself: +1 power through its next turn.
     static void WarCry()
     {
         ArenaScene.Click(0, 0);
@@ -57,17 +57,18 @@ public class TurnTests
         Assert.Equal(ETeam.Red, Logic.TeamTurn);
         Assert.Equal(new[] { "Blue 1" }, _finished);
         Assert.True(champion.CanAct());
-        Assert.Equal(1, champion.State.Effects.Find(e => e.Type == EEffectType.PowerMod).MidTurns);
+        Assert.Equal(2, champion.State.Effects.Find(e => e.Type == EEffectType.PowerMod).MidTurns);
 
         EndTurn();
         Assert.Equal(ETeam.Blue, Logic.TeamTurn);
         Assert.Equal(2, Logic.teamTurnNumber);
-        Assert.Equal(power, champion.CurrentDamage);
-        Assert.DoesNotContain(champion.State.Effects, e => e.Type == EEffectType.PowerMod);
+        Assert.Equal(power + 1, champion.CurrentDamage);
 
+        // A new cry; the first one ends with this turn.
         WarCry();
         Assert.True(champion.HasActed);
-        Assert.Equal(power + 1, champion.CurrentDamage);
+        EndTurn();
+        Assert.Single(champion.State.Effects.FindAll(e => e.Type == EEffectType.PowerMod));
         Assert.Empty(EngineHost.Exceptions);
     }
 
