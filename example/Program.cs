@@ -38,7 +38,7 @@ public static class Program
                     default: Console.WriteLine("Unknown command: " + line); break;
                 }
             }
-            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentOutOfRangeException)
             {
                 Console.WriteLine("Bad command: " + line);
             }
