@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The online room of a networked match: sends the local synchronisable events and raises the
-/// other player's ones, rebuilt and marked networked.
+/// other player's ones, rebuilt and marked networked (in a match, on the online player's turn only).
 /// </summary>
 public class PhotonTurnbaseManager : MonoSingleton<PhotonTurnbaseManager>
 {
@@ -67,6 +67,9 @@ public class PhotonTurnbaseManager : MonoSingleton<PhotonTurnbaseManager>
 
     private void HandleOnEventReceived(byte code, Hashtable content)
     {
+        // In a match the other player acts only on its own turn.
+        if (Singleton<Game>.Instance.Playing && Singleton<Game>.Instance.PlayersConfig.GetCurrentPlayer().Type != EPlayerConfigType.Online)
+            return;
         GameEvent e;
         switch ((EEventCode)code)
         {

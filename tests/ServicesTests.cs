@@ -201,9 +201,11 @@ public class ServicesTests
         Assert.Same(blue, logic.ActionManager.UnitSelected);
         Assert.Equal((byte)EEventCode.OnUnitClick, Assert.Single(room.Sent).Code);
 
-        // On Blue's turn a tile click from Red is ignored.
+        // On Blue's turn a tile click or a right click from Red is ignored.
         room.Deliver((byte)EEventCode.OnTileClick, new Hashtable { ["PosX"] = freeBlue.x, ["PosY"] = freeBlue.y });
+        room.Deliver((byte)EEventCode.OnRightClick, new Hashtable());
         Assert.Same(blue, Game.Instance.GetUnit(map.BlueSpawns[0]));
+        Assert.Same(blue, logic.ActionManager.UnitSelected);
 
         ArenaScene.EndTurn();
         Assert.Equal(ETeam.Red, logic.TeamTurn);
