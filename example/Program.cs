@@ -7,14 +7,21 @@ using UnityEngine;
 /// Starts a hot-seat match with the two teams given on the command line (TeamSettings JSON, or
 /// files holding it), or blue.json and red.json, then reads one command a line:
 /// click X Y, rclick, endturn, action 1|2|chest, item N, pick N, wait S, show, quit.
+/// With "online" first, Red is the online player whose commands go through the room (OnlineMatch).
 /// </summary>
 public static class Program
 {
     public static void Main(string[] args)
     {
+        bool online = args.Length > 0 && args[0] == "online";
+        if (online)
+            args = args[1..];
         string blue = Team(args.Length > 0 ? args[0] : "blue.json");
         string red = Team(args.Length > 1 ? args[1] : "red.json");
-        ArenaScene.StartMatch(blue, red);
+        if (online)
+            OnlineMatch.Start(blue, red);
+        else
+            ArenaScene.StartMatch(blue, red);
 
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -24,6 +31,8 @@ public static class Program
                 continue;
             try
             {
+                if (OnlineMatch.Deliver(words))
+                    continue;
                 switch (words[0])
                 {
                     case "click": ArenaScene.Click(int.Parse(words[1]), int.Parse(words[2])); break;
@@ -41,6 +50,10 @@ public static class Program
             catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
             {
                 Console.WriteLine("Bad command: " + line);
+            }
+            finally
+            {
+                OnlineMatch.PrintSent();
             }
         }
     }
