@@ -215,7 +215,7 @@ public static class ArenaScene
     /// The objects that outlive scene loads in the game (made before the camp in a real run): the
     /// loading screen, the audio, the item database and the online manager.
     /// </summary>
-    static void CreateServices()
+    public static void CreateServices()
     {
         if (MonoSingleton<LoadingScreenManager>.Instance == null)
             new GameObject("LoadingScreen").AddComponent<LoadingScreenManager>();
