@@ -6,15 +6,18 @@ using UnityEngine;
 /// <summary>
 /// Starts a hot-seat match with the two teams given on the command line (TeamSettings JSON, or
 /// files holding it), or blue.json and red.json, then reads one command a line:
-/// click X Y, rclick, endturn, action 1|2|chest, item N, pick N, wait S, show, quit.
+/// click X Y, rclick, endturn, action 1|2|chest, item N, pick N, wait S, show, quit. With the one
+/// argument camp, starts in the camp instead and reads its commands (CampScene.Command) until the
+/// fight loads the arena.
 /// </summary>
 public static class Program
 {
     public static void Main(string[] args)
     {
-        string blue = Team(args.Length > 0 ? args[0] : "blue.json");
-        string red = Team(args.Length > 1 ? args[1] : "red.json");
-        ArenaScene.StartMatch(blue, red);
+        if (args.Length == 1 && args[0] == "camp")
+            CampScene.StartCamp();
+        else
+            ArenaScene.StartMatch(Team(args.Length > 0 ? args[0] : "blue.json"), Team(args.Length > 1 ? args[1] : "red.json"));
 
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -24,6 +27,8 @@ public static class Program
                 continue;
             try
             {
+                if (CampScene.Command(words))
+                    continue;
                 switch (words[0])
                 {
                     case "click": ArenaScene.Click(int.Parse(words[1]), int.Parse(words[2])); break;
