@@ -50,9 +50,26 @@ namespace UnityEngine.UI
         }
     }
 
+    /// <summary>Setting text to a new value raises onValueChanged with it, as typing does.</summary>
     public class InputField : Selectable
     {
-        public string text { get; set; } = "";
+        public class OnChangeEvent : UnityEvent<string> { }
+
+        string m_Text = "";
+
+        public string text
+        {
+            get { return m_Text; }
+            set
+            {
+                string v = value ?? "";
+                if (v == m_Text) return;
+                m_Text = v;
+                onValueChanged.Invoke(v);
+            }
+        }
+
+        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
     }
 
     public class GridLayoutGroup : MonoBehaviour { }

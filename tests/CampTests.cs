@@ -115,6 +115,9 @@ public class CampTests
         // An edit not saved yet turns the warning on.
         DoubleClick(EUnit.Mage);
         Assert.True(S.SaveIndicator.Bools["Warning"]);
+        // Typing follows too: no saved team has this name to differ from.
+        S.TeamName.text = "Duo";
+        Assert.False(S.SaveIndicator.Bools["Warning"]);
 
         // The saved team shows in the list, and choosing it loads it back as it was.
         UITeam entry = S.TeamList.UITeams[0];
