@@ -289,6 +289,11 @@ public class CharacterManager : MonoSingleton<CharacterManager>
 				MonoSingleton<AudioManager>.Instance.PlaySFX(_dropUnitSound);
 			}
 		}
+		else
+		{
+			// Dropped on nothing: placed nowhere, and the histogram loses a unit lifted from a slot.
+			this.AddUnitToSlot(e.Draggable, e.Infos, null, e.Slot);
+		}
 		this._dragged.Remove(e.Draggable);
 		// An unplaced draggable is destroyed, so a unit dragged out of a slot and dropped
 		// elsewhere is gone from the team.

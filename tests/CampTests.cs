@@ -74,9 +74,11 @@ public class CampTests
         Drag(Portrait(EUnit.Mage), S.UnitSlots[2].transform.position);
         Assert.Equal(new[] { EUnit.Knight, EUnit.Knight, EUnit.Mage }, Units());
         Assert.Same(Portrait(EUnit.Mage).Infos, SlotOf(2).Infos);
-        // Dropped off every slot, a dragged unit is gone.
+        // Dropped off every slot, a dragged unit is gone: from the roster, or from the podium.
         Drag(Portrait(EUnit.Archer), new Vector3(5000f, 5000f, 0f));
         Assert.Equal(3, Units().Count);
+        Drag(SlotOf(2), new Vector3(5000f, 5000f, 0f));
+        Assert.Equal(new[] { EUnit.Knight, EUnit.Knight }, Units());
 
         // The class histogram holds one triangle per class of each unit.
         CharacterStats.Class[] classes = (CharacterStats.Class[])System.Enum.GetValues(typeof(CharacterStats.Class));
@@ -86,7 +88,7 @@ public class CampTests
                 S.Histogram.Cast<Transform>().Count(t => t.GetComponent<UnityEngine.UI.Image>().color == CharacterStats.CHARACTER_CLASS_COLORS[i]));
 
         // The team is full: a double-click finds no free slot.
-        DoubleClick(EUnit.Fairy);
+        DoubleClick(EUnit.Fairy, EUnit.Archer);
         Assert.Equal(3, Units().Count);
 
         // An item icon dragged onto the second item slot is equipped there.
