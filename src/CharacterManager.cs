@@ -255,6 +255,8 @@ public class CharacterManager : MonoSingleton<CharacterManager>
 				}
 			}
 		}
+		// The limits changed, and maybe the team: the fight button and the roster locks follow.
+		Events.Instance.Raise(new OnCharacterListChangedEvent());
 	}
 
 	/// <summary>

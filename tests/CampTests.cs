@@ -154,6 +154,11 @@ public class CampTests
         Assert.Equal(Scenes.CAMP, SceneManager.GetActiveScene().name);
         DoubleClick(EUnit.Healer);
         Assert.True(S.FightButton.Enabled);
+        // A rules change reaches the button: 3 souls need 3 units a team.
+        S.Rules.SoulsButton();
+        Assert.False(S.FightButton.Enabled);
+        S.Rules.SoulsButton();
+        Assert.True(S.FightButton.Enabled);
 
         // Back to player 1, whose team comes back; the fight takes both teams to the arena.
         S.Camp.ChangePlayer();
@@ -182,6 +187,8 @@ public class CampTests
         S.Rules.TurnTimerTrigger();
         S.Rules.SameMercsButton();
         Assert.Equal(new[] { "3", "5", "3", "2:30" }, new[] { S.SoulsText.text, S.MercsText.text, S.SameMercsText.text, S.TimeText.text });
+        // Three knights allowed now: the portrait unlocks.
+        Assert.False(Portrait(EUnit.Knight).Locked);
         GameConfiguration config = Singleton<GameConfiguration>.Instance;
         Assert.True(config.TurnTimer);
         Assert.Equal(150f, config.TurnTime);
