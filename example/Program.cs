@@ -8,6 +8,8 @@ using UnityEngine;
 /// files holding it), or blue.json and red.json, then reads one command a line:
 /// click X Y, rclick, endturn, action 1|2|chest, item N, pick N, wait S, show, quit.
 /// With "online" first, Red is the online player whose commands go through the room (OnlineMatch).
+/// With the one argument camp, starts in the camp instead and reads its commands
+/// (CampScene.Command) until the fight loads the arena.
 /// </summary>
 public static class Program
 {
@@ -16,12 +18,17 @@ public static class Program
         bool online = args.Length > 0 && args[0] == "online";
         if (online)
             args = args[1..];
-        string blue = Team(args.Length > 0 ? args[0] : "blue.json");
-        string red = Team(args.Length > 1 ? args[1] : "red.json");
-        if (online)
-            OnlineMatch.Start(blue, red);
+        if (!online && args.Length == 1 && args[0] == "camp")
+            CampScene.StartCamp();
         else
-            ArenaScene.StartMatch(blue, red);
+        {
+            string blue = Team(args.Length > 0 ? args[0] : "blue.json");
+            string red = Team(args.Length > 1 ? args[1] : "red.json");
+            if (online)
+                OnlineMatch.Start(blue, red);
+            else
+                ArenaScene.StartMatch(blue, red);
+        }
 
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -31,7 +38,7 @@ public static class Program
                 continue;
             try
             {
-                if (OnlineMatch.Deliver(words))
+                if (CampScene.Command(words) || OnlineMatch.Deliver(words))
                     continue;
                 switch (words[0])
                 {

@@ -255,6 +255,8 @@ public class CharacterManager : MonoSingleton<CharacterManager>
 				}
 			}
 		}
+		// The limits changed, and maybe the team: the fight button and the roster locks follow.
+		Events.Instance.Raise(new OnCharacterListChangedEvent());
 	}
 
 	/// <summary>
@@ -288,6 +290,11 @@ public class CharacterManager : MonoSingleton<CharacterManager>
 			{
 				MonoSingleton<AudioManager>.Instance.PlaySFX(_dropUnitSound);
 			}
+		}
+		else
+		{
+			// Dropped on nothing: placed nowhere, and the histogram loses a unit lifted from a slot.
+			this.AddUnitToSlot(e.Draggable, e.Infos, null, e.Slot);
 		}
 		this._dragged.Remove(e.Draggable);
 		// An unplaced draggable is destroyed, so a unit dragged out of a slot and dropped

@@ -74,9 +74,11 @@ public class CampTests
         Drag(Portrait(EUnit.Mage), S.UnitSlots[2].transform.position);
         Assert.Equal(new[] { EUnit.Knight, EUnit.Knight, EUnit.Mage }, Units());
         Assert.Same(Portrait(EUnit.Mage).Infos, SlotOf(2).Infos);
-        // Dropped off every slot, a dragged unit is gone.
+        // Dropped off every slot, a dragged unit is gone: from the roster, or from the podium.
         Drag(Portrait(EUnit.Archer), new Vector3(5000f, 5000f, 0f));
         Assert.Equal(3, Units().Count);
+        Drag(SlotOf(2), new Vector3(5000f, 5000f, 0f));
+        Assert.Equal(new[] { EUnit.Knight, EUnit.Knight }, Units());
 
         // The class histogram holds one triangle per class of each unit.
         CharacterStats.Class[] classes = (CharacterStats.Class[])System.Enum.GetValues(typeof(CharacterStats.Class));
@@ -86,7 +88,7 @@ public class CampTests
                 S.Histogram.Cast<Transform>().Count(t => t.GetComponent<UnityEngine.UI.Image>().color == CharacterStats.CHARACTER_CLASS_COLORS[i]));
 
         // The team is full: a double-click finds no free slot.
-        DoubleClick(EUnit.Fairy);
+        DoubleClick(EUnit.Fairy, EUnit.Archer);
         Assert.Equal(3, Units().Count);
 
         // An item icon dragged onto the second item slot is equipped there.
@@ -115,6 +117,9 @@ public class CampTests
         // An edit not saved yet turns the warning on.
         DoubleClick(EUnit.Mage);
         Assert.True(S.SaveIndicator.Bools["Warning"]);
+        // Typing follows too: no saved team has this name to differ from.
+        S.TeamName.text = "Duo";
+        Assert.False(S.SaveIndicator.Bools["Warning"]);
 
         // The saved team shows in the list, and choosing it loads it back as it was.
         UITeam entry = S.TeamList.UITeams[0];
@@ -149,6 +154,11 @@ public class CampTests
         Assert.Equal(Scenes.CAMP, SceneManager.GetActiveScene().name);
         DoubleClick(EUnit.Healer);
         Assert.True(S.FightButton.Enabled);
+        // A rules change reaches the button: 3 souls need 3 units a team.
+        S.Rules.SoulsButton();
+        Assert.False(S.FightButton.Enabled);
+        S.Rules.SoulsButton();
+        Assert.True(S.FightButton.Enabled);
 
         // Back to player 1, whose team comes back; the fight takes both teams to the arena.
         S.Camp.ChangePlayer();
@@ -177,6 +187,8 @@ public class CampTests
         S.Rules.TurnTimerTrigger();
         S.Rules.SameMercsButton();
         Assert.Equal(new[] { "3", "5", "3", "2:30" }, new[] { S.SoulsText.text, S.MercsText.text, S.SameMercsText.text, S.TimeText.text });
+        // Three knights allowed now: the portrait unlocks.
+        Assert.False(Portrait(EUnit.Knight).Locked);
         GameConfiguration config = Singleton<GameConfiguration>.Instance;
         Assert.True(config.TurnTimer);
         Assert.Equal(150f, config.TurnTime);
