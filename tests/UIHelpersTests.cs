@@ -86,30 +86,6 @@ public class UIHelpersTests
 
         Animator navbar = new GameObject("Navbar").AddComponent<Animator>();
         navbar.gameObject.AddComponent<Navbar>();
-
-        AudioSourcePool pool = new GameObject("Pool").AddComponent<AudioSourcePool>();
-        AudioClip clip = new AudioClip { length = 3f };
-        AudioManager audio = new GameObject("Audio").AddComponent<AudioManager>();
-        MusicLauncher music = new GameObject("Music").AddComponent<MusicLauncher>();
-        music.Music = clip;
-
-        Animator rock = new GameObject("Rock").AddComponent<Animator>();
-        rock.gameObject.AddComponent<BackgroundRockAnimationUnsynchronizer>();
-        Animator star = new GameObject("Star").AddComponent<Animator>();
-        star.transform.SetParent(new GameObject("Sky").transform);
-        star.transform.parent.gameObject.AddComponent<BackgroundStarsBlinker>();
-        BackgroundStarsSpawner spawner = new GameObject("Spawner").AddComponent<BackgroundStarsSpawner>();
-        Animator movingStar = new GameObject("Moving star").AddComponent<Animator>();
-        spawner.Stars.Add(movingStar);
-        Animator pole = new GameObject("Pole").AddComponent<Animator>();
-        pole.gameObject.AddComponent<FloatingPoteauUnsynchronizer>();
-        pole.gameObject.AddComponent<FloatingPoteauLightUnsynchronizer>();
-
-        MovieTexture movie = new MovieTexture();
-        RawImage screen = new GameObject("Movie").AddComponent<RawImage>();
-        screen.texture = movie;
-        screen.gameObject.AddComponent<MovieTexturePlayer>();
-
         EngineHost.Step();
 
         Assert.True(first.Selected);
@@ -128,20 +104,51 @@ public class UIHelpersTests
         Assert.True(otherCanvas == null);
 
         Events.Instance.Raise(new OnDropNavbarDownEvent());
+        EngineHost.Run(10f);
+        Assert.Equal(new[] { "Dropdown" }, navbar.Triggers);
+        Assert.Empty(EngineHost.Exceptions);
+    }
 
-        // Every source of the pool is busy after as many clips, and a further clip is dropped.
+    [Fact]
+    public void AudioPoolDropsAClipWhenEverySourceIsBusyAndTheMusicLauncherStartsItsMusic()
+    {
+        AudioSourcePool pool = new GameObject("Pool").AddComponent<AudioSourcePool>();
+        AudioClip clip = new AudioClip { length = 3f };
+        AudioManager audio = new GameObject("Audio").AddComponent<AudioManager>();
+        new GameObject("Music").AddComponent<MusicLauncher>().Music = clip;
+        EngineHost.Step();
+
         for (int i = 0; i <= pool.PoolSize; i++)
             pool.Play(clip);
         AudioSource[] sources = pool.GetComponents<AudioSource>();
         Assert.Equal(pool.PoolSize, sources.Count(s => s.LastPlayedClip == clip && s.isPlaying));
         Assert.Same(clip, audio.MusicSource.LastPlayedClip);
+    }
+
+    [Fact]
+    public void BackgroundAndAnimationHelpersDriveTheirAnimators()
+    {
+        Animator rock = new GameObject("Rock").AddComponent<Animator>();
+        rock.gameObject.AddComponent<BackgroundRockAnimationUnsynchronizer>();
+        Animator star = new GameObject("Star").AddComponent<Animator>();
+        star.transform.SetParent(new GameObject("Sky").transform);
+        star.transform.parent.gameObject.AddComponent<BackgroundStarsBlinker>();
+        BackgroundStarsSpawner spawner = new GameObject("Spawner").AddComponent<BackgroundStarsSpawner>();
+        Animator movingStar = new GameObject("Moving star").AddComponent<Animator>();
+        spawner.Stars.Add(movingStar);
+        Animator pole = new GameObject("Pole").AddComponent<Animator>();
+        pole.gameObject.AddComponent<FloatingPoteauUnsynchronizer>();
+        pole.gameObject.AddComponent<FloatingPoteauLightUnsynchronizer>();
+        MovieTexture movie = new MovieTexture();
+        RawImage screen = new GameObject("Movie").AddComponent<RawImage>();
+        screen.texture = movie;
+        screen.gameObject.AddComponent<MovieTexturePlayer>();
+        EngineHost.Step();
 
         Assert.Equal("Idle", rock.CurrentState);
         Assert.Equal("Move", movingStar.CurrentState);
         Assert.True(movie.loop && movie.isPlaying);
-
         EngineHost.Run(10f);
-        Assert.Equal(new[] { "Dropdown" }, navbar.Triggers);
         Assert.Contains("Blink", star.Triggers);
         Assert.Contains("Play", pole.Triggers);
 
@@ -153,7 +160,6 @@ public class UIHelpersTests
         Events.Instance.AddListener<OnUpdateUIEvent>(e => updated = e.Unit);
         new hurtAnim().OnStateExit(hurt, default, 0);
         Assert.Same(unit, updated);
-
         Assert.Empty(EngineHost.Exceptions);
     }
 }
