@@ -11,8 +11,8 @@ namespace UnityEngine
 {
     // ---------------------------------------------------------------- camera and canvas
 
-    /// <summary>Screen and world coordinates are the same: ScreenToWorldPoint and WorldToScreenPoint
-    /// are the identity.</summary>
+    /// <summary>Screen and world coordinates are the same: ScreenToWorldPoint is the identity. The screen
+    /// is 1920x1080.</summary>
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
@@ -34,7 +34,7 @@ namespace UnityEngine
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
-        public Vector3 ScreenToViewportPoint(Vector3 position) { return new Vector3(position.x / Screen.width, position.y / Screen.height, position.z); }
+        public Vector3 ScreenToViewportPoint(Vector3 position) { return new Vector3(position.x / 1920f, position.y / 1080f, position.z); }
         public Ray ScreenPointToRay(Vector3 position) { return new Ray(position, Vector3.forward); }
     }
 
@@ -206,10 +206,7 @@ namespace UnityEngine
 
     // ---------------------------------------------------------------- 2D physics
 
-    public class Collider2D : Behaviour
-    {
-        public Vector2 offset;
-    }
+    public class Collider2D : Behaviour { }
 
     public class BoxCollider2D : Collider2D
     {
@@ -235,9 +232,8 @@ namespace UnityEngine
             {
                 if (!b.enabled) continue;
                 Vector3 p = b.transform.position, s = b.transform.lossyScale;
-                float cx = p.x + b.offset.x * s.x, cy = p.y + b.offset.y * s.y;
                 float hw = Math.Abs(b.size.x * s.x) / 2f, hh = Math.Abs(b.size.y * s.y) / 2f;
-                if (origin.x < cx - hw || origin.x > cx + hw || origin.y < cy - hh || origin.y > cy + hh) continue;
+                if (origin.x < p.x - hw || origin.x > p.x + hw || origin.y < p.y - hh || origin.y > p.y + hh) continue;
                 if (best == null || p.z < bestZ) { best = b; bestZ = p.z; }
             }
             return best == null ? new RaycastHit2D() : new RaycastHit2D { collider = best };
@@ -274,7 +270,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly string m_Text;
-        public TextAsset() : this("") { }
         public TextAsset(string text) { m_Text = text ?? ""; }
         public string text { get { return m_Text; } }
         public override string ToString() { return m_Text; }

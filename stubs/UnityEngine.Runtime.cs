@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: the player loop and its services. Engine (internal) runs the
 // lifecycle messages, coroutines, Invoke, Destroy, Instantiate, SendMessage and scene loading;
 // EngineHost is the stand-in's own small API for the host (tests, example) to drive frames, input
-// and scenes. Also here: Time, Input, Touch, KeyCode, Application, Screen, Debug, Random,
+// and scenes. Also here: Time, Input, Touch, KeyCode, Application, Debug, Random,
 // PlayerPrefs, Resources, Cursor and UnityEngine.SceneManagement.
 using System;
 using System.Collections;
@@ -17,7 +17,7 @@ namespace UnityEngine
     public static class EngineHost
     {
         /// <summary>Destroys every object and resets time, input, PlayerPrefs, Application flags, Random (seed 0)
-        /// and Exceptions; registered scenes and ResourcesPath are kept.</summary>
+        /// and Exceptions; registered scenes are kept.</summary>
         public static void Reset() { Engine.Reset(); }
         public static void RegisterScene(string name, Action builder) { Engine.s_Scenes[name] = builder; }
         public static void Step(float deltaTime = 1f / 60f) { Engine.Step(deltaTime); }
@@ -28,9 +28,6 @@ namespace UnityEngine
             int frames = (int)Math.Ceiling(seconds / deltaTime - 1e-4);
             for (int i = 0; i < frames; i++) Engine.Step(deltaTime);
         }
-
-        /// <summary>Folder read by Resources.Load; default: AppContext.BaseDirectory + "Resources".</summary>
-        public static string ResourcesPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static void SetMousePosition(Vector3 position) { Input.s_MousePosition = position; }
         public static void PressMouse(int button) { Input.s_MouseHeld[button] = true; Input.s_MouseDown[button] = true; }
@@ -702,7 +699,7 @@ namespace UnityEngine
             try
             {
                 Time.s_FrameCount++;
-                Time.s_DeltaTime = dt * Time.timeScale;
+                Time.s_DeltaTime = dt;
                 Time.s_Time += Time.s_DeltaTime;
 
                 MouseEvents();
@@ -856,13 +853,10 @@ namespace UnityEngine
             Time.s_Time = 0;
             Time.s_DeltaTime = 0f;
             Time.s_FrameCount = 0;
-            Time.timeScale = 1f;
             Input.Reset();
             PlayerPrefs.DeleteAll();
             Application.isEditor = false;
             Application.s_QuitRequested = false;
-            Screen.width = 1920;
-            Screen.height = 1080;
             Random.InitState(0);
             Resources.s_Cache.Clear();
             UnityEngine.Analytics.Analytics.SentEvents.Clear();
@@ -879,7 +873,6 @@ namespace UnityEngine
 
         public static float time { get { return (float)s_Time; } }
         public static float deltaTime { get { return s_DeltaTime; } }
-        public static float timeScale { get; set; } = 1f;
     }
 
     // ---------------------------------------------------------------- Input
@@ -930,7 +923,7 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
     }
 
-    // ---------------------------------------------------------------- Application, Screen, Debug, Random
+    // ---------------------------------------------------------------- Application, Debug, Random
 
     public static class Application
     {
@@ -948,12 +941,6 @@ namespace UnityEngine
             s_QuitRequested = true;
             Engine.ApplicationQuit();
         }
-    }
-
-    public static class Screen
-    {
-        public static int width { get; set; } = 1920;
-        public static int height { get; set; } = 1080;
     }
 
     public static class Debug
@@ -993,11 +980,12 @@ namespace UnityEngine
 
     // ---------------------------------------------------------------- Resources
 
-    /// <summary>Reads EngineHost.ResourcesPath (paths without extension): text files load as TextAsset,
+    /// <summary>Reads the Resources folder beside the build (paths without extension): text files load as TextAsset,
     /// images as Sprite; the same file gives the same object on every load.</summary>
     public static class Resources
     {
         internal static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
+        static readonly string s_Root = Path.Combine(AppContext.BaseDirectory, "Resources");
         static readonly string[] s_TextExt = { ".txt", ".xml", ".json", ".csv", ".bytes" };
         static readonly string[] s_ImageExt = { ".png", ".jpg", ".jpeg" };
 
@@ -1024,7 +1012,7 @@ namespace UnityEngine
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
             List<Object> list = new List<Object>();
-            string dir = Path.Combine(EngineHost.ResourcesPath, path.Replace('/', Path.DirectorySeparatorChar));
+            string dir = Path.Combine(s_Root, path.Replace('/', Path.DirectorySeparatorChar));
             IEnumerable<string> files = Directory.Exists(dir) ? Directory.GetFiles(dir, "*", SearchOption.AllDirectories) : Candidates(path);
             List<string> sorted = new List<string>(files);
             sorted.Sort(StringComparer.Ordinal);
@@ -1039,7 +1027,7 @@ namespace UnityEngine
         static List<string> Candidates(string path)
         {
             List<string> result = new List<string>();
-            string full = Path.Combine(EngineHost.ResourcesPath, path.Replace('/', Path.DirectorySeparatorChar));
+            string full = Path.Combine(s_Root, path.Replace('/', Path.DirectorySeparatorChar));
             string dir = Path.GetDirectoryName(full), name = Path.GetFileName(full);
             if (!Directory.Exists(dir)) return result;
             foreach (string f in Directory.GetFiles(dir))

@@ -73,22 +73,17 @@ namespace UnityEngine.UI
         public float preferredWidth { get; set; } = -1f;
     }
 
-    /// <summary>OnScroll moves the content by the wheel delta times scrollSensitivity (y inverted, as in Unity).</summary>
+    /// <summary>OnScroll moves the content by the wheel delta (y inverted, as in Unity).</summary>
     public class ScrollRect : MonoBehaviour, IScrollHandler
     {
         public RectTransform content { get; set; }
-        public float scrollSensitivity { get; set; } = 1f;
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
 
         public virtual void OnScroll(PointerEventData data)
         {
             if (content == null || data == null) return;
             Vector2 d = data.scrollDelta;
             d.y *= -1f;
-            if (!horizontal) d.x = 0f;
-            if (!vertical) d.y = 0f;
-            content.anchoredPosition = content.anchoredPosition + d * scrollSensitivity;
+            content.anchoredPosition = content.anchoredPosition + d;
         }
     }
 
