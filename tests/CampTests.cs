@@ -103,10 +103,10 @@ public class CampTests
     {
         // Two error texts: no name, then a name but no units.
         S.Camp.SaveTeam();
-        Assert.Equal("$GUI_NO_TEAM_NAME$", S.ErrorMessage.text);
+        Assert.Equal("Give your team a name.", S.ErrorMessage.text);
         S.TeamName.text = "Wall";
         S.Camp.SaveTeam();
-        Assert.Equal("$GUI_NOT_ENOUGH_MERC$", S.ErrorMessage.text);
+        Assert.Equal("Not enough mercenaries in the team.", S.ErrorMessage.text);
         Assert.Equal(2, S.SaveIndicator.Triggers.Count(t => t == "Error"));
 
         DoubleClick(EUnit.Knight, EUnit.Healer, EUnit.Archer);
@@ -229,16 +229,16 @@ public class CampTests
         // The panel shows a character and steps through the sorted roster.
         shown[1].ShowCharacterInfos();
         Assert.Equal(1f, S.Panel.GetComponent<CanvasGroup>().alpha);
-        Assert.Equal(shown[1].Infos.name, S.PanelName.text);
+        Assert.Equal(((EUnit)shown[1].Infos.id).ToString().ToUpper(), S.PanelName.text);
         int abilities = shown[1].Infos.abilities.Count;
         Assert.Equal(Singleton<SpellDatabase>.Instance.Spells[shown[1].Infos.abilities[0].AvailableIDs[0]].Name,
             S.Abilities[0].GetComponentInChildren<UnityEngine.UI.Text>().text);
         Assert.Equal(abilities, S.Abilities.Count(a => a.gameObject.activeSelf));
         S.Panel.LoadNext();
-        Assert.Equal(shown[2].Infos.name, S.PanelName.text);
+        Assert.Equal(((EUnit)shown[2].Infos.id).ToString().ToUpper(), S.PanelName.text);
         S.Panel.LoadPrevious();
         S.Panel.LoadPrevious();
-        Assert.Equal(shown[0].Infos.name, S.PanelName.text);
+        Assert.Equal(((EUnit)shown[0].Infos.id).ToString().ToUpper(), S.PanelName.text);
         Assert.Empty(EngineHost.Exceptions);
     }
 
