@@ -108,7 +108,7 @@ public class Slot : MonoBehaviour, IDragHandler, IEventSystemHandler, IBeginDrag
             // Offset relative to this slot.
             unit.transform.localPosition = new Vector3(Offset.x, Offset.y, 0);
             unit.transform.SetParent(transform, false);
-            unit.GetComponentInChildren<Animator>().SetTrigger("TAttack");
+            unit.GetComponentInChildren<Animator>(true).SetTrigger("TAttack");
         }
     }
 

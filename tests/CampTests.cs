@@ -193,8 +193,11 @@ public class CampTests
         Assert.True(config.TurnTimer);
         Assert.Equal(150f, config.TurnTime);
 
-        // Team size wraps 5 -> 1 and caps souls and repeats; the team and the slots follow.
+        // Team size wraps 5 -> 1 and caps souls and repeats; the team and the slots follow, and the
+        // other player's team when it is loaded back into the fewer slots.
+        S.Camp.ChangePlayer();
         S.Rules.MercsButton();
+        S.Camp.ChangePlayer();
         Assert.Equal(new[] { 1, 1, 1 }, new[] { config.MaxMercenaries, config.SameMercenaries, config.SoulShards });
         Assert.Equal(new[] { EUnit.Knight }, Units());
         Assert.Equal(new[] { true, false, false, false, false }, S.UnitSlots.Select(s => s.gameObject.activeSelf));
