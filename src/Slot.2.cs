@@ -128,7 +128,7 @@ public class Slot : MonoBehaviour, IDragHandler, IEventSystemHandler, IBeginDrag
 
             if (drag != null)
             {
-                ItemIcon icon = drag.GetComponentInChildren<ItemIcon>();
+                ItemIcon icon = drag.GetComponentInChildren<ItemIcon>(true);
                 (icon.transform as RectTransform).sizeDelta = new Vector2(160, 160);
                 icon.Background.enabled = false;
             }

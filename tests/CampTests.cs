@@ -194,7 +194,9 @@ public class CampTests
         Assert.Equal(150f, config.TurnTime);
 
         // Team size wraps 5 -> 1 and caps souls and repeats; the team and the slots follow, and the
-        // other player's team when it is loaded back into the fewer slots.
+        // other player's team (with two items) when it is loaded back into the fewer slots.
+        for (int id = 0; id < 2; id++)
+            Drag(S.ItemList.GetComponentsInChildren<ItemIcon>().First(i => i.Item != null && i.Item.ID == id), S.ItemSlots[id].transform.position);
         S.Camp.ChangePlayer();
         S.Rules.MercsButton();
         S.Camp.ChangePlayer();
