@@ -17,7 +17,9 @@ public class UIAbility : MonoBehaviour
     {
         Spell spell = Singleton<SpellDatabase>.Instance.Spells[spellID];
         _name.text = spell.Name;
+        _name.SendMessage("OnTextChanged", SendMessageOptions.DontRequireReceiver);
         _description.text = spell.Description;
+        _description.SendMessage("OnTextChanged", SendMessageOptions.DontRequireReceiver);
         _icon.sprite = Singleton<SpriteDatabase>.Instance.Sprites[spell.IconID];
     }
 

@@ -236,11 +236,12 @@ public class CampTests
         Assert.Equal(1f, S.Panel.GetComponent<CanvasGroup>().alpha);
         Assert.Equal(((EUnit)shown[1].Infos.id).ToString().ToUpper(), S.PanelName.text);
         int abilities = shown[1].Infos.abilities.Count;
-        Assert.Equal(Singleton<SpellDatabase>.Instance.Spells[shown[1].Infos.abilities[0].AvailableIDs[0]].Name,
-            S.Abilities[0].GetComponentInChildren<UnityEngine.UI.Text>().text);
         Assert.Equal(abilities, S.Abilities.Count(a => a.gameObject.activeSelf));
         S.Panel.LoadNext();
         Assert.Equal(((EUnit)shown[2].Infos.id).ToString().ToUpper(), S.PanelName.text);
+        // The abilities are shown by name, translated again in the widgets that stay shown.
+        Assert.Equal(shown[2].Infos.abilities.SelectMany(a => a.AvailableIDs).Select(id => Localization.Localization.Map["SPELL_" + id + "_NAME"].Value.ToUpper()),
+            S.Abilities.Where(a => a.gameObject.activeSelf).Select(a => a.GetComponentInChildren<UnityEngine.UI.Text>().text));
         S.Panel.LoadPrevious();
         S.Panel.LoadPrevious();
         Assert.Equal(((EUnit)shown[0].Infos.id).ToString().ToUpper(), S.PanelName.text);
