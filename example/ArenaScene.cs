@@ -439,7 +439,10 @@ public static class ArenaScene
         return go;
     }
 
-    static Text LocalizedText(GameObject parent, string name)
+    /// <summary>
+    /// A text that the scripts localize (they send it OnTextChanged).
+    /// </summary>
+    public static Text LocalizedText(GameObject parent, string name)
     {
         return Child(parent, name).AddComponent<Localization.UITextLocalizer>().GetComponent<Text>();
     }

@@ -255,9 +255,9 @@ public class ItemTests
         ItemDatabase db = LoadDatabase();
         GameObject tooltipObject = new GameObject("Tooltip");
         Tooltip tooltip = tooltipObject.AddComponent<Tooltip>();
-        tooltip.Name = LocalizedText(tooltipObject);
-        tooltip.Description = LocalizedText(tooltipObject);
-        tooltip.EffectDescription = LocalizedText(tooltipObject);
+        tooltip.Name = ArenaScene.LocalizedText(tooltipObject, "Name");
+        tooltip.Description = ArenaScene.LocalizedText(tooltipObject, "Description");
+        tooltip.EffectDescription = ArenaScene.LocalizedText(tooltipObject, "EffectDescription");
         tooltipObject.SetActive(false);
         GameObject iconObject = new GameObject("Icon");
         iconObject.AddComponent<UnityEngine.UI.Image>();
@@ -277,12 +277,5 @@ public class ItemTests
         icon.OnDeselect();
         Assert.False(tooltipObject.activeSelf);
         Assert.Empty(EngineHost.Exceptions);
-    }
-
-    static UnityEngine.UI.Text LocalizedText(GameObject parent)
-    {
-        GameObject go = new GameObject("Text");
-        go.transform.SetParent(parent.transform, false);
-        return go.AddComponent<Localization.UITextLocalizer>().GetComponent<UnityEngine.UI.Text>();
     }
 }
