@@ -71,7 +71,8 @@ public class archerBe : UnitBe
 
             if (tmp.ID == 7)
             {
-                tmp.Value = 1;
+                // The new mark holds this archer's earlier stacks plus one.
+                tmp.Value = iHuntedEffects + 1;
 
                 if (tmp.Value > Effect.MaxStacks)
                     tmp.Value = Effect.MaxStacks;

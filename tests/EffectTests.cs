@@ -101,7 +101,8 @@ public class EffectTests
         Cast(archer, AbilitySlot.Unit1, 9, 0);
         ArenaScene.Wait(1f);
         Assert.Equal(3, champion.CurrentHP);
-        Assert.Single(champion.State.GetEffects(7));
+        // One mark, holding both shots' stacks.
+        Assert.Equal(2, Assert.Single(champion.State.GetEffects(7)).Value);
 
         Assert.Equal(1, champion.CurrentResistance);
         champion.Heal(2, null, null);
