@@ -108,6 +108,6 @@ public class CameraMovement : MonoBehaviour
         if (_zoom != null)
             StopCoroutine(_zoom);
 
-        StartCoroutine(Zoom(_baseSize));
+        _zoom = StartCoroutine(Zoom(_baseSize));
     }
 }

@@ -12,8 +12,8 @@ public class ShakeEffect : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The damper stays at 100 for the first 75 % of the duration and then falls linearly to 0,
-	/// e.g. 50 at 87.5 %.
+	/// The damper stays at 1 for the first 75 % of the duration and then falls linearly to 0,
+	/// e.g. 0.5 at 87.5 %.
 	/// </summary>
 	IEnumerator c_Shake(float attackPower)
 	{
@@ -27,7 +27,7 @@ public class ShakeEffect : MonoBehaviour {
 			elapsed += Time.deltaTime;          
 
 			float percentComplete = elapsed / duration;         
-			float damper = 100 - Mathf.Clamp(400f * percentComplete - 300f, 0, 100);
+			float damper = 1f - Mathf.Clamp(4f * percentComplete - 3f, 0f, 1f);
 
 			// Each offset is uniform in ±attackPower, then scaled by magnitude × damper.
 			float x = Random.value * (attackPower * 2f) - attackPower;

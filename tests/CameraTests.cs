@@ -64,6 +64,8 @@ public class CameraTests
         {
             EngineHost.Step();
             moved |= Cam != before;
+            // Each offset stays within magnitude (0.15) times the attack power on each axis.
+            Assert.InRange((Cam - before).magnitude, 0f, 0.3f * 1.415f);
         }
         Assert.True(moved);
         Near(before, Cam);
@@ -110,6 +112,15 @@ public class CameraTests
         EngineHost.SetTouches();
         ArenaScene.Wait(1f);
         Assert.Equal(5f + step, Camera.main.orthographicSize, 3);
+
+        // A zoom asked while a reset runs takes its place, and both end: an instant zoom then stays.
+        Controller.ResetZoom();
+        EngineHost.Scroll(new Vector2(0, 1));
+        ArenaScene.Wait(2f);
+        float zoomed = Camera.main.orthographicSize;
+        Controller.InstantZoomIn(0.5f);
+        ArenaScene.Wait(1f);
+        Assert.Equal(zoomed - step / 2f, Camera.main.orthographicSize, 3);
         Assert.Empty(EngineHost.Exceptions);
     }
 
