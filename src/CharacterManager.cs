@@ -7,7 +7,8 @@ public class OnCharacterListChangedEvent : GameEvent {
 }
 
 /// <summary>
-/// After LoadTeam, Units[i] belongs to Slots[i], and the removals below rely on that pairing.
+/// After LoadTeam, Units[i] belongs to Slots[i]; a unit moved by a drag goes to the end of Units,
+/// so the removals below empty the last slot that holds the removed unit.
 /// UnitTypeCount holds how many units of each EUnit are placed; character ids are cast straight to
 /// EUnit.
 /// </summary>
@@ -213,7 +214,7 @@ public class CharacterManager : MonoSingleton<CharacterManager>
 		while (Singleton<GameConfiguration>.Instance.MaxMercenaries < this.Units.Count)
 		{
 			CharacterInfo last = this.Units[this.Units.Count - 1];
-			this.Slots[this.Units.Count - 1].SetUnit(null, null);
+			this.Slots.FindLast(s => s.Slot.GetComponent<Slot>().Infos == last).SetUnit(null, null);
 			this.Units.RemoveAt(this.Units.Count - 1);
 			this._classesView.set(last.stats.classFlags, true);
 			this.UnitTypeCount[(EUnit)last.id]--;
@@ -238,10 +239,10 @@ public class CharacterManager : MonoSingleton<CharacterManager>
 						{
 							continue;
 						}
-						// Removes the last unit of this type and empties the slot at the same
-						// index. Example: with SameMercenaries 2 and three of this type at indices
+						// Removes the last unit of this type and empties the last slot holding
+						// it. Example: with SameMercenaries 2 and three of this type at indices
 						// 1, 3 and 4, only index 4 is removed.
-						this.Slots[this.Units.FindLastIndex((CharacterInfo i) => (int)i.id == (int)characterInfo.id)].SetUnit(null, null);
+						this.Slots.FindLast(s => s.Slot.GetComponent<Slot>().Infos == characterInfo).SetUnit(null, null);
 						this.Units.RemoveAt(this.Units.FindLastIndex((CharacterInfo i) => (int)i.id == (int)characterInfo.id));
 						this._classesView.set(characterInfo.stats.classFlags, true);
 						Dictionary<EUnit, int> unitTypeCount;

@@ -290,6 +290,16 @@ public class CampTests
     [Fact]
     public void ARulesChangeTrimsTheTeam()
     {
+        // A knight moved to slot 3 goes to the end of the team; a lower repeat limit empties the
+        // slot of the knight it drops, not the mage's.
+        DoubleClick(EUnit.Knight, EUnit.Knight, EUnit.Mage);
+        Drag(SlotOf(0), S.UnitSlots[3].transform.position);
+        for (int i = 0; i < 4; i++)
+            S.Rules.SameMercsButton();
+        Assert.Equal(new[] { EUnit.Knight, EUnit.Mage }, Units());
+        Assert.Equal(new EUnit?[] { null, EUnit.Knight, EUnit.Mage, null }, Enumerable.Range(0, 4).Select(i => (EUnit?)SlotOf(i).Infos?.id));
+        S.Rules.SameMercsButton();
+
         // Loaded beyond the limit, the last unit of the repeated type goes, and its slot empties.
         S.Camp.LoadTeam(new TeamSettings("{\"name\":\"K\",\"units\":[{\"id\":0,\"specId\":0},{\"id\":5,\"specId\":0},{\"id\":0,\"specId\":0},{\"id\":0,\"specId\":0}],\"items\":[]}"));
         Assert.Equal(new[] { EUnit.Knight, EUnit.Mage, EUnit.Knight }, Units());
