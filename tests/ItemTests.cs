@@ -164,6 +164,17 @@ public class ItemTests
         // The icons the scripts and the spell data name are there too.
         foreach (int id in new[] { Chest.ChestOpenIconID, 301, 304, 306, 310, 315 }.Concat(SpellDatabase.Instance.Spells.Select(sp => sp.IconID)))
             Assert.True(SpriteDatabase.Instance.Sprites.ContainsKey(id));
+
+        // An item without a type attribute is kept, with no type, and the load completes.
+        TextAsset xml = (TextAsset)Resources.Load("ItemDatabase", typeof(TextAsset));
+        FieldInfo text = typeof(TextAsset).GetField("m_Text", BindingFlags.NonPublic | BindingFlags.Instance);
+        string original = xml.text;
+        text.SetValue(xml, original.Replace("type=\"0\" target=\"8\"", "target=\"8\""));
+        try { typeof(ItemDatabase).GetMethod("LoadFromXML", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(db, null); }
+        finally { text.SetValue(xml, original); }
+        Assert.Equal(2, loaded);
+        Assert.Equal(12, db.Items.Count);
+        Assert.Equal(Item.EItemType.None, db.Items[0].Type);
         Assert.Empty(EngineHost.Exceptions);
     }
 

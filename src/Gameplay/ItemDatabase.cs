@@ -106,9 +106,9 @@ namespace Gameplay
                     {
                         temp.Type = (Item.EItemType)(Int32.Parse(typeNode.Value));
                     }
-                    // Without a type attribute, Type stays None (-1) and that value is used as the
-                    // index.
-                    temp.TypeIcon = typeSprites[(int)temp.Type];
+                    // Without a type attribute, Type stays None (-1) and the item has no type icon.
+                    if (temp.Type != Item.EItemType.None)
+                        temp.TypeIcon = typeSprites[(int)temp.Type];
 
                     XmlNode slotNode = node.Attributes.GetNamedItem("requireSlot");
                     if (slotNode != null && slotNode.Value == "true")
