@@ -187,10 +187,10 @@ public class AquamancerBe : UnitBe, ISummonner
     {
         switch (s.Type) {
             case ESummonedType.WaterDrop: {
-                WaterDrops.ToList().Remove((WaterDrop)s);
+                WaterDrops = new Queue<WaterDrop>(WaterDrops.Where(d => d != (WaterDrop)s));
             } break;
             case ESummonedType.WaterBlock: {
-                WaterBlocks.ToList().Remove((WaterBlock)s);
+                WaterBlocks = new Queue<WaterBlock>(WaterBlocks.Where(b => b != (WaterBlock)s));
             } break;
         }
     }

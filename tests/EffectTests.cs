@@ -230,6 +230,9 @@ public class EffectTests
         Assert.Equal(TileBe.EState.unoccupied, MapCreator.TileMap[7, 2].State);
         Assert.IsType<WaterBlock>(At(6, 1));
         Assert.Equal(0, Singleton<EndGameManager>.Instance.Souls[(int)ETeam.Blue]);
+        // A wall that dies leaves the queue.
+        At(7, 1).Die();
+        Assert.Same(At(6, 1), Assert.Single(aqua.WaterBlocks));
         Assert.Empty(EngineHost.Exceptions);
     }
 
