@@ -85,8 +85,8 @@ public class TurnbaseGameLogic : Singleton<TurnbaseGameLogic> {
 		if ( (!e.IsNetworkedEvent() && Singleton<Game>.Instance.PlayersConfig.Players[(int)TeamTurn].Type == EPlayerConfigType.Local)
 			 || ( e.IsNetworkedEvent() && Singleton<Game>.Instance.PlayersConfig.Players[(int)TeamTurn].Type == EPlayerConfigType.Online ) ) {
 			// Only locally raised events are forwarded, so a networked echo is never sent back
-			// out.
-			if( Singleton<Game>.Instance.IsOnlineGame ( ) && !e.IsNetworkedEvent() ) {
+			// out, and not while the chest panel keeps EndTurn from ending the turn here.
+			if( Singleton<Game>.Instance.IsOnlineGame ( ) && !e.IsNetworkedEvent() && !ChestPanel.Opened ) {
 				e.RaiseNetworkEvent ();
 			}
 			EndTurn();

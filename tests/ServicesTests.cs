@@ -187,6 +187,14 @@ public class ServicesTests
         Assert.Same(red, Game.Instance.GetUnit(freeRed));
         // Only Blue's click and end turn went out.
         Assert.Equal(new[] { (byte)EEventCode.OnUnitClick, (byte)EEventCode.OnEndTurn }, room.Sent.Select(e => e.Code));
+
+        // Back on Blue's turn, an end turn while the chest panel is open is neither taken nor sent.
+        room.Deliver((byte)EEventCode.OnEndTurn, new Hashtable());
+        Assert.Equal(ETeam.Blue, logic.TeamTurn);
+        Events.Instance.Raise(new OnChestOpenEvent(ETeam.Blue, MapCreator.TileMap[4, 0].AttachedChest));
+        ArenaScene.EndTurn();
+        Assert.Equal(ETeam.Blue, logic.TeamTurn);
+        Assert.Equal(2, room.Sent.Count);
         Assert.Empty(EngineHost.Exceptions);
     }
 }
