@@ -47,7 +47,7 @@ public class UnitState : MonoBehaviour
 
     /// <summary>
     /// OnActing effects are applied after the action's own time plus 1.1 seconds, so they land
-    /// after the action has played out rather than at once.
+    /// after the action has played out rather than at once; one removed by then is not applied.
     /// </summary>
     private void HandleOnUnitAction(OnActionEvent e)
     {
@@ -64,7 +64,8 @@ public class UnitState : MonoBehaviour
     IEnumerator ApplyEffectAfterDelay(float delay, Effect effect)
     {
         yield return new WaitForSeconds(delay);
-        ApplyEffect(effect);
+        if (Effects.Contains(effect))
+            ApplyEffect(effect);
     }    
 
     /// <summary>
@@ -191,13 +192,14 @@ public class UnitState : MonoBehaviour
     }
 
     /// <summary>
-    /// Removes at most the first match, and the entry is not taken out of Effects here.
+    /// Removes at most the first match.
     /// </summary>
     public void RemoveEffect(int id, UnitBe appliedBy)
     {
         for (int i = 0; i < Effects.Count; i++) {
             if (Effects[i].ID == id && Effects[i].AppliedBy == appliedBy) {
                 RemoveEffect(Effects[i]);
+                Effects.RemoveAt(i);
                 UpdateEffects();
                 break;
             }
@@ -223,7 +225,7 @@ public class UnitState : MonoBehaviour
     }
 
     /// <summary>
-    /// Only up to count matches are unapplied, yet RemoveAll then drops every match from the list.
+    /// Removes the first count matches; the others stay.
     /// </summary>
     public void RemoveEffects(int iD, int count)
     {
@@ -232,10 +234,11 @@ public class UnitState : MonoBehaviour
         for (int i = 0; i < tmp.Count; i++) {
             if (k < count) {
                 RemoveEffect(tmp[i]);
+                Effects.Remove(tmp[i]);
                 ++k;
             }
         }
-        if (Effects.RemoveAll((effect) => { return effect.ID == iD; }) > 0)
+        if (k > 0)
             UpdateEffects();
     }
 
@@ -260,11 +263,10 @@ public class UnitState : MonoBehaviour
             UnApplyEffect(Effects[i]);
             if (Effects[i].MidTurns > 0 && type == EUpdateType.MidTurn)
                 Effects[i].MidTurns--;
-            // This branch also raises a removed event for effects that are not Passive, even ones
-            // that stay in the list.
+            // An effect whose turns have run out is announced as removed.
             if (Effects[i].MidTurns != 0 && Effects[i].ApplyType == EEffectApplyType.Passive)
                 ApplyEffect(Effects[i]);
-            else {
+            else if (Effects[i].MidTurns == 0) {
                 Events.Instance.Raise(new OnEffectRemovedEvent() { Unit = _Unit, Effect = Effects[i] });
             }
         }

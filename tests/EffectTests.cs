@@ -26,6 +26,22 @@ public class EffectTests
         Assert.Equal(2, healer.State.GetEffects(21).Count);
         Assert.Equal(3, healer.CurrentResistance);
 
+        // Removing by id and applier, or the first of two by count, takes off only those, and an
+        // effect removed before its action delay ends is not applied.
+        healer.State.RemoveEffect(21, archer);
+        Assert.Single(healer.State.GetEffects(21));
+        for (int i = 0; i < 2; i++)
+            healer.State.AddEffect(new Effect { ID = 22, Type = EEffectType.ResistanceMod, Value = 1, MidTurns = -1 });
+        healer.State.RemoveEffects(22, 1);
+        Assert.Single(healer.State.GetEffects(22));
+        healer.CurrentHP = 4;
+        healer.State.AddEffect(new Effect { ID = 23, Type = EEffectType.HPMod, Value = 2, MidTurns = -1, ApplyType = EEffectApplyType.OnActing });
+        Events.Instance.Raise(new OnActionEvent { Unit = healer, Time = 0f });
+        healer.State.RemoveEffects(23);
+        ArenaScene.Wait(1.5f);
+        Assert.Equal(4, healer.CurrentHP);
+        Assert.Equal(3, healer.CurrentResistance);
+
         // An ally's effect meant for enemies is dropped; an immunity also blocks by family.
         healer.State.AddEffect(new Effect { Type = EEffectType.ResistanceMod, Value = 5, Target = ETarget.Enemy, MidTurns = -1, AppliedBy = knight });
         healer.State.AddEffect(new Effect { Type = EEffectType.EffectImmunity, MidTurns = -1 });
