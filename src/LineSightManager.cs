@@ -22,7 +22,7 @@ public class LineSightManager : Singleton<LineSightManager>
 
     /// <summary>
     /// The target is in sight of the origin and what stands there is of the target kind, seen from
-    /// the unit at the origin.
+    /// the unit at the origin, or from the unit whose aimed move (its shadow) is there.
     /// </summary>
     public bool IsValidTarget(TilePosition origin, TilePosition target, ETarget targetType)
     {
@@ -30,6 +30,8 @@ public class LineSightManager : Singleton<LineSightManager>
             return false;
 
         UnitBe source = Singleton<Game>.Instance.GetUnit(origin);
+        if (source == null)
+            source = Singleton<Game>.Instance.Units.Find(u => u.Shadow.IsDisplayed && u.Shadow.Position.Equals(origin));
         UnitBe unit = Singleton<Game>.Instance.GetUnit(target);
         bool ally = unit != null && source != null && unit.TeamID == source.TeamID;
         bool enemy = unit != null && !ally;

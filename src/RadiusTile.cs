@@ -103,9 +103,9 @@ public class RadiusTile : MonoBehaviour
 				}
 
 				UnitBe target = Singleton<Game>.Instance.GetUnit(pos);
-				// Only units the selected unit can validly target by line of sight are marked, as
-				// an enemy or as an ally by team.
-				if (target != null && Singleton<LineSightManager>.Instance.IsValidTarget(am.UnitSelected.Position, target.Position, step.TargetType)) {
+				// Only units the selected unit can validly target by line of sight from the same
+				// base position are marked, as an enemy or as an ally by team.
+				if (target != null && Singleton<LineSightManager>.Instance.IsValidTarget(basePos, target.Position, step.TargetType)) {
 					target.universalAnimator.SetBool(target.TeamID != am.UnitSelected.TeamID ? "TargetedEnemy" : "TargetedAlly", true);
 				}
 			}

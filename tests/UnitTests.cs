@@ -163,6 +163,22 @@ public class UnitTests
         ArenaScene.Wait(1f);
         Assert.False(archer.HasActed);
         Assert.Equal(10, champion.CurrentHP);
+
+        // Hovering a unit in the radius marks it when it is a valid target seen from the aimed
+        // tile: from (2,3) the archer sees the champion; the healer's ally stays an ally.
+        System.Action<UnitBe, int, int, int, int> aimAndHover = (unit, x, y, aimX, aimY) =>
+        {
+            ArenaScene.RightClick();
+            ArenaScene.Click(x, y);
+            ArenaScene.Click(aimX, aimY);
+            ArenaScene.Action(AbilitySlot.Unit1);
+            System.Linq.Enumerable.First(Object.FindObjectsOfType<RadiusTile>(), t => t.Tile.Position.Equals(unit.Position)).SendMessage("OnMouseEnter", SendMessageOptions.RequireReceiver);
+        };
+        aimAndHover(champion, 1, 1, 2, 3);
+        Assert.True(champion.universalAnimator.Bools.GetValueOrDefault("TargetedEnemy"));
+        UnitBe knight = At(0, 0);
+        aimAndHover(knight, 0, 2, 1, 2);
+        Assert.True(knight.universalAnimator.Bools.GetValueOrDefault("TargetedAlly"));
         Assert.Empty(EngineHost.Exceptions);
     }
 
