@@ -12,6 +12,8 @@ public class News : UIElement
 {
   public const string CONTENT = "content";
   public const string BACKGROUND_URL = "backgroundUrl";
+  public const int MAX_ATTEMPTS = 5;
+  public const float RETRY_DELAY = 5f;
 
   public string ID;
   public Text Title;
@@ -64,21 +66,29 @@ public class News : UIElement
 
   private IEnumerator LoadImage(string url)
   {
-    WWW www;
+    WWW www = null;
+    int attempts = 0;
 
-    // Repeats the request until one finishes with no error, then uses its texture.
+    // Repeats the request, RETRY_DELAY seconds apart and at most MAX_ATTEMPTS times, until one
+    // finishes with no error, then uses its texture. A failed request is disposed of.
     do
     {
+      if (www != null)
+      {
+        www.Dispose();
+        yield return new WaitForSeconds(RETRY_DELAY);
+      }
       www = new WWW(url);
+      attempts++;
 
       while (!www.isDone)
       {
         yield return null;
       }
     }
-    while (!string.IsNullOrEmpty(www.error));
+    while (!string.IsNullOrEmpty(www.error) && attempts < MAX_ATTEMPTS);
 
-    if (BackgroundImage != null)
+    if (BackgroundImage != null && string.IsNullOrEmpty(www.error))
     {
       // The sprite covers the whole downloaded texture, with its pivot at the bottom-left.
       BackgroundImage.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));

@@ -279,7 +279,7 @@ namespace UnityEngine
 
     /// <summary>Legacy loader: a file:// URL or local path is read at once (other URLs fail: no network).
     /// An image gives a texture of its size, any other file an 8x8 one.</summary>
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         // Done from the next frame on, as a real request is, so a retry loop waits a frame each time.
         private readonly int _readyFrame = Time.s_FrameCount + 1;
@@ -301,6 +301,9 @@ namespace UnityEngine
             }
             catch (Exception e) { error = e.Message; }
         }
+
+        /// <summary>Nothing is held open here; the request's texture is dropped.</summary>
+        public void Dispose() { texture = null; }
     }
 
     // ---------------------------------------------------------------- UI helpers

@@ -111,6 +111,18 @@ public class ServicesTests
         // After the last loaded news it comes back to the first.
         EngineHost.Run(6f);
         Assert.Equal(0f, content.position.x);
+
+        // A failed background request is tried again RETRY_DELAY seconds later, not at once.
+        string late = Path.Combine(Path.GetTempPath(), "news-late.png");
+        File.Delete(late);
+        news[1].Load(new TitleNewsItem { NewsId = "3", Title = "Late", Timestamp = DateTime.Today }, new JSONObject("{\"backgroundUrl\":\"" + new Uri(late).AbsoluteUri + "\"}"));
+        EngineHost.Step();
+        File.Copy(background, late);
+        EngineHost.Step();
+        EngineHost.Step();
+        Assert.Null(news[1].BackgroundImage.sprite);
+        EngineHost.Run(News.RETRY_DELAY + 0.5f);
+        Assert.NotNull(news[1].BackgroundImage.sprite);
         Assert.Empty(EngineHost.Exceptions);
     }
 
