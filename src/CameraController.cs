@@ -192,7 +192,7 @@ public class CameraController : MonoSingleton<CameraController>
 
 	/// <summary>
 	/// The average covers the team's members plus every unit in Game.Units, so a member of
-	/// Game.Units is counted twice; with an empty team the sum is not divided.
+	/// Game.Units is counted twice; with an empty team it is the average of Game.Units.
 	/// </summary>
 	public void CenterCameraOnTeam(ETeam team, float delay = 0f, bool force = false)
 	{
@@ -207,7 +207,7 @@ public class CameraController : MonoSingleton<CameraController>
             {
                 newPos += u.Position.transform.position;
             }
-            if (Team.GetTeam(team).Members.Count > 0)
+            if (Team.GetTeam(team).Members.Count + Singleton<Game>.Instance.Units.Count > 0)
             {
                 newPos /= Team.GetTeam(team).Members.Count + Singleton<Game>.Instance.Units.Count;
             }

@@ -61,7 +61,11 @@ public class cursor : MonoSingleton<cursor> {
     }
 
     void HandlePartyEndEvent(OnGameFinishedEvent e) {
-        // After the match ends, no further left clicks reach the game.
+        // After the match ends, no further left clicks reach the game, and a timed freeze still
+        // running does not lift it.
+        if (_coroutine != null) {
+            StopCoroutine(_coroutine);
+        }
         this.FreezeGameClicks = true;
     }
 
@@ -217,11 +221,11 @@ public class cursor : MonoSingleton<cursor> {
         if (Input.GetMouseButtonDown(2) && Application.isEditor) {
             RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
 
-            EditorTile editorTile = hit.collider.GetComponent<EditorTile>();
-            if (editorTile == null) {
+            EditorTile editorTile = hit.collider != null ? hit.collider.GetComponent<EditorTile>() : null;
+            if (editorTile == null && hit.collider != null) {
                 RadiusTile t = hit.collider.GetComponent<RadiusTile>();
                 if (t != null) {
-                    editorTile = (EditorTile) t.Tile;
+                    editorTile = t.Tile as EditorTile;
                 }
             }
             if(editorTile != null) {

@@ -27,7 +27,8 @@ public class LavaTileMechanism : MechanismObject {
 	}
 
 	void ApplyEffect () {
-		if( Active ) {
+		// Only a unit still standing on the lava when the delay ends is hurt.
+		if( Active && _lastTarget != null && _lastTarget.Position.Equals( Position ) ) {
 			Effect newEffect = _effect.Clone();
 			_lastTarget.State.AddEffect( newEffect );
 		}

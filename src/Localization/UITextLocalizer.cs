@@ -11,6 +11,7 @@ namespace Localization {
 
         private Text label;
         private string _lastBaseText;
+        private string _lastText;
         /// <summary>
         /// Up to five passes, so translations containing markers of their own expand up to five
         /// levels deep.
@@ -57,10 +58,11 @@ namespace Localization {
             string copyText = label.text;
 
             // Text with markers is remembered as the source, so a later language change
-            // re-translates the source and not the already translated text.
+            // re-translates the source and not the already translated text. Plain text set since
+            // the last translation is kept as it is.
             if (copyText.Contains(ToLocalizeEscaper) || copyText.Contains(ToLocalizeUpperEscaper)) {
                 _lastBaseText = copyText;
-            }else if (_lastBaseText != null) {
+            }else if (_lastBaseText != null && copyText == _lastText) {
                 copyText = _lastBaseText;
             }
             for (int i = 0; i < MaximumLayer; i++) {
@@ -78,7 +80,7 @@ namespace Localization {
                 }
             }
 
-            label.text = copyText;
+            label.text = _lastText = copyText;
         }
     }
 }
