@@ -85,7 +85,7 @@ public class EndGameManager : Singleton<EndGameManager>
                 {
                     local = false;
                 }
-                MonoSingleton<PlayFabManager>.Instance.SendCloudScript(ECloudScript.OnGameEnd, new kw<bool>(local),
+                MonoSingleton<PlayFabManager>.Instance.SendCloudScript(ECloudScript.OnGameEnd, new CloudScriptArgument<bool>(local),
                     result =>
                     {
                         Debug.Log(PlayFab.SimpleJson.SerializeObject(result));

@@ -53,7 +53,7 @@ public class PlayFabManager : MonoSingleton<PlayFabManager>
         }, LogError);
     }
 
-    public void SendCloudScript<T>(ECloudScript script, kw<T> args, Action<ExecuteCloudScriptResult> callback)
+    public void SendCloudScript<T>(ECloudScript script, CloudScriptArgument<T> args, Action<ExecuteCloudScriptResult> callback)
     {
         PlayFabClientAPI.ExecuteCloudScript(new ExecuteCloudScriptRequest { FunctionName = script.ToString(), FunctionParameter = args }, callback, LogError);
     }

@@ -48,7 +48,7 @@ public class ServicesTests
         Assert.Equal(GameConfiguration.Instance.SoulShards, match.Value[StatisticsManager.MercenaryKill]);
         ExecuteCloudScriptRequest call = Assert.Single(PlayFabStandIn.CloudScriptCalls);
         Assert.Equal(nameof(ECloudScript.OnGameEnd), call.FunctionName);
-        Assert.True(((kw<bool>)call.FunctionParameter).Value);
+        Assert.True(((CloudScriptArgument<bool>)call.FunctionParameter).Value);
         Assert.Equal((byte)EEventCode.OnGameFinished, Assert.Single(Room.Current.Sent).Code);
         Assert.Empty(EngineHost.Exceptions);
     }

@@ -1,11 +1,11 @@
 /// <summary>
 /// A single argument value handed to a cloud script.
 /// </summary>
-public class kw<T>
+public class CloudScriptArgument<T>
 {
     public T Value;
 
-    public kw(T value)
+    public CloudScriptArgument(T value)
     {
         Value = value;
     }
