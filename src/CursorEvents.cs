@@ -15,11 +15,11 @@ public class OnTileClickedEvent : EventSynchronizer, ISynchronizableEvent {
 
     public OnTileClickedEvent(ExitGames.Client.Photon.Hashtable hash) {
         _code = EEventCode.OnTileClick;
-        this.HashatableToParameters(hash);
+        this.HashtableToParameters(hash);
     }
 
-    public override void HashatableToParameters(ExitGames.Client.Photon.Hashtable hash) {
-        base.HashatableToParameters(hash);
+    public override void HashtableToParameters(ExitGames.Client.Photon.Hashtable hash) {
+        base.HashtableToParameters(hash);
         // Both keys must hold boxed ints; a missing key or another numeric type makes the cast
         // throw.
         TilePosition p = new TilePosition((int) hash["PosX"], (int) hash["PosY"]);
@@ -54,11 +54,11 @@ public class OnUnitClickedEvent : EventSynchronizer, ISynchronizableEvent {
 
     public OnUnitClickedEvent(ExitGames.Client.Photon.Hashtable hash) {
         _code = EEventCode.OnUnitClick;
-        this.HashatableToParameters(hash);
+        this.HashtableToParameters(hash);
     }
 
-    public override void HashatableToParameters(ExitGames.Client.Photon.Hashtable hash) {
-        base.HashatableToParameters(hash);
+    public override void HashtableToParameters(ExitGames.Client.Photon.Hashtable hash) {
+        base.HashtableToParameters(hash);
         UnitBe u = Singleton<Game>.Instance.GetUnit((int) hash["UID"]);
         if(u != null) {
             unit = u;

@@ -28,7 +28,7 @@ public class EventSynchronizer : GameEvent
         return new Hashtable();
     }
 
-    public virtual void HashatableToParameters(Hashtable hash)
+    public virtual void HashtableToParameters(Hashtable hash)
     {
         _networked = true;
     }

@@ -10,7 +10,7 @@ public interface ISynchronizableEvent
     /// Must read back the keys ParametersToHashtable writes, so the receiver rebuilds the same
     /// event.
     /// </summary>
-    void HashatableToParameters(Hashtable hash);
+    void HashtableToParameters(Hashtable hash);
 
     /// <summary>
     /// Sends the event through the network engine

@@ -5,8 +5,8 @@ public class ItemSlotEvent : EventSynchronizer {
 
     public int ItemSlot;
 
-    public override void HashatableToParameters(ExitGames.Client.Photon.Hashtable hash) {
-        base.HashatableToParameters(hash);
+    public override void HashtableToParameters(ExitGames.Client.Photon.Hashtable hash) {
+        base.HashtableToParameters(hash);
         ItemSlot = (int) hash["ItemSlot"];
     }
 

@@ -12,11 +12,11 @@ public class OnActionSelectedEvent : EventSynchronizer, ISynchronizableEvent {
 
     public OnActionSelectedEvent(ExitGames.Client.Photon.Hashtable hash) {
         _code = EEventCode.OnActionSelected;
-        this.HashatableToParameters(hash);
+        this.HashtableToParameters(hash);
     }
 
-    public override void HashatableToParameters(ExitGames.Client.Photon.Hashtable hash) {
-        base.HashatableToParameters(hash);
+    public override void HashtableToParameters(ExitGames.Client.Photon.Hashtable hash) {
+        base.HashtableToParameters(hash);
         Slot = (AbilitySlot) (int) hash["Slot"];
         SelectedUnit = Singleton<Game>.Instance.GetUnit((int) hash["UID"]);
     }

@@ -9,6 +9,6 @@ public class OnEndTurnCallEvent : EventSynchronizer, ISynchronizableEvent {
 
     public OnEndTurnCallEvent(ExitGames.Client.Photon.Hashtable hash) {
         _code = EEventCode.OnEndTurn;
-        this.HashatableToParameters(hash);
+        this.HashtableToParameters(hash);
     }
 }

@@ -11,11 +11,11 @@ public class OnGameFinishedEvent : EventSynchronizer, ISynchronizableEvent {
 
     public OnGameFinishedEvent(ExitGames.Client.Photon.Hashtable hash) {
         _code = EEventCode.OnGameFinished;
-        this.HashatableToParameters(hash);
+        this.HashtableToParameters(hash);
     }
 
-    public override void HashatableToParameters(ExitGames.Client.Photon.Hashtable hash) {
-        base.HashatableToParameters(hash);
+    public override void HashtableToParameters(ExitGames.Client.Photon.Hashtable hash) {
+        base.HashtableToParameters(hash);
         winningTeam = (ETeam) (int) hash["Team"];
     }
 

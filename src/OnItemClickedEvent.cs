@@ -9,6 +9,6 @@ public class OnItemClickedEvent : ItemSlotEvent, ISynchronizableEvent {
 
     public OnItemClickedEvent(ExitGames.Client.Photon.Hashtable hash) {
         _code = EEventCode.OnItemClick;
-        this.HashatableToParameters(hash);
+        this.HashtableToParameters(hash);
     }
 }

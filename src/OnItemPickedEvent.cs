@@ -9,6 +9,6 @@ public class OnItemPickedEvent : ItemSlotEvent, ISynchronizableEvent {
 
     public OnItemPickedEvent(ExitGames.Client.Photon.Hashtable hash) {
         _code = EEventCode.OnItemPicked;
-        this.HashatableToParameters(hash);
+        this.HashtableToParameters(hash);
     }
 }

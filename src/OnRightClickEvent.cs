@@ -9,6 +9,6 @@ public class OnRightClickEvent : EventSynchronizer, ISynchronizableEvent {
 
     public OnRightClickEvent(ExitGames.Client.Photon.Hashtable hash) {
         _code = EEventCode.OnRightClick;
-        this.HashatableToParameters(hash);
+        this.HashtableToParameters(hash);
     }
 }
