@@ -56,7 +56,7 @@ public class archerBe : UnitBe
         // Counted before the new effects are added, so the mark from this shot does not boost this
         // same shot.
         int iHuntedEffects = 0;
-        List<Effect> targetEffects = target.State.GetEffects(7);
+        List<Effect> targetEffects = target.State.GetEffects((int)EEffectID.Hunted);
         if (targetEffects != null)
         {
             foreach (Effect effect in targetEffects)
@@ -69,7 +69,7 @@ public class archerBe : UnitBe
             Effect tmp = effect.Clone();
             tmp.AppliedBy = this;
 
-            if (tmp.ID == 7)
+            if (tmp.ID == (int)EEffectID.Hunted)
             {
                 // The new mark holds this archer's earlier stacks plus one.
                 tmp.Value = iHuntedEffects + 1;

@@ -15,7 +15,7 @@ public class championBe : UnitBe
     void AddEnrage()
     {
         // Enrage is only ever added once; if it is already present, nothing changes.
-        if (!State.HasEffect(12))
+        if (!State.HasEffect((int)EEffectID.Enrage))
         {
             State.AddEffect(new Effect
             {
@@ -23,7 +23,7 @@ public class championBe : UnitBe
                 EffectColor = EEffectColor.Bonus,
                 Description = "$EFFECT_ENRAGE_DESC$",
                 Name = "$EFFECT_ENRAGE$",
-                ID = 12,
+                ID = (int)EEffectID.Enrage,
                 MidTurns = -1,
                 Type = EEffectType.ResistanceMod,
                 Value = 1,
@@ -37,8 +37,8 @@ public class championBe : UnitBe
     }
     void RemoveEnrage()
     {
-        if (State.HasEffect(12))
-            State.RemoveEffects(12);
+        if (State.HasEffect((int)EEffectID.Enrage))
+            State.RemoveEffects((int)EEffectID.Enrage);
     }
 
     public override void TakeDamage(int iDamages, UnitBe attacker, EAttackModifiers modifiers, int spellID)

@@ -23,7 +23,7 @@ public class fairyBe : UnitBe
         // Both Init effects are permanent (MidTurns -1): flying and ignoring armor.
         State.AddEffect(new Effect
         {
-            ID = 5,
+            ID = (int)EEffectID.FlyProperty,
             Type = EEffectType.FlyPropertyAdder,
             MidTurns = -1,
             AppliedBy = this,
@@ -32,7 +32,7 @@ public class fairyBe : UnitBe
 
         State.AddEffect(new Effect
         {
-            ID = 6,
+            ID = (int)EEffectID.IgnoreArmorAttack,
             Type = EEffectType.IgnoreArmorModifier,
             MidTurns = -1,
             AppliedBy = this,

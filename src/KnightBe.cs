@@ -21,7 +21,7 @@ public class knightBe : UnitBe
         Target = ETarget.Ally,
         MidTurns = 2,
         Unique = true,
-        ID = 8,
+        ID = (int)EEffectID.MagicShield,
         FXID = 12
     };
 
@@ -79,7 +79,7 @@ public class knightBe : UnitBe
         for (int i = 0; i < protectedUnits.Length; ++i)
             if (protectedUnits[i] != null)
             {
-                protectedUnits[i].State.RemoveEffects(10, this);
+                protectedUnits[i].State.RemoveEffects((int)EEffectID.VertuousProtection, this);
                 protectedUnits[i] = null;
             }
 
@@ -119,11 +119,11 @@ public class knightBe : UnitBe
         {
             if (protectedUnits[i] != null)
                 if (protectedUnits[i].Position.Distance(Position) >= 2)
-                    protectedUnits[i].State.RemoveEffects(10, this);
+                    protectedUnits[i].State.RemoveEffects((int)EEffectID.VertuousProtection, this);
                 else
                 {
                     // Reapplied immediately (delay 0) using the currently selected second ability.
-                    if (!protectedUnits[i].State.HasEffect(10, this))
+                    if (!protectedUnits[i].State.HasEffect((int)EEffectID.VertuousProtection, this))
                         StartCoroutine(ApplyEffect(0, protectedUnits[i], Singleton<SpellDatabase>.Instance.Spells[Abilities[1].SelectedID]));
                 }
         }
@@ -133,7 +133,7 @@ public class knightBe : UnitBe
     {
         // When this knight's shield breaks, its magic shield (effect 8) is removed as well.
         if (e.Unit == this)
-            State.RemoveEffects(8);
+            State.RemoveEffects((int)EEffectID.MagicShield);
     }
 
     protected override void HandleOnTeamHasFinishedTurn(OnTeamHasFinishedTurnEvent e)
@@ -143,12 +143,12 @@ public class knightBe : UnitBe
             if (protectedUnits[i] != null)
                 if (protectedUnits[i].Position.Distance(Position) >= 2 || e.TeamID != TeamID)
                 {
-                    protectedUnits[i].State.RemoveEffects(10, this);
+                    protectedUnits[i].State.RemoveEffects((int)EEffectID.VertuousProtection, this);
                     protectedUnits[i] = null;
                 }
                 else
                 {
-                    if (!protectedUnits[i].State.HasEffect(10, this))
+                    if (!protectedUnits[i].State.HasEffect((int)EEffectID.VertuousProtection, this))
                         protectedUnits[i] = null;
                 }
         }

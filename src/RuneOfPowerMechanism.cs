@@ -5,7 +5,7 @@ public class RuneOfPowerMechanism : MechanismObject {
 	private UnitBe _lastUnit;
 
 	[SerializeField]
-	Effect _powerEffect = new Effect(){ AppliedBy = null , ID = 11, Name = "Power Rune" , Description = "Grants 1 Power as long as you stay on the rune." , IconID = 306, Type = EEffectType.DamageMod , Unique = true , Target = ETarget.Any , MidTurns = -1 , Value = 1 };
+	Effect _powerEffect = new Effect(){ AppliedBy = null , ID = (int)EEffectID.RuneOfPower, Name = "Power Rune" , Description = "Grants 1 Power as long as you stay on the rune." , IconID = 306, Type = EEffectType.DamageMod , Unique = true , Target = ETarget.Any , MidTurns = -1 , Value = 1 };
 
 	void Awake() {
 		Events.Instance.AddListener<OnActiveUnitMovingEvent> ( HandleOnActiveUnitMoving );
@@ -22,7 +22,7 @@ public class RuneOfPowerMechanism : MechanismObject {
 		// The bonus is removed as soon as its holder starts moving, before its new position is
 		// known.
 		if( e.Unit == _lastUnit ) {
-			_lastUnit.State.RemoveEffects ( 11 );
+			_lastUnit.State.RemoveEffects ( (int)EEffectID.RuneOfPower );
 			_lastUnit = null;
 		}
 	}
@@ -34,7 +34,7 @@ public class RuneOfPowerMechanism : MechanismObject {
             // unit's move.
             if (!_lastUnit.Position.Equals(Position) || Active == false)
 			{
-                _lastUnit.State.RemoveEffects(11);
+                _lastUnit.State.RemoveEffects((int)EEffectID.RuneOfPower);
                 _lastUnit = null;
 			}
 		}

@@ -20,7 +20,7 @@ public class SentryBe : UnitBe
         {
             AppliedBy = this,
             Type = EEffectType.PowerMod,
-            ID = 9,
+            ID = (int)EEffectID.TurretStay,
             MidTurns = -1,
             Target = ETarget.Ally,
             Value = 1,
@@ -57,14 +57,14 @@ public class SentryBe : UnitBe
     {
         // A charge replaces the existing effect rather than adding a second one. The new count is
         // the old value plus one, so 2 becomes 3.
-        Effect effect = State.GetEffect(9);
+        Effect effect = State.GetEffect((int)EEffectID.TurretStay);
 
         if (effect != null)
         {
             if (_turretCharge.Value < Effect.MaxStacks)
                 _turretCharge.Value = effect.Value + 1;
 
-            State.RemoveEffects(9);
+            State.RemoveEffects((int)EEffectID.TurretStay);
         }
 
         State.AddEffect(_turretCharge.Clone());
@@ -72,7 +72,7 @@ public class SentryBe : UnitBe
 
     private void RemoveCharge()
     {
-        Effect effect = State.GetEffect(9);
+        Effect effect = State.GetEffect((int)EEffectID.TurretStay);
 
         if (effect != null)
         {
@@ -80,11 +80,11 @@ public class SentryBe : UnitBe
             if (effect.Value > 1)
             {
                 _turretCharge.Value = effect.Value - 1;
-                State.RemoveEffects(9);
+                State.RemoveEffects((int)EEffectID.TurretStay);
                 State.AddEffect(_turretCharge.Clone());
             }
             else
-                State.RemoveEffects(9);
+                State.RemoveEffects((int)EEffectID.TurretStay);
         }
     }
 
@@ -92,7 +92,7 @@ public class SentryBe : UnitBe
     {
         // Resets the template so the next charge after a move starts at one stack.
         _turretCharge.Value = 1;
-        State.RemoveEffects(9);
+        State.RemoveEffects((int)EEffectID.TurretStay);
     }
 
     protected override void AllUnitTurnFinished(AllUnitTurnFinishedEvent e)
