@@ -38,7 +38,7 @@ public class CampTeamManager : MonoSingleton<CampTeamManager>
 
 	public int PlayerNb = 1;
 
-	private TeamSettings[] _playersTeams = new TeamSettings[2];
+	private TeamSettings[] _playersTeams = new TeamSettings[Constants.PLAYER_COUNT];
 
 	// Players indicator
 	[SerializeField]
@@ -60,7 +60,7 @@ public class CampTeamManager : MonoSingleton<CampTeamManager>
 	{
 		this._teamIndicator.color = this._playerColors[0];
 		this._teamIndicator.GetComponentInChildren<Text>().text = this._playerTexts[0];
-		this._playersTeams = new TeamSettings[2];
+		this._playersTeams = new TeamSettings[Constants.PLAYER_COUNT];
 		if (!GameModeManager.LookingForGame)
 		{
 			this.SetLocalGame();

@@ -108,7 +108,7 @@ public class ParametersPanel : MonoBehaviour
     public void MercsButton()
     {
         Mercs.Set(Mercs.Get() + 1);
-        if(Mercs.Get() > 5)
+        if(Mercs.Get() > Constants.MAX_TEAM_SIZE)
         {
             Mercs.Set(1);
         }

@@ -8,8 +8,8 @@ public class UITeamList : MonoBehaviour
 {
 
     public List<UITeam> UITeams;
-    public Vector2 MercRange = new Vector2(3,5);
-    public int SameMercs = 2;
+    public Vector2 MercRange = new Vector2(3,Constants.MAX_TEAM_SIZE);
+    public int SameMercs = Constants.MAX_REPEATED_MERCENARIES;
 
     void Awake()
     {
