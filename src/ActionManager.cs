@@ -293,8 +293,7 @@ public class ActionManager
         {
             UnitSelected.onUnselected();
         }
-        OnActionPanelOffEvent ev = new OnActionPanelOffEvent();
-        Events.Instance.Raise(ev);
+        Events.Instance.Raise(new OnActionPanelOffEvent());
         Action = EAction.None;
     }
 }

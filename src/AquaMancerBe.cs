@@ -92,7 +92,7 @@ public class AquamancerBe : UnitBe, ISummonner
         anim.SetFloat("AttackIndex", 0);
         StartCoroutine(LaunchAnim(0f, "TAttack"));
         yield return new WaitForSeconds(delay);
-        WaterDrop Drop = (WaterDrop)Instantiate(WaterDropPrefab, target.transform.position, Quaternion.identity);
+        WaterDrop Drop = Instantiate(WaterDropPrefab, target.transform.position, Quaternion.identity);
         // The drop carries a heal of CurrentDamage with one charge, a slow, and one extra move,
         // each lasting one turn.
         Drop.Init(this, target, new List<Effect>(){
@@ -156,7 +156,7 @@ public class AquamancerBe : UnitBe, ISummonner
         anim.SetFloat("AttackIndex", 0);
         StartCoroutine(LaunchAnim(0f, "TAttack"));
         yield return new WaitForSeconds(delay);
-        WaterBlock Block = (WaterBlock)Instantiate(WaterBlockPrefab, target.transform.position, Quaternion.identity);
+        WaterBlock Block = Instantiate(WaterBlockPrefab, target.transform.position, Quaternion.identity);
         Block.Init(this, target);
         Events.Instance.Raise(new OnActiveUnitHasActedEvent() { Unit = this, type = EActType.Capacity2 });
     }

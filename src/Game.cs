@@ -27,15 +27,13 @@ public class Game : Singleton<Game>
 
 	public UnitBe GetUnit(int UID)
 	{
-		UnitBe res = null;
-
 		for (int i = 0; i < Units.Count; ++i)
 		{
 			if (Units[i].UID == UID)
 				return Units[i];
 		}
 
-		return res;
+		return null;
 	}
 
 	public UnitBe GetUnit(TilePosition pos)
@@ -164,8 +162,7 @@ public class Game : Singleton<Game>
 		{
 			for (int j = 0; j < maillageLaby.GetLength(1); ++j)
 			{
-				TileBe val = maillageLaby[i, j];
-				_arenaTiles.Add(val);
+				_arenaTiles.Add(maillageLaby[i, j]);
 			}
 		}
 	}

@@ -41,8 +41,6 @@ public class LancerBe : UnitBe
             }
         }
 
-        float totalDelay = slash.AnimationDelay;
-
         return AOEDamage(touchedUnits, target);
     }
 

@@ -35,8 +35,6 @@ public class mageBe : UnitBe
 				touchedUnits.Add(unit);
         }
 
-        float Delay = spell.AnimationDelay;
-
         return (AOEFireball(touchedUnits, target));
     }
 

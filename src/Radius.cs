@@ -37,7 +37,7 @@ public class Radius
 		{
             // VERY IMPORTANT: RadiusTile must have layer unchanged otherwise all fading out system will fail
 			Vector3 firstTileBottomLeft = MonoSingleton<MapCreator> . Instance.firstTileBottomLeft;
-			RadiusTile radiusTile = (RadiusTile)Object.Instantiate (RadiusTile, new Vector3 (
+			RadiusTile radiusTile = Object.Instantiate (RadiusTile, new Vector3 (
 				firstTileBottomLeft.x + TileBe.XOffset * AffectedTiles [i].y + TileBe.XOffset * AffectedTiles [i].x,
 				firstTileBottomLeft.y - TileBe.YOffset * AffectedTiles [i].y + TileBe.YOffset * AffectedTiles [i].x,
 				( MapCreator.TileMap . GetLength ( 0 ) + 1 ) * TilePosition.LayerNumber),

@@ -69,7 +69,7 @@ public class UnitAura : MonoBehaviour
                 for (int i = 0; i < 3; i++)
                 {
                     // The spawn position is temporary; UpdateAura moves each marker onto its tile.
-                    FXInstances.Add(Instantiate(FXPrefab, new Vector3(1, 1, 1), Quaternion.identity) as GameObject);
+                    FXInstances.Add(Instantiate(FXPrefab, new Vector3(1, 1, 1), Quaternion.identity));
                 }
                 break;
         }

@@ -33,12 +33,12 @@ public class WaterBlock : UnitBe, ISummonned
     /// </summary>
     public void Init(ISummonner s, TilePosition pos, List<Effect> effects = null)
     {
-        Master = (ISummonner)s;
+        Master = s;
         TeamID = Master.GetUnit().TeamID;
         UnitType = EUnit.Obstacle;
         Type = ESummonedType.WaterBlock;
         Init(null);
-        Game.Instance.Units.Add((UnitBe)this);
+        Game.Instance.Units.Add(this);
         move(Game.Instance.GetTile(pos), true);
         Master.OnBirth(this);
     }

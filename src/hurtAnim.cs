@@ -8,8 +8,6 @@ public class hurtAnim : StateMachineBehaviour
     /// </summary>
     public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        OnUpdateUIEvent UFA = new OnUpdateUIEvent() { Unit = animator.GetComponentInParent<UnitBe>() };
-
-        Events.Instance.Raise(UFA);
+        Events.Instance.Raise(new OnUpdateUIEvent() { Unit = animator.GetComponentInParent<UnitBe>() });
     }
 }
