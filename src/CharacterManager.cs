@@ -50,20 +50,20 @@ public class CharacterManager : MonoSingleton<CharacterManager>
 	public Draggable CreateDraggable(CharacterInfo infos)
 	{
 		// Every character id needs a matching skin entry.
-		UnitSkin unitSkin = CharacterDatabase.obj.characterSkins.Find((UnitSkin skin) => skin.Id == infos.id);
+		UnitSkin skinPrefab = CharacterDatabase.obj.characterSkins.Find((UnitSkin skin) => skin.Id == infos.id);
 		Draggable draggable = UnityEngine.Object.Instantiate<Draggable>(this._draggablePrefab);
-		UnitSkin unitSkin2 = UnityEngine.Object.Instantiate<UnitSkin>(unitSkin);
-		unitSkin2.transform.SetParent(draggable.transform, false);
+		UnitSkin skinCopy = UnityEngine.Object.Instantiate<UnitSkin>(skinPrefab);
+		skinCopy.transform.SetParent(draggable.transform, false);
 		// The copy follows the pointer, so its colliders are disabled to keep the end-of-drag
 		// raycast from hitting it instead of a Slot.
-		unitSkin2.OutlineEffect.gameObject.SetActive(false);
-		MultiAnimators multiAnimators = unitSkin2.gameObject.AddComponent<MultiAnimators>();
-		multiAnimators.Animators = unitSkin2.GetComponentsInChildren<Animator>();
+		skinCopy.OutlineEffect.gameObject.SetActive(false);
+		MultiAnimators multiAnimators = skinCopy.gameObject.AddComponent<MultiAnimators>();
+		multiAnimators.Animators = skinCopy.GetComponentsInChildren<Animator>();
 		multiAnimators.SetBool("BLookBack", false);
-		Collider2D[] componentsInChildren = unitSkin2.GetComponentsInChildren<Collider2D>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		Collider2D[] colliders = skinCopy.GetComponentsInChildren<Collider2D>();
+		for (int i = 0; i < colliders.Length; i++)
 		{
-			componentsInChildren[i].enabled = false;
+			colliders[i].enabled = false;
 		}
 		return draggable;
 	}
@@ -72,7 +72,7 @@ public class CharacterManager : MonoSingleton<CharacterManager>
 	/// Units beyond Slots.Count are dropped and leftover slots are emptied. An id missing from the
 	/// database throws.
 	/// </summary>
-	public void LoadTeam(TeamSettings units)
+	public void LoadTeam(TeamSettings team)
 	{
 		this.Units.Clear();
 		foreach (EUnit key in Enum.GetValues(typeof(EUnit)))
@@ -82,17 +82,13 @@ public class CharacterManager : MonoSingleton<CharacterManager>
 		this._classesView.reset();
 		for (int i = 0; i < this.Slots.Count; i++)
 		{
-			if (i < units.Units.Count)
+			if (i < team.Units.Count)
 			{
-				Dictionary<int, CharacterInfo> characters = CharacterDatabase.obj.characters;
-				TeamSettings.SUnit sUnit = units.Units[i];
-				CharacterInfo characterInfo = characters[sUnit.Id];
+				CharacterInfo characterInfo = CharacterDatabase.obj.characters[team.Units[i].Id];
 				this.Units.Add(characterInfo);
 				Draggable draggable = this.CreateDraggable(characterInfo);
 				this.Slots[i].SetUnit(draggable, characterInfo);
-				Dictionary<EUnit, int> unitTypeCount;
-				EUnit key2 = (EUnit)characterInfo.id;
-				(unitTypeCount = this.UnitTypeCount)[key2] = unitTypeCount[key2] + 1;
+				this.UnitTypeCount[(EUnit)characterInfo.id]++;
 				this._classesView.set(characterInfo.stats.classFlags, false);
 			}
 			else
@@ -131,7 +127,7 @@ public class CharacterManager : MonoSingleton<CharacterManager>
 		bool result = false;
 		if (slot != null && !slot.IsItem)
 		{
-			int num = 0;
+			int occupantIndex = 0;
 			drag.StopDragging();
 			// if that slot is empty AND there is already a character stored in Infos
 			if (slot.DraggedDraggable == null && slot.Infos != null)
@@ -139,14 +135,12 @@ public class CharacterManager : MonoSingleton<CharacterManager>
 				// The occupant's count is given back first, so replacing it with the same type is
 				// not blocked by the limit. The count is added again below for whatever the slot
 				// holds afterwards.
-				Dictionary<EUnit, int> unitTypeCount;
-				EUnit key = (EUnit)slot.Infos.id;
-				(unitTypeCount = this.UnitTypeCount)[key] = unitTypeCount[key] - 1;
+				this.UnitTypeCount[(EUnit)slot.Infos.id]--;
 			}
 
 			// This is the occupant's index, so the new unit takes its place in Units instead of
 			// being appended.
-			num = this.Units.IndexOf(slot.Infos);
+			occupantIndex = this.Units.IndexOf(slot.Infos);
 			// At most SameMercenaries units of one type may be placed.
 			if (this.UnitTypeCount[(EUnit)infos.id] < Singleton<GameConfiguration>.Instance.SameMercenaries)
 			{
@@ -160,17 +154,15 @@ public class CharacterManager : MonoSingleton<CharacterManager>
 			}
 			if (slot.Infos != null)
 			{
-				if (num == -1)
+				if (occupantIndex == -1)
 				{
 					this.Units.Add(slot.Infos);
 				}
 				else
 				{
-					this.Units[num] = slot.Infos;
+					this.Units[occupantIndex] = slot.Infos;
 				}
-				Dictionary<EUnit, int> unitTypeCount;
-				EUnit key = (EUnit)slot.Infos.id;
-				(unitTypeCount = this.UnitTypeCount)[key] = unitTypeCount[key] + 1;
+				this.UnitTypeCount[(EUnit)slot.Infos.id]++;
 			}
 		}
 
@@ -193,10 +185,10 @@ public class CharacterManager : MonoSingleton<CharacterManager>
 		Slot slot = null;
 		foreach (SlotUI slotUI in Slots)
 		{
-			Slot component = slotUI.Slot.GetComponent<Slot>();
-			if (component.Infos == null && slotUI.gameObject.activeSelf)
+			Slot candidate = slotUI.Slot.GetComponent<Slot>();
+			if (candidate.Infos == null && slotUI.gameObject.activeSelf)
 			{
-				slot = component;
+				slot = candidate;
 				break;
 			}
 		}
@@ -222,38 +214,23 @@ public class CharacterManager : MonoSingleton<CharacterManager>
 		foreach (EUnit key in Enum.GetValues(typeof(EUnit)))
 		{
 			// Iterates over a copy because Units is modified inside the loop.
-			List<CharacterInfo> list = new List<CharacterInfo>(this.Units);
-			using (List<CharacterInfo>.Enumerator enumerator2 = list.GetEnumerator())
+			foreach (CharacterInfo characterInfo in new List<CharacterInfo>(this.Units))
 			{
-				CharacterInfo characterInfo;
-				while (true)
+				if (this.UnitTypeCount[key] <= Singleton<GameConfiguration>.Instance.SameMercenaries)
 				{
-					if (enumerator2.MoveNext())
-					{
-						characterInfo = enumerator2.Current;
-						if (this.UnitTypeCount[key] <= Singleton<GameConfiguration>.Instance.SameMercenaries)
-						{
-							break;
-						}
-						if (characterInfo.id != (int)key)
-						{
-							continue;
-						}
-						// Removes the last unit of this type and empties the last slot holding
-						// it. Example: with SameMercenaries 2 and three of this type at indices
-						// 1, 3 and 4, only index 4 is removed.
-						this.Slots.FindLast(s => s.Slot.GetComponent<Slot>().Infos == characterInfo).SetUnit(null, null);
-						this.Units.RemoveAt(this.Units.FindLastIndex((CharacterInfo i) => (int)i.id == (int)characterInfo.id));
-						this._classesView.set(characterInfo.stats.classFlags, true);
-						Dictionary<EUnit, int> unitTypeCount;
-						EUnit key2;
-						(unitTypeCount = this.UnitTypeCount)[key2 = key] = unitTypeCount[key2] - 1;
-					}
-					else
-					{
-						break;
-					}
+					break;
 				}
+				if (characterInfo.id != (int)key)
+				{
+					continue;
+				}
+				// Removes the last unit of this type and empties the last slot holding
+				// it. Example: with SameMercenaries 2 and three of this type at indices
+				// 1, 3 and 4, only index 4 is removed.
+				this.Slots.FindLast(s => s.Slot.GetComponent<Slot>().Infos == characterInfo).SetUnit(null, null);
+				this.Units.RemoveAt(this.Units.FindLastIndex((CharacterInfo info) => info.id == characterInfo.id));
+				this._classesView.set(characterInfo.stats.classFlags, true);
+				this.UnitTypeCount[key]--;
 			}
 		}
 		// The limits changed, and maybe the team: the fight button and the roster locks follow.
@@ -271,23 +248,21 @@ public class CharacterManager : MonoSingleton<CharacterManager>
 		{
 			this.Units.Remove(e.Infos);
 			e.Draggable.transform.SetParent(null);
-			Dictionary<EUnit, int> unitTypeCount;
-			EUnit key;
-			(unitTypeCount = this.UnitTypeCount)[key = (EUnit)e.Infos.id] = unitTypeCount[key] - 1;
+			this.UnitTypeCount[(EUnit)e.Infos.id]--;
 		}
 		e.Draggable.StartDragging();
 	}
 
 	private void HandleOnEndDragUnit(OnEndDragUnitEvent e)
 	{
-		bool flag = false;
+		bool placed = false;
 		// The first 2D collider along the mouse ray decides the drop target.
 		RaycastHit2D rayIntersection = Physics2D.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition).origin, Camera.main.ScreenPointToRay(Input.mousePosition).direction, float.PositiveInfinity);
 		if (rayIntersection.collider != null)
 		{
-			Slot component = rayIntersection.collider.GetComponent<Slot>();
-			flag = this.AddUnitToSlot(e.Draggable, e.Infos, component, e.Slot);
-			if (flag)
+			Slot targetSlot = rayIntersection.collider.GetComponent<Slot>();
+			placed = this.AddUnitToSlot(e.Draggable, e.Infos, targetSlot, e.Slot);
+			if (placed)
 			{
 				MonoSingleton<AudioManager>.Instance.PlaySFX(_dropUnitSound);
 			}
@@ -300,7 +275,7 @@ public class CharacterManager : MonoSingleton<CharacterManager>
 		this._dragged.Remove(e.Draggable);
 		// An unplaced draggable is destroyed, so a unit dragged out of a slot and dropped
 		// elsewhere is gone from the team.
-		if (!flag)
+		if (!placed)
 		{
 			UnityEngine.Object.Destroy(e.Draggable.gameObject);
 		}
