@@ -52,15 +52,15 @@ public class ChestPanel : MonoBehaviour
     private void Awake()
 	{
 		canvasGroup = GetComponent<CanvasGroup>();
-		ItemIcon[] tmp = GetComponentsInChildren<ItemIcon>();
-		for(int i = 0; i < tmp.Length; ++i)
+		ItemIcon[] icons = GetComponentsInChildren<ItemIcon>();
+		for(int i = 0; i < icons.Length; ++i)
 		{
             // Copies the loop index so each button lambda keeps its own slot.
-            int nextIndex = i;
-            tmp[i].Tooltip = TooltipUsed;
-			tmp[i].GetComponentInChildren<Button>().onClick.RemoveAllListeners();
-			tmp[i].GetComponentInChildren<Button>().onClick.AddListener(() => ChooseItem(nextIndex));
-			ItemsIcon.Add(tmp[i]);
+            int slot = i;
+            icons[i].Tooltip = TooltipUsed;
+			icons[i].GetComponentInChildren<Button>().onClick.RemoveAllListeners();
+			icons[i].GetComponentInChildren<Button>().onClick.AddListener(() => ChooseItem(slot));
+			ItemsIcon.Add(icons[i]);
 		}
         // Loads items at once when the database is ready before this panel's Awake, since the load
         // event has then already fired.
@@ -142,10 +142,10 @@ public class ChestPanel : MonoBehaviour
 
             if (_freeItem)
             {
-                ETeam tmp = Singleton<TurnbaseGameLogic>.Instance.TeamTurn;
+                ETeam turnTeam = Singleton<TurnbaseGameLogic>.Instance.TeamTurn;
                 // A free item goes to the turn team's inventory, but the slot is removed from the
                 // selected unit's team list, so both teams must match for the right entry to go.
-                Team.GetTeam(tmp).AddItem(Items[tmp][index]);
+                Team.GetTeam(turnTeam).AddItem(Items[turnTeam][index]);
                 Items[unit.TeamID].RemoveAt(index);
 
                 Hide();

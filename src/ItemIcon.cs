@@ -107,7 +107,7 @@ public class ItemIcon : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDrag
         }
     }
 
-    public void SetInactive()
+    public void SetInteractable()
     {
         Button.interactable = true;
     }
@@ -117,7 +117,7 @@ public class ItemIcon : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDrag
         // A null Item clears the sprite and hides the icon. Otherwise Load shows it.
         if (Item != null)
 		{
-            this.SetInactive();
+            this.SetInteractable();
             Image.sprite = Item.Icon;
             AnimImage.sprite = Item.Icon;
             if (SuperiorQualityTag != null)

@@ -90,7 +90,7 @@ public class LootTile : ATileOfInterest
     void Start()
     {
         // State 0 also sets the tile's Loot flag.
-        Disactivate();
+        Deactivate();
     }
 
 	private void HandleOnTeamHasFinishedTurn(OnTeamHasFinishedTurnEvent e)
@@ -141,7 +141,7 @@ public class LootTile : ATileOfInterest
 		}
     }
 
-    private void Disactivate()
+    private void Deactivate()
     {
         StartCoroutine(ChangeState(0, false, 0f));
     }
@@ -150,7 +150,7 @@ public class LootTile : ATileOfInterest
 	{
 		// The countdown restarts from ResetTime.
 		this.MidTurnsBeforePops = ResetTime;
-		this.Disactivate();
+		this.Deactivate();
     }
 
     public void PickUp()

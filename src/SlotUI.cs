@@ -69,8 +69,8 @@ public class SlotUI : MonoBehaviour
         Slot.GetComponent<Slot>().SetUnit(unit, infos);
     }
 
-    public void SetItem(Draggable item, Gameplay.Item infos)
+    public void SetItem(Draggable draggable, Gameplay.Item item)
     {
-        Slot.GetComponent<Slot>().SetUnit(item, infos);
+        Slot.GetComponent<Slot>().SetUnit(draggable, item);
     }
 }

@@ -67,31 +67,31 @@ public class UIItemList : MonoBehaviour
         if (TeamInformations == null)
             return;
 
-        int elementsLenght = 0;
+        int slotIndex = 0;
 
         bool toMyTeam = _teamID == activeTeam;
         _anim.SetBool("IsTurn", toMyTeam);
 
         foreach (Gameplay.Item item in TeamInformations.Items)
         {
-            if (ObjectButtons.Length > elementsLenght)
+            if (ObjectButtons.Length > slotIndex)
             {
-                ItemIcon icon = ObjectIcons[elementsLenght];
+                ItemIcon icon = ObjectIcons[slotIndex];
                 icon.Item = item;
                 icon.TinyMode(!toMyTeam);
                 icon.Load();
-                SetActive(ObjectButtons[elementsLenght], toMyTeam &&
+                SetActive(ObjectButtons[slotIndex], toMyTeam &&
                     !Team.GetTeam(_teamID).ItemUsed &&
                     (Singleton<TurnbaseGameLogic>.Instance.GameState != TurnbaseGameLogic.EGameState.Deploying));
                 icon.TinyMode(!toMyTeam);
                 if (toMyTeam && item.ChargingType != Gameplay.Item.EChargingType.None && item.ActiveCharges <= 0)
-                    SetActive(ObjectButtons[elementsLenght], false);
+                    SetActive(ObjectButtons[slotIndex], false);
             }
-            elementsLenght++;
+            slotIndex++;
         }
-        for (; elementsLenght < ObjectButtons.Length; elementsLenght++)
+        for (; slotIndex < ObjectButtons.Length; slotIndex++)
         {
-            ItemIcon icon = ObjectIcons[elementsLenght];
+            ItemIcon icon = ObjectIcons[slotIndex];
             icon.Item = null;
             icon.Load();
         }

@@ -83,7 +83,7 @@ namespace Gameplay
 			Cloned.Charges = this.Charges;
 			Cloned.ChestItem = this.ChestItem;
 			Cloned.Effects = new List<Effect>();
-			this.Effects.ForEach(item => Cloned.Effects.Add(item.Clone()));
+			this.Effects.ForEach(effect => Cloned.Effects.Add(effect.Clone()));
 			Cloned.Icon = this.Icon;
             Cloned.IconID = this.IconID;
 			Cloned.Description = this.Description;
@@ -110,11 +110,11 @@ namespace Gameplay
 			Debug.Log("Use object " + this.Name);
 			foreach (var target in Targets)
 			{
-				foreach (var Effect in this.Effects)
+				foreach (var effect in this.Effects)
 				{
-					Effect.AppliedBy = null;
-					Effect.ParentEffectList = Effects;
-					target.State.AddEffect(Effect.Clone());
+					effect.AppliedBy = null;
+					effect.ParentEffectList = Effects;
+					target.State.AddEffect(effect.Clone());
                 }
 			}
 

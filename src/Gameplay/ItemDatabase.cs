@@ -71,7 +71,7 @@ namespace Gameplay
             XmlNodeList nodes = xmlDoc.DocumentElement.ChildNodes;
             foreach (XmlNode node in nodes)
             {
-                Item temp = new Item();
+                Item item = new Item();
 
                 // A malformed number only logs. The item is still added, holding the fields parsed
                 // before the failure.
@@ -81,16 +81,16 @@ namespace Gameplay
                         continue;
 
                     // id, charges and target are read without null checks.
-                    temp.ID = Int32.Parse(node.Attributes.GetNamedItem("id").Value);
-                    temp.Charges = Int32.Parse(node.Attributes.GetNamedItem("charges").Value);
-                    temp.Target = (ETarget) (Int32.Parse(node.Attributes.GetNamedItem("target").Value));
+                    item.ID = Int32.Parse(node.Attributes.GetNamedItem("id").Value);
+                    item.Charges = Int32.Parse(node.Attributes.GetNamedItem("charges").Value);
+                    item.Target = (ETarget) (Int32.Parse(node.Attributes.GetNamedItem("target").Value));
                     // Description texts are keys built from the ID. For example, ID 12 gives
                     // "$ITEM_12_DESC$".
-                    temp.Description = "$ITEM_" + temp.ID + "_DESC$";
-                    temp.EffectDescription = "$ITEM_" + temp.ID + "_EFFECTDESC$";
+                    item.Description = "$ITEM_" + item.ID + "_DESC$";
+                    item.EffectDescription = "$ITEM_" + item.ID + "_EFFECTDESC$";
 
                     XmlNode nameNode = node.Attributes.GetNamedItem("name");
-					temp.Name = nameNode == null ? "£ITEM_" + temp.ID + "_NAME£" : nameNode.Value; // value displayed in case the name is not set
+					item.Name = nameNode == null ? "£ITEM_" + item.ID + "_NAME£" : nameNode.Value; // value displayed in case the name is not set
 
                     XmlNode equipNode = node.Attributes.GetNamedItem("equipment");
                     // These flags become true only for the exact lowercase value "true".
@@ -98,80 +98,80 @@ namespace Gameplay
                     // anything but true/false.
                     if (equipNode != null && equipNode.Value == "true")
                     {
-                        temp.Equipment = true;
+                        item.Equipment = true;
                     }
 
                     XmlNode typeNode = node.Attributes.GetNamedItem("type");
                     if (typeNode != null)
                     {
-                        temp.Type = (Item.EItemType)(Int32.Parse(typeNode.Value));
+                        item.Type = (Item.EItemType)(Int32.Parse(typeNode.Value));
                     }
                     // Without a type attribute, Type stays None (-1) and the item has no type icon.
-                    if (temp.Type != Item.EItemType.None)
-                        temp.TypeIcon = typeSprites[(int)temp.Type];
+                    if (item.Type != Item.EItemType.None)
+                        item.TypeIcon = typeSprites[(int)item.Type];
 
                     XmlNode slotNode = node.Attributes.GetNamedItem("requireSlot");
                     if (slotNode != null && slotNode.Value == "true")
                     {
-                        temp.RequireSlot = true;
+                        item.RequireSlot = true;
                     }
 
-                    XmlNode cIT = node.Attributes.GetNamedItem("chestItem");
-                    if (cIT != null && cIT.Value == "true")
+                    XmlNode chestItemNode = node.Attributes.GetNamedItem("chestItem");
+                    if (chestItemNode != null && chestItemNode.Value == "true")
                     {
-                        temp.ChestItem = true;
+                        item.ChestItem = true;
                     }
 
-                    XmlNode sQT = node.Attributes.GetNamedItem("superiorQuality");
-                    if (sQT != null && sQT.Value == "true")
+                    XmlNode superiorQualityNode = node.Attributes.GetNamedItem("superiorQuality");
+                    if (superiorQualityNode != null && superiorQualityNode.Value == "true")
                     {
-                        temp.SuperiorQuality = true;
+                        item.SuperiorQuality = true;
                     }
 
-                    XmlNode thChgiT = node.Attributes.GetNamedItem("chargingType");
-                    if (thChgiT != null)
+                    XmlNode chargingTypeNode = node.Attributes.GetNamedItem("chargingType");
+                    if (chargingTypeNode != null)
                     {
-                        temp.ChargingType = (Item.EChargingType)(Int32.Parse(node.Attributes.GetNamedItem("chargingType").Value));
+                        item.ChargingType = (Item.EChargingType)(Int32.Parse(node.Attributes.GetNamedItem("chargingType").Value));
                     }
 
                     XmlNode iconNode = node.Attributes.GetNamedItem("icon");
                     if (iconNode != null)
                     {
-                        temp.IconID = Int32.Parse(iconNode.Value);
+                        item.IconID = Int32.Parse(iconNode.Value);
                     }
 
                     XmlNode slotStorageNode = node.Attributes.GetNamedItem("slots");
                     if (slotStorageNode != null)
                     {
-                        temp.Slots = Int32.Parse(slotStorageNode.Value);
+                        item.Slots = Int32.Parse(slotStorageNode.Value);
                     }
                     
                     XmlNode localAvailNode = node.Attributes.GetNamedItem("availableLocal");
                     if (localAvailNode != null)
                     {
-                        temp.AvailableLocal = Boolean.Parse(localAvailNode.Value);
+                        item.AvailableLocal = Boolean.Parse(localAvailNode.Value);
                     }
 
                     XmlNode fxTypeNode = node.Attributes.GetNamedItem("fxType");
                     if (fxTypeNode != null)
                     {
-                        temp.FXType = (Item.EFXType)(Int32.Parse(fxTypeNode.Value));
+                        item.FXType = (Item.EFXType)(Int32.Parse(fxTypeNode.Value));
                     }
 
 					// Every effect needs type, value and midTurns. familyType is optional.
 					XmlNodeList effectsNodes = XMLHelper.extractNodes(node, "effect");
                     foreach (XmlNode effectNode in effectsNodes)
                     {
-                        Effect e = new Effect();
-						e.Type = (EEffectType)(Int32.Parse(effectNode.Attributes.GetNamedItem("type").Value));
+                        Effect effect = new Effect();
+						effect.Type = (EEffectType)(Int32.Parse(effectNode.Attributes.GetNamedItem("type").Value));
                         XmlNode familyType = effectNode.Attributes.GetNamedItem("familyType");
                         if(familyType!=null)
                         {
-                            e.FamilyType = (EEffectType)(Int32.Parse(familyType.Value));
+                            effect.FamilyType = (EEffectType)(Int32.Parse(familyType.Value));
                         }
-                        e.Value = Int32.Parse(effectNode.Attributes.GetNamedItem("value").Value);
-                        e.MidTurns = Int32.Parse(effectNode.Attributes.GetNamedItem("midTurns").Value);
-                        temp.Effects.Add(e);
+                        effect.Value = Int32.Parse(effectNode.Attributes.GetNamedItem("value").Value);
+                        effect.MidTurns = Int32.Parse(effectNode.Attributes.GetNamedItem("midTurns").Value);
+                        item.Effects.Add(effect);
                     }
                 }
 
@@ -184,14 +184,14 @@ namespace Gameplay
                 // item. IconID is 0 when no icon attribute is given.
                 try
                 {
-                    temp.Icon = Singleton<SpriteDatabase>.Instance.Sprites[temp.IconID];
+                    item.Icon = Singleton<SpriteDatabase>.Instance.Sprites[item.IconID];
                 }
                 catch (Exception ex)
                 {
-                    Debug.LogError("Item icon " + temp.IconID + ": " + ex);
+                    Debug.LogError("Item icon " + item.IconID + ": " + ex);
                 }
 
-                Items.Add(temp);
+                Items.Add(item);
             }
 
             // Set only after every item is added, so OnItemDatabaseLoaded listeners see the full

@@ -25,14 +25,14 @@ namespace DungeonOfZaar.UI.TeamSelection
         /// <summary>
         /// SortChildren indexes this map directly, so every ESort value needs an entry here.
         /// </summary>
-        private readonly Dictionary<ESort, Func<ItemIcon, string>> _unitSecondSort;
+        private readonly Dictionary<ESort, Func<ItemIcon, string>> _itemSecondSort;
 
         public UIItemList()
         {
             _objects = new List<ItemIcon>();
             _ascending = true;
 
-            _unitSecondSort = new Dictionary<ESort, Func<ItemIcon, string>>
+            _itemSecondSort = new Dictionary<ESort, Func<ItemIcon, string>>
             {
                 {ESort.Name, obj => obj.Item != null ? obj.Item.Name : string.Empty},
                 {ESort.Newest, obj => obj.Item != null ? obj.Item.Name : string.Empty},
@@ -69,9 +69,9 @@ namespace DungeonOfZaar.UI.TeamSelection
             Transform row = null;
 
             var items = ItemDatabase.Instance.Items;
-            foreach (var info in items)
+            foreach (var item in items)
             {
-                if (!info.AvailableLocal)
+                if (!item.AvailableLocal)
                     continue;
                 
                 if (nextRow)
@@ -81,7 +81,7 @@ namespace DungeonOfZaar.UI.TeamSelection
                     nextRow = false;
                     isPair = !isPair;
                 }
-                AddObjectToRow(row, info);
+                AddObjectToRow(row, item);
                 if (row.childCount == (isPair ? MinimumElementsInRow : MaximumElementsInRow))
                     nextRow = true;
             }
@@ -111,7 +111,7 @@ namespace DungeonOfZaar.UI.TeamSelection
         /// Moves existing icons into fresh rows in the given order, with the same alternating row
         /// sizes as Load.
         /// </summary>
-        private void ReloadUnits(IEnumerable<ItemIcon> portraits)
+        private void ReloadIcons(IEnumerable<ItemIcon> icons)
         {
             for (var i = 0; i < transform.childCount; i++)
                 Destroy(transform.GetChild(i).gameObject);
@@ -122,7 +122,7 @@ namespace DungeonOfZaar.UI.TeamSelection
             var nextRow = true;
             Transform row = null;
 
-            foreach (var portrait in portraits)
+            foreach (var icon in icons)
             {
                 if (nextRow)
                 {
@@ -131,8 +131,8 @@ namespace DungeonOfZaar.UI.TeamSelection
                     nextRow = false;
                     isPair = !isPair;
                 }
-                if (portrait != null)
-                    portrait.transform.SetParent(row);
+                if (icon != null)
+                    icon.transform.SetParent(row);
 
                 if (row.childCount == (isPair ? MinimumElementsInRow : MaximumElementsInRow))
                     nextRow = true;
@@ -143,26 +143,26 @@ namespace DungeonOfZaar.UI.TeamSelection
         /// Adds an item to the current UI list
         /// </summary>
         /// <param name="row">Cuurent row to allocate the item</param>
-        /// <param name="infos">The item, or null for an empty slot</param>
-        private void AddObjectToRow(Transform row, Item infos)
+        /// <param name="item">The item, or null for an empty slot</param>
+        private void AddObjectToRow(Transform row, Item item)
         {
-            var portrait = Instantiate(ObjectPrefab).GetComponent<ItemIcon>();
-            portrait.Background.color = new Color(0, 0, 0, 0.5f);
-            portrait.Item = infos;
+            var icon = Instantiate(ObjectPrefab).GetComponent<ItemIcon>();
+            icon.Background.color = new Color(0, 0, 0, 0.5f);
+            icon.Item = item;
             // Only slots holding an item can be dragged.
-            portrait.Draggable = !(portrait.Item == null);
-            portrait.transform.SetParent(row, false);
-            portrait.Load();
+            icon.Draggable = !(icon.Item == null);
+            icon.transform.SetParent(row, false);
+            icon.Load();
 
-            if (infos == null)
+            if (item == null)
             {
-                portrait.Image.enabled = false;
-                portrait.MultiplierTag.text = string.Empty;
+                icon.Image.enabled = false;
+                icon.MultiplierTag.text = string.Empty;
             }
             
-            portrait.gameObject.SetActive(true);
+            icon.gameObject.SetActive(true);
             // Empty slots are kept too, so they take part in sorting.
-            _objects.Add(portrait);
+            _objects.Add(icon);
         }
 
         /// <summary>
@@ -215,35 +215,35 @@ namespace DungeonOfZaar.UI.TeamSelection
             
             // The direction flips only the name order inside each group.
             if (_ascending)
-                newList = newList.ThenBy(_unitSecondSort[_secondSortType]);
+                newList = newList.ThenBy(_itemSecondSort[_secondSortType]);
             else
-                newList = newList.ThenByDescending(_unitSecondSort[_secondSortType]);
+                newList = newList.ThenByDescending(_itemSecondSort[_secondSortType]);
 
             // Uses the same mask test as the grouping, so exactly the group-1 icons are greyed;
             // empty slots are skipped.
-            foreach (var portrait in _objects)
+            foreach (var icon in _objects)
             {
-                if (portrait.Item !=null && portrait.Image != null && ((int)portrait.Item.Type + 1 & (int)_sortingOrder) !=
+                if (icon.Item !=null && icon.Image != null && ((int)icon.Item.Type + 1 & (int)_sortingOrder) !=
                     (int) _sortingOrder)
                 {
-                    portrait.Image.GetComponent<Animator>().SetBool("Grayscaled", true);
-                    portrait.Image.GetComponent<Animator>().SetTrigger("Normal");
-                    portrait.Image.color = Color.grey;
+                    icon.Image.GetComponent<Animator>().SetBool("Grayscaled", true);
+                    icon.Image.GetComponent<Animator>().SetTrigger("Normal");
+                    icon.Image.color = Color.grey;
                 }
-                else if (portrait.Item != null && portrait.Image != null)
+                else if (icon.Item != null && icon.Image != null)
                 {
-                    portrait.Image.GetComponent<Animator>().SetBool("Grayscaled", false);
-                    portrait.Image.GetComponent<Animator>().SetTrigger("Normal");
-                    portrait.Image.color = Color.white;
+                    icon.Image.GetComponent<Animator>().SetBool("Grayscaled", false);
+                    icon.Image.GetComponent<Animator>().SetTrigger("Normal");
+                    icon.Image.color = Color.white;
                 }
             }
 
-            // Icons must leave their rows before ReloadUnits destroys the rows, or they would be
+            // Icons must leave their rows before ReloadIcons destroys the rows, or they would be
             // destroyed with them.
             for (var i = 0; i < transform.childCount; i++)
                 transform.GetChild(i).DetachChildren();
 
-            ReloadUnits(newList);
+            ReloadIcons(newList);
         }
     }
 }
