@@ -28,11 +28,11 @@ public abstract class GridObject : MonoBehaviour, ISummonned
     /// <summary>
     /// Registers with its master once placed.
     /// </summary>
-    public void Init(ISummonner s, TilePosition pos, List<Effect> effects = null)
+    public void Init(ISummonner master, TilePosition pos, List<Effect> effects = null)
     {
         // A clone of an inactive prefab.
         gameObject.SetActive(true);
-        Master = s;
+        Master = master;
         Position = pos;
         if (effects != null)
             Effects = effects;

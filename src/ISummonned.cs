@@ -10,7 +10,7 @@ public interface ISummonned
     /// <summary>
     /// The effects list is optional and defaults to null.
     /// </summary>
-    void Init(ISummonner s, TilePosition pos, System.Collections.Generic.List<Effect> effects = null);
+    void Init(ISummonner master, TilePosition pos, System.Collections.Generic.List<Effect> effects = null);
 }
 
 public enum ESummonedType

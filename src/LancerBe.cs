@@ -90,9 +90,9 @@ public class LancerBe : UnitBe
 
     public override bool SecondAction(TilePosition target, int step = 1)
     {
-        Spell slash = SpellDatabase.Instance.Spells[Abilities[1].SelectedID];
+        Spell spell = SpellDatabase.Instance.Spells[Abilities[1].SelectedID];
 
-        float delay = slash.AnimationDelay;
+        float delay = spell.AnimationDelay;
         float orientationDelay = Act(target, delay) - delay;
         delay += orientationDelay;
 
@@ -107,7 +107,7 @@ public class LancerBe : UnitBe
             effects.Add(new Effect() { Type = EEffectType.MoveAgain, Charges = 1, Value = 1 });
         }
 
-        slash.Effects.ForEach((effect) => {
+        spell.Effects.ForEach((effect) => {
             Effect clonedEffect = effect.Clone();
             // Cloned spell effects point at this shared list so they can refer to their sibling
             // effects.

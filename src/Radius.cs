@@ -51,39 +51,39 @@ public class Radius
 
 			radiusTile.SetTile( AffectedTiles [i] );
 			sr.sortingLayerName = "Tiles";
-			Color tmpColor = Color.white;
+			Color fillColor = Color.white;
 
 			switch ( Type ) {
 				case EType.Damage:
-					tmpColor = new Color ( 0.99f, 0.39f, 0.03f, 0.4f );
+					fillColor = new Color ( 0.99f, 0.39f, 0.03f, 0.4f );
 					radiusTile.changeEdgeColor ( new Color ( 1f, 0.8f, 0f,1 ) );
 					sr.sortingOrder = 3;
 					break;
 				case EType.Heal:
-					tmpColor = new Color ( 0, 0.88f, 0.73f, 0.25f );
+					fillColor = new Color ( 0, 0.88f, 0.73f, 0.25f );
 					radiusTile.changeEdgeColor ( Color.cyan );
 					sr.sortingOrder = 3;
 					break;
 				case EType.Move:
-						tmpColor = new Color ( 0.04f , 0.85f , 0.0f , 0.35f );
+						fillColor = new Color ( 0.04f , 0.85f , 0.0f , 0.35f );
 						radiusTile.changeEdgeColor ( new Color ( 0, 1f, 0f, 1) );
 						sr.sortingOrder = 3;
 					break;
 				case EType.FadedMove:
-						tmpColor = new Color ( 1f , 0 , 1f , 0.15F);
+						fillColor = new Color ( 1f , 0 , 1f , 0.15F);
 						sr.sortingOrder = 3;
 					break;
 				case EType.BlueSpawn:
-					tmpColor = Team.GetTeam ( ETeam.Blue ).color;
+					fillColor = Team.GetTeam ( ETeam.Blue ).color;
 					sr.sortingOrder = 3;
 					break;
 				case EType.RedSpawn:
-					tmpColor = Team.GetTeam ( ETeam.Red ).color;
+					fillColor = Team.GetTeam ( ETeam.Red ).color;
 					sr.sortingOrder = 3;
 					break;
 			}
 
-			bool connected = false;
+			bool hidden = false;
 
 			// When the current player is not local, the damage, heal and move tiles are drawn
 			// fully transparent and get no edge outline.
@@ -92,17 +92,17 @@ public class Radius
 					case EType.Damage:
 					case EType.Heal:
 					case EType.Move:
-						connected = true;
-						tmpColor.a = 0;
+						hidden = true;
+						fillColor.a = 0;
 						break;
 				}
 			}
 
-			sr.color = tmpColor;
+			sr.color = fillColor;
 
 			// Edges are lit only where the neighbour is outside the set, so the outline traces the
 			// area's border.
-			if (Type != EType.FadedMove && Type != EType.BlueSpawn && Type != EType.RedSpawn && !connected) {
+			if (Type != EType.FadedMove && Type != EType.BlueSpawn && Type != EType.RedSpawn && !hidden) {
 				bool left = AffectedTiles.Find ( delegate ( TilePosition tmp ) {
 					return tmp.x == radiusTile.Tile.Position.x && tmp.y == radiusTile.Tile.Position.y - 1;
 				} ) == null;

@@ -18,7 +18,7 @@ public class UnitAura : MonoBehaviour
         SidesAndBackX1
     }
 
-    private UnitBe _ObservedTarget;
+    private UnitBe _owner;
     public GameObject FXPrefab;
     private List<GameObject> FXInstances = new List<GameObject>();
     private bool Hidden = true;
@@ -53,11 +53,11 @@ public class UnitAura : MonoBehaviour
 
     private void Awake()
     {
-        _ObservedTarget = GetComponent<UnitBe>();
+        _owner = GetComponent<UnitBe>();
 
         foreach (Effect e in Effects)
         {
-            e.AppliedBy = _ObservedTarget;
+            e.AppliedBy = _owner;
             e.ParentEffectList = Effects;
         }
 
@@ -107,7 +107,7 @@ public class UnitAura : MonoBehaviour
             {
                 // Only copies applied by this unit are removed, so matching effects from other
                 // sources stay.
-                target.State.RemoveEffects(effect.ID, _ObservedTarget);
+                target.State.RemoveEffects(effect.ID, _owner);
             }
             Events.Instance.Raise(new OnUpdateUIEvent { Unit = target });
         }
@@ -132,26 +132,26 @@ public class UnitAura : MonoBehaviour
                     // markers go to x-1, y-1 and y+1.
                     for (int i = 0; i < 3; i++)
                     {
-                        if (_ObservedTarget.Direction != UnitBe.EDirection.Up && found[0] == false)
+                        if (_owner.Direction != UnitBe.EDirection.Up && found[0] == false)
                         {
-                            FXInstances[i] = PlaceAtPosition(FXInstances[i],_ObservedTarget.Position.x + 1, _ObservedTarget.Position.y);
+                            FXInstances[i] = PlaceAtPosition(FXInstances[i],_owner.Position.x + 1, _owner.Position.y);
                             found[0] = true;
                         }
-                        else if (_ObservedTarget.Direction != UnitBe.EDirection.Down && found[1] == false)
+                        else if (_owner.Direction != UnitBe.EDirection.Down && found[1] == false)
                         {
-                            FXInstances[i] = PlaceAtPosition(FXInstances[i], _ObservedTarget.Position.x - 1, _ObservedTarget.Position.y);
+                            FXInstances[i] = PlaceAtPosition(FXInstances[i], _owner.Position.x - 1, _owner.Position.y);
                             found[1] = true;
                             
                         }
-                        else if (_ObservedTarget.Direction != UnitBe.EDirection.Left && found[2] == false)
+                        else if (_owner.Direction != UnitBe.EDirection.Left && found[2] == false)
                         {
-                            FXInstances[i] = PlaceAtPosition(FXInstances[i], _ObservedTarget.Position.x, _ObservedTarget.Position.y - 1);
+                            FXInstances[i] = PlaceAtPosition(FXInstances[i], _owner.Position.x, _owner.Position.y - 1);
                             found[2] = true;
                             
                         }
-                        else if (_ObservedTarget.Direction != UnitBe.EDirection.Right && found[3] == false)
+                        else if (_owner.Direction != UnitBe.EDirection.Right && found[3] == false)
                         {
-                            FXInstances[i] = PlaceAtPosition(FXInstances[i], _ObservedTarget.Position.x, _ObservedTarget.Position.y + 1);
+                            FXInstances[i] = PlaceAtPosition(FXInstances[i], _owner.Position.x, _owner.Position.y + 1);
                             found[3] = true;
                             
                         }
@@ -168,7 +168,7 @@ public class UnitAura : MonoBehaviour
         {
             // A negative scale on both axes flips the marker for Down and Right, making it face
             // the same way as the unit.
-            switch (_ObservedTarget.Direction)
+            switch (_owner.Direction)
             {
                     case UnitBe.EDirection.Down:
                     go.transform.localScale = new Vector3(-2, -2, 1);
@@ -191,7 +191,7 @@ public class UnitAura : MonoBehaviour
         TileBe tile = MapCreator.Instance.GetTileBe(x, y);
         // Chests, obstacles, empty or missing tiles and a dead owner get no marker; it is hidden
         // and moved far off screen.
-        if (tile == null || tile.State == TileBe.EState.chest || tile.State == TileBe.EState.obstacle || tile.State == TileBe.EState.empty || _ObservedTarget.CurrentHP <= 0 )
+        if (tile == null || tile.State == TileBe.EState.chest || tile.State == TileBe.EState.obstacle || tile.State == TileBe.EState.empty || _owner.CurrentHP <= 0 )
         {
             instance.transform.position = new Vector3(50000, 50000, 1);
             instance.SetActive(false);

@@ -215,39 +215,39 @@ public class UnitState : MonoBehaviour
             UpdateEffects();
     }
 
-    public void RemoveEffects(int iD)
+    public void RemoveEffects(int id)
     {
-        foreach (var item in Effects.FindAll((effect) => { return effect.ID == iD; })) {
+        foreach (var item in Effects.FindAll((effect) => { return effect.ID == id; })) {
             RemoveEffect(item);
         }
-        if (Effects.RemoveAll((effect) => { return effect.ID == iD; }) > 0)
+        if (Effects.RemoveAll((effect) => { return effect.ID == id; }) > 0)
             UpdateEffects();
     }
 
     /// <summary>
     /// Removes the first count matches; the others stay.
     /// </summary>
-    public void RemoveEffects(int iD, int count)
+    public void RemoveEffects(int id, int count)
     {
-        int k = 0;
-        var tmp = Effects.FindAll(effect => { return effect.ID == iD; });
-        for (int i = 0; i < tmp.Count; i++) {
-            if (k < count) {
-                RemoveEffect(tmp[i]);
-                Effects.Remove(tmp[i]);
-                ++k;
+        int removed = 0;
+        var matches = Effects.FindAll(effect => { return effect.ID == id; });
+        for (int i = 0; i < matches.Count; i++) {
+            if (removed < count) {
+                RemoveEffect(matches[i]);
+                Effects.Remove(matches[i]);
+                ++removed;
             }
         }
-        if (k > 0)
+        if (removed > 0)
             UpdateEffects();
     }
 
-    public void RemoveEffects(int iD, UnitBe appliedBy)
+    public void RemoveEffects(int id, UnitBe appliedBy)
     {
-        foreach (var item in Effects.FindAll((effect) => { return effect.ID == iD && effect.AppliedBy == appliedBy; })) {
+        foreach (var item in Effects.FindAll((effect) => { return effect.ID == id && effect.AppliedBy == appliedBy; })) {
             RemoveEffect(item);
         }
-        if (Effects.RemoveAll((effect) => { return effect.ID == iD && effect.AppliedBy == appliedBy; }) > 0)
+        if (Effects.RemoveAll((effect) => { return effect.ID == id && effect.AppliedBy == appliedBy; }) > 0)
             UpdateEffects();
     }
 

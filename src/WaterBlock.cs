@@ -31,9 +31,9 @@ public class WaterBlock : UnitBe, ISummonned
     /// Team and type must be set before Init(null). The block is registered and moved onto its tile
     /// before the master is told, so its position is known in OnBirth.
     /// </summary>
-    public void Init(ISummonner s, TilePosition pos, List<Effect> effects = null)
+    public void Init(ISummonner master, TilePosition pos, List<Effect> effects = null)
     {
-        Master = s;
+        Master = master;
         TeamID = Master.GetUnit().TeamID;
         UnitType = EUnit.Obstacle;
         Type = ESummonedType.WaterBlock;
