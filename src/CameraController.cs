@@ -268,13 +268,13 @@ public class CameraController : MonoSingleton<CameraController>
 
 			// Lerps from the current position, not the origin, so it eases out; a MaxTime of 0
 			// moves there in a single frame.
-			Vector3 tmp = Vector3.Lerp(transform.position, moveInfo.Target, moveInfo.MaxTime != 0 ? time / moveInfo.MaxTime : 1.0f);
+			Vector3 nextPosition = Vector3.Lerp(transform.position, moveInfo.Target, moveInfo.MaxTime != 0 ? time / moveInfo.MaxTime : 1.0f);
 
 			foreach (CameraMovement cam in Cameras)
             {
                 // Sets an absolute position, but UpdateCameraPosition divides by each camera's
                 // Depth, so the target lands only where Depth is 1.
-                cam.UpdateCameraPosition(tmp, false);
+                cam.UpdateCameraPosition(nextPosition, false);
             }
 
 			// Stops once the time is up even if float error has left the camera short of the

@@ -208,8 +208,8 @@ public class CampTeamManager : MonoSingleton<CampTeamManager>
 		this._errorMessage.text = string.Empty;
 		if (team != null)
 		{
-			TeamSettings team2 = Enumerable.FirstOrDefault<TeamSettings>(Enumerable.Where<TeamSettings>(Singleton<TeamManager>.Instance.Teams, (TeamSettings t) => t != null && t.Name == team.Name));
-			this._saveIndicator.SetBool("Warning", (team2 != null) ? (team2.Serialize(false) != team.Serialize(false)) : false);
+			TeamSettings savedTeam = Singleton<TeamManager>.Instance.Teams.Where((TeamSettings t) => t != null && t.Name == team.Name).FirstOrDefault();
+			this._saveIndicator.SetBool("Warning", (savedTeam != null) ? (savedTeam.Serialize(false) != team.Serialize(false)) : false);
 			if (trySave && !success)
 			{
 				this._saveIndicator.SetTrigger("Error");

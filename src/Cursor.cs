@@ -194,13 +194,13 @@ public class cursor : MonoSingleton<cursor> {
                         eventData.position = Input.mousePosition;
                         List<RaycastResult> raycastResults = new List<RaycastResult>();
                         EventSystem.current.RaycastAll(eventData, raycastResults);
-                        bool flag = false;
-                        foreach(RaycastResult results in raycastResults) {
-                            if(results.gameObject.tag == "ClickableUI") {
-                                flag = true;
+                        bool overClickableUI = false;
+                        foreach(RaycastResult result in raycastResults) {
+                            if(result.gameObject.tag == "ClickableUI") {
+                                overClickableUI = true;
                             }
                         }
-                        if(!flag)
+                        if(!overClickableUI)
                             if (!Singleton<Game>.Instance.IsOnlineGame() || Singleton<Game>.Instance.PlayersConfig.GetLocalPlayerTeam() == Singleton<TurnbaseGameLogic>.Instance.TeamTurn) {
                                 Singleton<TurnbaseGameLogic>.Instance.BackButton();
                             }

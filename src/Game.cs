@@ -156,13 +156,13 @@ public class Game : Singleton<Game>
 	{
 		
 		_arenaTiles = new List<TileBe>();
-		TileBe[,] maillageLaby = MapCreator.TileMap;
+		TileBe[,] tileMap = MapCreator.TileMap;
 
-		for (int i = 0; i < maillageLaby.GetLength(0); ++i)
+		for (int i = 0; i < tileMap.GetLength(0); ++i)
 		{
-			for (int j = 0; j < maillageLaby.GetLength(1); ++j)
+			for (int j = 0; j < tileMap.GetLength(1); ++j)
 			{
-				_arenaTiles.Add(maillageLaby[i, j]);
+				_arenaTiles.Add(tileMap[i, j]);
 			}
 		}
 	}
@@ -189,9 +189,9 @@ public class Game : Singleton<Game>
 
 	private static void AddToList(ref List<TilePosition> tiles, int x, int y)
 	{
-		TilePosition tmp = new TilePosition(x, y);
+		TilePosition position = new TilePosition(x, y);
 		if (MapCreator.TileMap[x, y].State == TileBe.EState.unoccupied || MapCreator.TileMap[x, y].State == TileBe.EState.merc)
-    		tiles.Add(tmp);
+    		tiles.Add(position);
 	}
 
     public bool IsOnlineGame()

@@ -18,7 +18,7 @@ public class ParametersPanel : MonoBehaviour
     public bool TurnTimer;
     public Text TimeText;
 
-    private CanvasGroup _Canvas;
+    private CanvasGroup _canvasGroup;
     private bool _displayed = false;
 
     #region MonoBehaviour
@@ -34,7 +34,7 @@ public class ParametersPanel : MonoBehaviour
         SameMercs = new VisibleParameter<int>(SameMercsText, Constants.MAX_REPEATED_MERCENARIES);
         Time = new VisibleTimeParameter(TimeText, 120);
 
-        _Canvas = GetComponent<CanvasGroup>();
+        _canvasGroup = GetComponent<CanvasGroup>();
         Hide();
     }
 
@@ -87,17 +87,17 @@ public class ParametersPanel : MonoBehaviour
 
     public void Show()
     {
-        _Canvas.alpha = 1;
-        _Canvas.interactable = true;
-        _Canvas.blocksRaycasts = true;
+        _canvasGroup.alpha = 1;
+        _canvasGroup.interactable = true;
+        _canvasGroup.blocksRaycasts = true;
         _displayed = true;
     }
 
     public void Hide()
     {
-        _Canvas.alpha = 0;
-        _Canvas.interactable = false;
-        _Canvas.blocksRaycasts = false;
+        _canvasGroup.alpha = 0;
+        _canvasGroup.interactable = false;
+        _canvasGroup.blocksRaycasts = false;
         _displayed = false;
     }
 

@@ -10,8 +10,8 @@ public class PlayersConfiguration {
         get; private set;
     }
 
-    public void CreateMatch(PlayerConfig[] tab) {
-        Players = tab;
+    public void CreateMatch(PlayerConfig[] players) {
+        Players = players;
     }
 
     /// <summary>

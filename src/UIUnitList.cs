@@ -29,8 +29,8 @@ public class UIUnitList : UIList
 
         _unitSecondSort = new Dictionary<ESort, System.Func<CharacterPortrait, string>>
         {
-            {ESort.Name, obj => obj.Infos!=null ? obj.Infos.name : string.Empty},
-            {ESort.Newest, obj => obj.Infos!=null ? obj.Infos.name : string.Empty},
+            {ESort.Name, portrait => portrait.Infos!=null ? portrait.Infos.name : string.Empty},
+            {ESort.Newest, portrait => portrait.Infos!=null ? portrait.Infos.name : string.Empty},
         };
     }
 
@@ -269,8 +269,8 @@ public class UIUnitList : UIList
     {
         // 0 when classFlags holds every bit of the filter, 1 otherwise, 2 for empty slots, which
         // always end last.
-        _orderedList = _charPortraits.OrderBy(obj => obj.Infos!=null 
-            ? (obj.Infos.stats.classFlags & _sortingOrder) == _sortingOrder ? 0 : 1
+        _orderedList = _charPortraits.OrderBy(portrait => portrait.Infos!=null 
+            ? (portrait.Infos.stats.classFlags & _sortingOrder) == _sortingOrder ? 0 : 1
             : 2);
         
         // The direction affects only the name order inside each group.

@@ -45,12 +45,10 @@ namespace Localization {
                     Debug.LogError("No Localization database file at Resources/Localization.json");
                     return;
                 }
-                JSONObject itemDatabase;
-
-                itemDatabase = new JSONObject(file.text, -2, false, false);
-                foreach (JSONObject transaction in itemDatabase.list) {
+                JSONObject database = new JSONObject(file.text, -2, false, false);
+                foreach (JSONObject row in database.list) {
                     List<string> words = new List<string>(Enum.GetNames(typeof(ELanguage)).Length);
-                    foreach (JSONObject word in transaction.list)
+                    foreach (JSONObject word in row.list)
                         words.Add(word.str);
                     // Each row holds the key first, then the texts in ELanguage order.
                     new Localization(words[0], words.GetRange(1, words.Count - 1).ToArray());
