@@ -103,16 +103,16 @@ public class CampTeamManager : MonoSingleton<CampTeamManager>
 
 	private void OnEnable()
 	{
-		Events.Instance.AddListener<OnCharacterListChangedEvent>(new Events.EventDelegate<OnCharacterListChangedEvent>(this.HandleOnCharacterListChanged));
-		Events.Instance.AddListener<OnQueueLeftEvent>(new Events.EventDelegate<OnQueueLeftEvent>(this.HandleOnQueueLeftEvent));
-		Events.Instance.AddListener<OnDeleteTeamEvent>(new Events.EventDelegate<OnDeleteTeamEvent>(this.HandleOnDeleteTeam));
+		Events.Instance.AddListener<OnCharacterListChangedEvent>(this.HandleOnCharacterListChanged);
+		Events.Instance.AddListener<OnQueueLeftEvent>(this.HandleOnQueueLeftEvent);
+		Events.Instance.AddListener<OnDeleteTeamEvent>(this.HandleOnDeleteTeam);
 	}
 
 	private void OnDisable()
 	{
-		Events.Instance.RemoveListener<OnCharacterListChangedEvent>(new Events.EventDelegate<OnCharacterListChangedEvent>(this.HandleOnCharacterListChanged));
-		Events.Instance.RemoveListener<OnQueueLeftEvent>(new Events.EventDelegate<OnQueueLeftEvent>(this.HandleOnQueueLeftEvent));
-		Events.Instance.RemoveListener<OnDeleteTeamEvent>(new Events.EventDelegate<OnDeleteTeamEvent>(this.HandleOnDeleteTeam));
+		Events.Instance.RemoveListener<OnCharacterListChangedEvent>(this.HandleOnCharacterListChanged);
+		Events.Instance.RemoveListener<OnQueueLeftEvent>(this.HandleOnQueueLeftEvent);
+		Events.Instance.RemoveListener<OnDeleteTeamEvent>(this.HandleOnDeleteTeam);
 	}
 
 	private void HandleOnDeleteTeam(OnDeleteTeamEvent e)

@@ -101,18 +101,18 @@ public class CharacterManager : MonoSingleton<CharacterManager>
 
 	private void OnEnable()
 	{
-		Events.Instance.AddListener<OnBeginDragUnitEvent>(new Events.EventDelegate<OnBeginDragUnitEvent>(this.HandleOnBeginDragUnit));
-		Events.Instance.AddListener<OnEndDragUnitEvent>(new Events.EventDelegate<OnEndDragUnitEvent>(this.HandleOnEndDragUnit));
-		Events.Instance.AddListener<OnGameConfigurationChangeEvent>(new Events.EventDelegate<OnGameConfigurationChangeEvent>(this.HandleOnGameConfigurationChange));
-		Events.Instance.AddListener<OnUnitDoubleClickEvent>(new Events.EventDelegate<OnUnitDoubleClickEvent>(this.HandleOnUnitDoubleClick));
+		Events.Instance.AddListener<OnBeginDragUnitEvent>(this.HandleOnBeginDragUnit);
+		Events.Instance.AddListener<OnEndDragUnitEvent>(this.HandleOnEndDragUnit);
+		Events.Instance.AddListener<OnGameConfigurationChangeEvent>(this.HandleOnGameConfigurationChange);
+		Events.Instance.AddListener<OnUnitDoubleClickEvent>(this.HandleOnUnitDoubleClick);
 	}
 
 	private void OnDisable()
 	{
-		Events.Instance.RemoveListener<OnBeginDragUnitEvent>(new Events.EventDelegate<OnBeginDragUnitEvent>(this.HandleOnBeginDragUnit));
-		Events.Instance.RemoveListener<OnEndDragUnitEvent>(new Events.EventDelegate<OnEndDragUnitEvent>(this.HandleOnEndDragUnit));
-		Events.Instance.RemoveListener<OnGameConfigurationChangeEvent>(new Events.EventDelegate<OnGameConfigurationChangeEvent>(this.HandleOnGameConfigurationChange));
-		Events.Instance.RemoveListener<OnUnitDoubleClickEvent>(new Events.EventDelegate<OnUnitDoubleClickEvent>(this.HandleOnUnitDoubleClick));
+		Events.Instance.RemoveListener<OnBeginDragUnitEvent>(this.HandleOnBeginDragUnit);
+		Events.Instance.RemoveListener<OnEndDragUnitEvent>(this.HandleOnEndDragUnit);
+		Events.Instance.RemoveListener<OnGameConfigurationChangeEvent>(this.HandleOnGameConfigurationChange);
+		Events.Instance.RemoveListener<OnUnitDoubleClickEvent>(this.HandleOnUnitDoubleClick);
 	}
 
 	[SerializeField]

@@ -107,12 +107,12 @@ public class CharacterPortrait : MonoBehaviour, IDragHandler, IEventSystemHandle
 
 	private void OnEnable()
 	{
-		Events.Instance.AddListener<OnEndDragUnitEvent>(new Events.EventDelegate<OnEndDragUnitEvent>(this.HandleOnEndDragUnit));
+		Events.Instance.AddListener<OnEndDragUnitEvent>(this.HandleOnEndDragUnit);
 	}
 
 	private void OnDisable()
 	{
-		Events.Instance.RemoveListener<OnEndDragUnitEvent>(new Events.EventDelegate<OnEndDragUnitEvent>(this.HandleOnEndDragUnit));
+		Events.Instance.RemoveListener<OnEndDragUnitEvent>(this.HandleOnEndDragUnit);
 	}
 
 	/// <summary>
